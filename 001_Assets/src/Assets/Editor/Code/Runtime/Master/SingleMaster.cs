@@ -1,0 +1,285 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Common;
+using UnityEngine;
+using garvoTia.PreDefine;
+public class KillInfo
+{
+	public int coin;
+
+	public int score;
+
+	public int kills;
+
+	public float exp;
+
+	public bool bWin;
+
+	public float prizeExp;
+
+	public bool bNewLevel;
+
+	public KillInfo()
+	{
+		this.coin = 0;
+		this.score = 0;
+		this.kills = 0;
+		this.exp = 0f;
+		this.prizeExp = 0f;
+		this.bNewLevel = false;
+	}
+
+	public void Reset()
+	{
+		this.coin = 0;
+		this.score = 0;
+		this.kills = 0;
+		this.exp = 0f;
+		this.prizeExp = 0f;
+		this.bNewLevel = false;
+	}
+}
+public class SingleMaster : MonoBehaviour
+{
+	public PlayerTmpl tmpl;
+
+	public static SingleMaster i;
+
+	private SingleInfo singleInfo;
+
+	public bool bHaveSavedPlayerData;
+
+	public MapDes selectMap;
+
+	public Level selectLevel;
+
+	public FPSMapDes selectFPSMap;
+
+	public FPSLevel selectFPLevel;
+
+	public KillInfo mKillInfo;
+
+	private List<SItem> shopItems;
+
+	private GameRecord gameRecord;
+
+	private PlayerInfo playerInfo;
+
+	public SingleInfo _SingleInfo
+	{
+		get
+		{
+			if (null == this.singleInfo)
+			{
+				this.singleInfo = (SingleInfo)Resources.Load("Single/_Scritable/sitem");
+			}
+			return this.singleInfo;
+		}
+	}
+
+	public List<SItem> _ShopItems
+	{
+		get
+		{
+			if (this.shopItems == null)
+			{
+				this.shopItems = this._SingleInfo.mShopItems;
+			}
+			return this.shopItems;
+		}
+	}
+
+	public GameRecord _GameRecord
+	{
+		get
+		{
+			if (this.gameRecord == null)
+			{
+				this.gameRecord = this._SingleInfo.mGameRecord;
+			}
+			return this.gameRecord;
+		}
+	}
+
+	public PlayerInfo _PlayerInfo
+	{
+		get
+		{
+			if (this.playerInfo == null)
+			{
+				this.playerInfo = this._SingleInfo.mPlayerInfo;
+			}
+			return this.playerInfo;
+		}
+	}
+
+	public GameObject GetNextWeaponPrefab()
+	{
+		int i = 0;
+		List<WeaponInfo> mMyWeapons = this._PlayerInfo.mMyWeapons;
+		for (int j = 0; j < mMyWeapons.Count; j++)
+		{
+			if (mMyWeapons[j].tmpl == this._SingleInfo.curSelectWeapon)
+			{
+				i = j;
+				break;
+			}
+		}
+		i = (i + 1) % mMyWeapons.Count;
+		this._SingleInfo.curSelectWeapon = mMyWeapons[i].tmpl;
+		return mMyWeapons[i].prefab;
+	}
+
+	public GameObject GetCurWeapon()
+	{
+		List<WeaponInfo> mMyWeapons = this._PlayerInfo.mMyWeapons;
+		foreach (WeaponInfo current in mMyWeapons)
+		{
+			if (current.tmpl == this._SingleInfo.curSelectWeapon)
+			{
+				return current.prefab;
+			}
+		}
+		return mMyWeapons[0].prefab;
+	}
+
+	private void Awake()
+	{
+		SingleMaster.i = this;
+		this.mKillInfo = new KillInfo();
+		Application.runInBackground = true;
+		UnityEngine.Object.DontDestroyOnLoad(this);
+	}
+
+	public static void CheckVaild()
+	{
+		SingleMaster.i._SingleInfo.CheckVaild();
+	}
+
+	public static void UpdateMyAuras(int tmpl, int num)
+	{
+		List<Aura> mMyAuras = SingleMaster.i._PlayerInfo.mMyAuras;
+		foreach (Aura current in mMyAuras)
+		{
+			if (tmpl == current.tmpl)
+			{
+				if (num <= 0)
+				{
+					mMyAuras.Remove(current);
+				}
+				else
+				{
+					current.num = num;
+				}
+				break;
+			}
+		}
+	}
+
+	public static MeshInfo getMaxLevelMeshInfo(int tmpl)
+	{
+		return SingleMaster.i._SingleInfo.getMaxLevelMeshInfo(tmpl);
+	}
+
+	public static PlayerTmpl getCurSelectMesh()
+	{
+		return SingleMaster.i._SingleInfo.getCurSelectMesh();
+	}
+
+	public static void UpdateMyItems(SItem si)
+	{
+		SingleMaster.i._SingleInfo.UpdateMyItems(si);
+	}
+
+	public static Enemy GetEnemyInfo(int id)
+	{
+		foreach (Enemy current in SingleMaster.i.selectLevel.mEnemys)
+		{
+			if (id == current.id)
+			{
+				return current;
+			}
+		}
+		return null;
+	}
+
+	private static void UpdateGameRecord(string sceneName, int level, int coin, int score, int kills, bool bFinish)
+	{
+		SingleMaster.i._GameRecord.UpdateGameRecord(sceneName, level, coin, score, kills, bFinish);
+	}
+
+	public static void UpdateGameRecord(bool bFinish)
+	{
+		KillInfo mKillInfo = SingleMaster.i.mKillInfo;
+		int level = SingleMaster.i.selectFPLevel.level;
+		mKillInfo.bNewLevel = (level > SingleMaster.GetSeceneLevel(SingleMaster.i.selectFPSMap.name));
+		Debug.LogError("SCENE:__" + SingleMaster.i.selectFPSMap.name);
+		Debug.LogError(string.Concat(new object[]
+		{
+			"CURSCENELEVEL:__",
+			level,
+			"____NAXKEVEKL:__",
+			SingleMaster.i.selectFPSMap.maxLevel
+		}));
+		Debug.LogError(string.Concat(new object[]
+		{
+			string.Empty,
+			SingleMaster.i.playerInfo._CanOpenMaxMapLevel,
+			"_____curMapLevel",
+			SingleMaster.i.selectFPSMap.mapLevel
+		}));
+		if (bFinish)
+		{
+			if (level >= SingleMaster.i.selectFPSMap.maxLevel && SingleMaster.i.playerInfo._CanOpenMaxMapLevel <= SingleMaster.i.selectFPSMap.mapLevel)
+			{
+				SingleMaster.i.playerInfo._CanOpenMaxMapLevel++;
+			}
+		}
+		mKillInfo.bWin = (mKillInfo.kills >= SingleMaster.i.selectFPLevel.enemys);
+		mKillInfo.prizeExp = (mKillInfo.bWin ? (200f * Mathf.Pow((float)level, 1.1f)) : 0f);
+		float num = mKillInfo.bNewLevel ? mKillInfo.prizeExp : 0f;
+		mKillInfo.exp += num;
+		mKillInfo.coin += Mathf.CeilToInt((!mKillInfo.bWin) ? 0f : (50f * Mathf.Pow((float)level, 2f)));
+		if (mKillInfo.bWin)
+		{
+			mKillInfo.coin += (mKillInfo.bNewLevel ? (5000 * level) : 0);
+		}
+		SingleMaster.i._PlayerInfo.AddExp(mKillInfo.exp);
+		SingleMaster.i._PlayerInfo.UpdateMyMoney(0, mKillInfo.coin);
+		SingleMaster.UpdateGameRecord(SingleMaster.i.selectFPSMap.name, level, mKillInfo.coin, mKillInfo.score, mKillInfo.kills, bFinish);
+	}
+
+	public static int GetSeceneLevel(string sceneName)
+	{
+		return SingleMaster.i._GameRecord.GetSceneLevel(sceneName);
+	}
+
+	public static void Save()
+	{
+		SingleMaster.i._SingleInfo.Save();
+		SingleMaster.i.bHaveSavedPlayerData = true;
+	}
+
+	public static void Read()
+	{
+		SingleMaster.i.bHaveSavedPlayerData = false;
+		SingleMaster.i._SingleInfo.Read();
+	}
+
+	private IEnumerator BeginSavePlayerData()
+	{
+		SingleMaster.Save();
+		while (!SingleMaster.i.bHaveSavedPlayerData)
+		{
+			yield return new WaitForEndOfFrame();
+		}
+		yield break;
+	}
+
+	private IEnumerator OnApplicationQuit()
+	{
+		yield return base.StartCoroutine(SingleMaster.i.BeginSavePlayerData());
+		yield break;
+	}
+}

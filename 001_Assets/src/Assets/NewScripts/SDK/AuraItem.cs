@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AuraItem : MonoBehaviour {
+	
+	public Aura ar;
+	
+}

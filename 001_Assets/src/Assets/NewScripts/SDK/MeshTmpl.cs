@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MeshTmpl : MonoBehaviour {
+	
+	public int index;
+	
+	public PlayerTmpl pt;
+	
+}

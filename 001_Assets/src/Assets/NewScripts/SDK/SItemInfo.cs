@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SItemInfo : MonoBehaviour {
+	
+	public SItem sit;
+	public PropData pd;
+}

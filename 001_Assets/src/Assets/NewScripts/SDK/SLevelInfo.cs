@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SLevelInfo : MonoBehaviour {
+	
+	public garvoTia.PreDefine.FPSLevel level;
+	
+}

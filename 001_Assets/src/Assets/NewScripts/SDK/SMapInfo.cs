@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SMapInfo : MonoBehaviour {
+	
+	public garvoTia.PreDefine.FPSMapDes map;
+}

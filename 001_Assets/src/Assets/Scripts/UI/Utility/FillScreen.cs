@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Allows to arrange the UI by percentage, even if the resolution changes.
+/// </summary>
+
+[ExecuteInEditMode]
+
+public class FillScreen : MonoBehaviour
+{
+	public UIRoot root;
+	
+	public Vector3 size;
+	
+	
+	void Start()
+	{
+		ResetLocalScale();
+	}
+	
+	private void ResetLocalScale()
+	{
+		float height = root.manualHeight;
+		float rate = height / Screen.height;
+		float width = Screen.width * rate;
+		
+		Vector3 localScale = transform.localScale;
+		
+		localScale.x = width;
+		localScale.y = height;
+		
+		transform.localScale = localScale;
+	}
+}

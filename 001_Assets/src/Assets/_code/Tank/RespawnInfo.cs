@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class RespawnInfo : MonoBehaviour
+{
+	public Transform parent;
+	public int G;
+	public int H;
+	public int F;
+
+	public RespawnInfo()
+	{
+	}
+
+	public void CalF()
+	{
+		F = G + H;
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ParentMgr : MonoBehaviour {
+		public float distance = 3;
+}

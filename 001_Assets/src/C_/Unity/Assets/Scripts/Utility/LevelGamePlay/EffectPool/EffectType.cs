@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class EffectType : MonoBehaviour {
+	public EFFECT_TYPE type;
+}

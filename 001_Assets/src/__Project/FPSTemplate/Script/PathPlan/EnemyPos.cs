@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class EnemyPos : MonoBehaviour
+{
+    void OnDrawGizmos()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class LevelEnemyPos : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public partial class Uvanim : UnityEngine.MonoBehaviour
+{
+void Update () {
+    float uvnos = Time.time * scrollSpeed;
+    renderer.material.SetTextureOffset ("_MainTex", new Vector2(-uvnos,0)); }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public partial class Mouse_1 : UnityEngine.MonoBehaviour
+{
+void Update () {
+		
+	if (Input.GetMouseButton(0))
+	{
+	xDeg -= Input.GetAxis ("Mouse X") * speed * friction; 
+	yDeg -= Input.GetAxis ("Mouse Y") * speed * friction;
+	fromRotation = transform.rotation;
+	toRotation = Quaternion.Euler(yDeg,xDeg,0);
+	transform.rotation = Quaternion.Lerp(fromRotation, toRotation, Time.deltaTime * lerpSpeed);
+	}
+
+}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public partial class Rotacion : UnityEngine.MonoBehaviour
+{
+public Rotacion () { speed = 1f; }
+void Update () {
+ transform.Rotate(0,speed*Time.deltaTime,0);
+
+}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public partial class textura_1 : UnityEngine.MonoBehaviour
+{
+void Update () {
+
+ if (Variable.One == 1) renderer.material.mainTexture = one; 
+ else if (Variable.One == 2) renderer.material.mainTexture = two;
+ else if (Variable.One == 3) renderer.material.mainTexture = three; 
+}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public partial class textura_2 : UnityEngine.MonoBehaviour
+{
+void Update () {
+
+ if (Variable.Two == 1) renderer.material.mainTexture = one; 
+ else if (Variable.Two == 2) renderer.material.mainTexture = two;
+ else if (Variable.Two == 3) renderer.material.mainTexture = three; 
+}
+}

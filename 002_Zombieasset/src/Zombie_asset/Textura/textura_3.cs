@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public partial class textura_3 : UnityEngine.MonoBehaviour
+{
+void Update () {
+
+ if (Variable.Three == 1) renderer.material.mainTexture = one; 
+ else if (Variable.Three == 2) renderer.material.mainTexture = two;
+ else if (Variable.Three == 3) renderer.material.mainTexture = three; 
+}
+}

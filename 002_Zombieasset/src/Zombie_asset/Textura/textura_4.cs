@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public partial class textura_4 : UnityEngine.MonoBehaviour
+{
+void Update () {
+
+ if (Variable.Four == 1) renderer.material.mainTexture = one; 
+ else if (Variable.Four == 2) renderer.material.mainTexture = two;
+ else if (Variable.Four == 3) renderer.material.mainTexture = three; 
+}
+}

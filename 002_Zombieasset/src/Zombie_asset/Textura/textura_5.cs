@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public partial class textura_5 : UnityEngine.MonoBehaviour
+{
+void Update () {
+
+ if (Variable.Five == 1) renderer.material.mainTexture = one; 
+ else if (Variable.Five == 2) renderer.material.mainTexture = two;
+ else if (Variable.Five == 3) renderer.material.mainTexture = three; 
+}
+}
