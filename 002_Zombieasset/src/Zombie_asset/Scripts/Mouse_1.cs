@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class Mouse_1 : UnityEngine.MonoBehaviour
 {
+public float xDeg, yDeg, speed, friction, lerpSpeed;
+public Quaternion fromRotation, toRotation;
 void Update () {
 		
 	if (Input.GetMouseButton(0))

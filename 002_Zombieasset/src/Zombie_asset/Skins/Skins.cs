@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class Skins : UnityEngine.MonoBehaviour
 {
+public GameObject one, two, three, four, five;
 void OnGUI () {
 
 	if (GUI.Button (new Rect (250,60,40,18), "One")) 		

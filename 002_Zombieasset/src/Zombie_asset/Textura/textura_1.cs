@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class textura_1 : UnityEngine.MonoBehaviour
 {
+public Texture one, two, three;
 void Update () {
 
  if (Variable.One == 1) renderer.material.mainTexture = one; 

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class textura_3 : UnityEngine.MonoBehaviour
 {
+public Texture one, two, three;
 void Update () {
 
  if (Variable.Three == 1) renderer.material.mainTexture = one; 

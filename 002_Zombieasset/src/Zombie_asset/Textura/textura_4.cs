@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class textura_4 : UnityEngine.MonoBehaviour
 {
+public Texture one, two, three;
 void Update () {
 
  if (Variable.Four == 1) renderer.material.mainTexture = one; 

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class Uvanim : UnityEngine.MonoBehaviour
 {
+public float scrollSpeed;
 void Update () {
     float uvnos = Time.time * scrollSpeed;
     renderer.material.SetTextureOffset ("_MainTex", new Vector2(-uvnos,0)); }
