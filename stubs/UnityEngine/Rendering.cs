@@ -18,6 +18,7 @@ namespace UnityEngine
     public partial class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public bool IsCreated() { return true; }
     }
 
     public partial class Shader : Object
@@ -129,6 +130,7 @@ namespace UnityEngine
             Vector3 l = new Vector3((v.x - 0.5f) * 2f * hw, (v.y - 0.5f) * 2f * hh, v.z);
             return transform.position + transform.rotation * l;
         }
+        public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
         public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
         public Ray ScreenPointToRay(Vector3 s)
         {
@@ -235,6 +237,7 @@ namespace UnityEngine
         public void Stop() { foreach (AnimationState s in States.Values) s.playing = false; }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.playing = false; }
         public void Sample() { }
+        public void SyncLayer(int layer) { }
 
         void Start() { if (playAutomatically && clip != null) Play(clip.name); }
         void Update()

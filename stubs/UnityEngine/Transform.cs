@@ -135,6 +135,8 @@ namespace UnityEngine
             rotation = q * rotation;
         }
         public void RotateAround(Vector3 axis, float angle) { Rotate(axis, angle, Space.World); }
+        /// <summary>Unity 4: turns about a local axis by an angle in radians.</summary>
+        public void RotateAroundLocal(Vector3 axis, float angle) { Rotate(axis, angle * Mathf.Rad2Deg, Space.Self); }
         public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
         public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }

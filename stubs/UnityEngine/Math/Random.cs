@@ -13,6 +13,19 @@ namespace UnityEngine
             set { sSeed = value; sRng = new System.Random(value); }
         }
 
+        // A point inside the sphere of radius 1.
+        public static Vector3 insideUnitSphere
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                    if (v.sqrMagnitude <= 1f) return v;
+                }
+            }
+        }
+
         // 0..1, both ends included.
         public static float value { get { return sRng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 

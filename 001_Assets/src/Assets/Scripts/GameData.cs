@@ -70,7 +70,7 @@ public class GameData : BaseMono
 
         dead = false;
 
-        auras = new GameAura[(int)GameAura.Type.MAX];
+        auras = new GameAura[(int)GameAura.Type.Max];
         for (int i = 0; i < auras.Length; ++i)
         {
             auras[i] = new GameAura();
@@ -333,7 +333,7 @@ public class GameData : BaseMono
 
     public void onAura(GameAura aura)
     {
-        if (aura.type <= GameAura.Type.None || aura.type >= GameAura.Type.MAX)
+        if (aura.type <= GameAura.Type.Empty || aura.type >= GameAura.Type.Max)
         {
             return;
         }

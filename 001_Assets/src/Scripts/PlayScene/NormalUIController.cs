@@ -277,7 +277,7 @@ using UnityEngine;
          Debug.Log("MSG:\t" + msg);
  
          if (msg.Length <= 0) { return; }
-         if (msgSize == MSG_SIZE.SMALL) {
+         if (msgSize == MSG_SIZE.NORMAL) {
              Vector3 theScale = Vector3.one * 18.0f; theScale.z = 1.0f;
              _LabelMSGl.transform.localScale = theScale;
          } else if (msgSize == MSG_SIZE.MIDDLE) {

@@ -444,18 +444,18 @@ public class SingleInfo : ScriptableObject
 		mPlayerInfo.AddWeapon(w3);
 
 		
-		Aura au3 = new Aura();
-		au3.tmpl = 3;
-		au3.num = 3;
-		au3 .bUsed = true;
-		mPlayerInfo.AddAura (au3);
+		Aura ar3 = new Aura();
+		ar3.tmpl = 3;
+		ar3.num = 3;
+		ar3 .bUsed = true;
+		mPlayerInfo.AddAura (ar3);
 		
 		
-		Aura au8 = new Aura();
-		au8.tmpl = 8;
-		au8.num = 3;
-		au8 .bUsed = false;
-		mPlayerInfo.AddAura (au8);
+		Aura ar8 = new Aura();
+		ar8.tmpl = 8;
+		ar8.num = 3;
+		ar8 .bUsed = false;
+		mPlayerInfo.AddAura (ar8);
 		#endregion
 		
 		PlayerPrefs.DeleteAll();

@@ -46,7 +46,7 @@ public class GameUI : BaseMono
 
 		mRichMsgFrame = new RichMsgFrame();
 		mRichMsgFrame.visible = true;
-		mRichMsgFrame.onBtnClicked += new RichMsgFrame.OnBtnClicked(onBtnClicked);
+		mRichMsgFrame.onBtnClicked += delegate(string btnName) { onBtnClicked(btnName); };
 
 		mMainPlayer = null;
 

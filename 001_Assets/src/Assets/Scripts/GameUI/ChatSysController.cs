@@ -61,7 +61,7 @@ public class ChatSysController : Controller {
         item.Find("Label_MSG").GetComponent<UILabel>().text = str1;
         if (msgType == CHATMSG_TYPE.MSG_WHITE) {
             item.Find("Label_MSG").GetComponent<UILabel>().color = Color.white;
-        } else if (msgType == CHATMSG_TYPE.MSG_YELLOW) {
+        } else if (msgType == CHATMSG_TYPE.NSG_YELLOW) {
             item.Find("Label_MSG").GetComponent<UILabel>().color = Color.yellow;
         } else if (msgType == CHATMSG_TYPE.MSG_RED) {
             item.Find("Label_MSG").GetComponent<UILabel>().color = Color.red;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using U3D_Render;
 using garvoTia;
 
 [AddComponentMenu("TankLogic/TankShow")]

@@ -37,32 +37,6 @@ public enum TYPE_SHOP
 }
 
 
-public enum UI
-{
-    LOADING = 0,            //进入游戏的读取界面
-    MAINMENU,               //游戏主菜单界面
-    GARAGE,                 //道具交互界面(仓库,虚线角色,背包...)
-    SHOP,                   //商店界面
-    AURA,                   //潜能界面
-    ROOM,                   //房间列表界面
-    LOGIN,                  //登录注册重置密码界面
-    RANK,
-    SETTINGUI,              //游戏内设置界面(声音)
-    ABOUTUI,                //关于界面
-}
-
-[AddComponentMenu("TankUI/GameUI")]
-public enum G_UI
-{
-    LOADING = 0,        //进入游戏的读取界面
-    NORMAL,             //显示正常的游戏界面                
-    PAUSE,              //暂停游戏界面(有设置和结束游戏按钮)
-    OPTION,             //设置界面
-    RANKLIST,           //ranking list
-    DEAD,
-}
-
-
 public enum SUI
 {
     LOADING = 0,        //进入游戏的读取界面
@@ -303,12 +277,19 @@ namespace NetCode
 
         USER_MASTER_BASE                = 0x1000,
         USER_HEART_BEAT                 = 0x1001,
+        USER_CHECK_DATA                 = USER_HEART_BEAT,
         USER_REGISTER                   = 0x1002,
+        USER_MASTER_REGISTER            = USER_REGISTER,
         USER_MASTER_LOGIN               = 0x1003,
+        CMD_USER                        = USER_MASTER_LOGIN,
         USER_MASTER_LOGOUT              = 0x1004,
         USER_MASTER_PAUSED              = 0x1005,
+        USER_PAUSED                     = USER_MASTER_PAUSED,
         USER_MASTER_JOIN_ROOM           = 0x1006,
+        USER_JOIN_ROOM                  = USER_MASTER_JOIN_ROOM,
         USER_MASTER_QUICK_JOIN_ROOM     = 0x1007,
+        USER_JOIN_RANDOM_ROOM           = USER_MASTER_QUICK_JOIN_ROOM,
+        USER_MASTER_JOIN_RNDM_ROOM      = USER_MASTER_QUICK_JOIN_ROOM,
         USER_EXIT_ROOM                  = 0x1008,
         USER_ENTER_SCENE                = 0x1009,
         USER_MOVE_START                 = 0x100a,
@@ -324,19 +305,29 @@ namespace NetCode
         USER_USE_ACTBAR                 = 0x1014,
         USER_USE_LANDMINE               = 0x1015,
         USER_REQ_SVR_INFO               = 0x1016,
+        USER_SVR_DATA                   = USER_REQ_SVR_INFO,
         USER_REQ_ROOM_LIST              = 0x1017,
+        USER_ROOM_LIST                  = USER_REQ_ROOM_LIST,
         USER_REQ_MY_ITEMS               = 0x1018,
+        USER_MY_ITEMS                   = USER_REQ_MY_ITEMS,
         USER_REQ_SHOP                   = 0x1019,
+        USER_SHOP                       = USER_REQ_SHOP,
         USER_REQ_SHOP_BUY               = 0x101a,
+        USER_SHOP_BUY                   = USER_REQ_SHOP_BUY,
         USER_ABANDON_ITEMS              = 0x101b,
         USER_REQ_IPHONE_STORE           = 0x101c,
+        USER_ISTORE                     = USER_REQ_IPHONE_STORE,
         USER_REQ_FIND_PASS              = 0x101d,
+        USER_FINDPASS                   = USER_REQ_FIND_PASS,
         USER_ISTORE_BUY_OK              = 0x101e,
         USER_REQ_TOP10                  = 0x101f,
+        USER_REQUEST_TOP10              = USER_REQ_TOP10,
         USER_RANK_PROMO                 = 0x1020,
+        USER_PROMOTION_RANK             = USER_RANK_PROMO,
         USER_CHAT_MSG                   = 0x1021,
 
         USER_MASTER_AUTH                = 0x1022,
+        USER_VERSION_AUTHENTICA         = USER_MASTER_AUTH,
         USER_MASTER_RELAY               = 0x1023,
         USER_MASTER_CREATE_ROOM         = 0x1024,
         USER_MASTER_EXIT_ROOM           = 0x1025,
@@ -344,6 +335,7 @@ namespace NetCode
         USER_MASTER_ROOM_STAT_CHANGE    = 0x1027,
         USER_MASTER_DESTROY_ROOM        = 0x1028,
         USER_MASTER_REQ_ROOM_LIST       = 0x1029,
+        USER_BUY_RELIVE                 = 0x102a,
     };
 
 
@@ -471,6 +463,8 @@ namespace NetCode
     public enum CMD_ERR
     {
         OK                  = 0,            //正常
+        NONE                = OK,
+        ERR_OK              = OK,
         VERSION_WRONG       = 2,            //版本错误
         ACCT_WRONG          = 6,            //账户错误
         ACCT_LOGINED        = 7,            //账户登陆
@@ -488,5 +482,12 @@ namespace NetCode
         SVR_FULL_PLY        = 19,           //服务器满员
         ROOM_FULL           = 20,           //房间允人满员
         NO_FIND_ROOM        = 21,           //未找到房间
+    };
+
+    /// <summary>
+    /// player state: an int8 of the join-room reply (NetTester)
+    /// </summary>
+    public enum CMD_PLAYER_STATE
+    {
     };
 }

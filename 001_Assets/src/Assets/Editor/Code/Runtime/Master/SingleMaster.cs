@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Common;
 using UnityEngine;
 using garvoTia.PreDefine;
 public class KillInfo
