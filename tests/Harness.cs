@@ -18,6 +18,10 @@ public abstract class PlayerTest : IDisposable
         File.Delete(prefsFile);
         PlayerPrefs.Reload();
         Engine.Reset();
+        // the tables the game loads once a process: a test is a fresh start of the game
+        DataMgr.lan = new Languager(); DataMgr.sfs = new SkinFonts(); DataMgr.ppd = new PropsData();
+        DataMgr.tkd = new TankData(); DataMgr.vl = new VersionList(); DataMgr.lsd = new LevelsData();
+        DataMgr.fpsLD = new FPSLevelsData();
         logger = l => log.Add(l);
         Engine.Logged += logger;
     }

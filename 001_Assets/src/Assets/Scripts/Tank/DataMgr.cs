@@ -360,6 +360,9 @@ public class Languager : XmlDataReader
 
 	public override bool load(string name)
 	{
+		_loadSkinsAndFonts();
+		_loadFlags();
+		_loadRansIcons();
 		return base.load(name);
 	}
 	
