@@ -30,7 +30,30 @@ public abstract class PlayerTest : IDisposable
     {
         Engine.Logged -= logger;
         Engine.Reset();
+        foreach (StandIn.Server s in servers) s.Stop();
         File.Delete(prefsFile);
+    }
+
+    /// <summary>The game server stand-in on a free loopback port (and its asset host on port 80 when asked).</summary>
+    protected StandIn.Server StartServer(bool http = false)
+    {
+        StandIn.Server s = new StandIn.Server(0, http ? 80 : 0);
+        s.Start();
+        servers.Add(s);
+        return s;
+    }
+    readonly List<StandIn.Server> servers = new List<StandIn.Server>();
+
+    /// <summary>Runs frames, letting real time pass for the network, until the condition holds.</summary>
+    protected static bool FramesUntil(Func<bool> done, int maxFrames = 500)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (done()) return true;
+            Engine.Frame();
+            System.Threading.Thread.Sleep(2);
+        }
+        return done();
     }
 
     protected static GameObject Obj(string path)

@@ -223,9 +223,34 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The main thread's SynchronizationContext, as Unity's: work posted from other threads
+        /// runs at the start of the next frame.</summary>
+        sealed class MainThread : System.Threading.SynchronizationContext
+        {
+            readonly System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<System.Threading.SendOrPostCallback, object>> posted =
+                new System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<System.Threading.SendOrPostCallback, object>>();
+            public override void Post(System.Threading.SendOrPostCallback d, object state)
+            {
+                posted.Enqueue(new KeyValuePair<System.Threading.SendOrPostCallback, object>(d, state));
+            }
+            public void Run()
+            {
+                KeyValuePair<System.Threading.SendOrPostCallback, object> p;
+                while (posted.TryDequeue(out p)) p.Key(p.Value);
+            }
+        }
+        static readonly MainThread mainThread = new MainThread();
+        static void OnMainThread()
+        {
+            if (System.Threading.SynchronizationContext.Current != mainThread)
+                System.Threading.SynchronizationContext.SetSynchronizationContext(mainThread);
+        }
+
         /// <summary>Runs one frame of the player.</summary>
         public static void Frame()
         {
+            OnMainThread();
+            mainThread.Run();
             Time.Advance();
             foreach (Behaviour b in Live())
                 if (!b.started) { b.started = true; Call(b, "Start", null); }

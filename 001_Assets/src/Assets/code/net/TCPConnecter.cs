@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Threading;
 
-// The game's TCP connection. connect() works in the background and raises onConnectOK or onConnectFailed
-// there; a receive thread cuts the stream into frames ([int32 length of the whole frame][...]), raises
+// The game's TCP connection. connect() works in the background and raises onConnectOK, onConnectFailed and
+// onDisconnected on the thread that called it (through its SynchronizationContext, when it has one); a receive thread cuts the stream into frames ([int32 length of the whole frame][...]), raises
 // onReadPacket on that thread and queues each frame for handlePacket() on the main thread (each with its own Packet).
 // send() queues for a send thread; sendAndBlock() returns when the frame is written.
 public class TCPConnecter
@@ -22,6 +22,7 @@ public class TCPConnecter
     protected NetworkStream mStream = null;
     protected bool mWriting = false;
 
+    protected SynchronizationContext mCaller = null;
     protected Queue<Packet> mRecvQueue = new Queue<Packet>();
     protected Queue<byte[]> mSendQueue = new Queue<byte[]>();
 
@@ -50,6 +51,7 @@ public class TCPConnecter
             mRecvQueue.Clear();
         }
 
+        mCaller = SynchronizationContext.Current;
         Thread t = new Thread(() => run(client, ip, port));
         t.IsBackground = true;
         t.Start();
@@ -138,6 +140,13 @@ public class TCPConnecter
         }
     }
 
+    protected void raise(OnConnectEvent e)
+    {
+        if (e == null) return;
+        if (mCaller != null) mCaller.Post(delegate(object o) { e(); }, null);
+        else e();
+    }
+
     protected void run(TcpClient client, string ip, int port)
     {
         NetworkStream stream;
@@ -149,7 +158,7 @@ public class TCPConnecter
         }
         catch (Exception)
         {
-            if (isCurrent(client) && onConnectFailed != null) onConnectFailed();
+            if (isCurrent(client)) raise(onConnectFailed);
             return;
         }
 
@@ -163,14 +172,14 @@ public class TCPConnecter
         writer.IsBackground = true;
         writer.Start();
 
-        if (onConnectOK != null) onConnectOK();
+        raise(onConnectOK);
 
         readLoop(client, stream);
 
         if (isCurrent(client))
         {
             disconnect();
-            if (onDisconnected != null) onDisconnected();
+            raise(onDisconnected);
         }
     }
 
