@@ -209,6 +209,7 @@ namespace UnityEngine
             }
             return l.ToArray();
         }
+        internal static void Clear() { cache.Clear(); }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
 
         static Object FromFile(string file, Type type)
@@ -269,6 +270,9 @@ namespace UnityEngine
                 int eq = FindAssign(l);
                 SetPath(o, l.Substring(0, eq).Trim(), l.Substring(eq + 1).Trim(), null);
             }
+            // as Unity's serializer: a public field of a [Serializable] class (or a list) is never null in a loaded asset
+            if (o != null) foreach (System.Reflection.FieldInfo f in o.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+                if (f.GetValue(o) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && f.FieldType != typeof(string) && !typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(o, Activator.CreateInstance(f.FieldType, true));
             return o;
         }
     }

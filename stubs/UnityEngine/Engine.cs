@@ -51,10 +51,10 @@ namespace UnityEngine
         /// <summary>Forgets every object and all engine state: a fresh player (tests start with it).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in sceneObjects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in sceneObjects.ToArray()) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
             sceneObjects.Clear(); tracked.Clear(); toDestroy.Clear(); endOfFrame.Clear();
             pendingLoad = null; QuitRequested = false;
-            Time.Reset(); Input.Reset(); GUI.Reset();
+            Time.Reset(); Input.Reset(); GUI.Reset(); Resources.Clear();
             Application.loadedLevel = -1; Application.loadedLevelName = "";
         }
 
@@ -274,7 +274,7 @@ namespace UnityEngine
         static void Broadcast(string message)
         {
             foreach (Behaviour b in Live())
-                if (b.started || message == "OnGUI") { if (b.started) Call(b, message, null); }
+                if (b.started) Call(b, message, null);
         }
         /// <summary>Sends a message to every live behaviour of the scene (OnApplicationPause ...).</summary>
         public static void SendToAll(string message, object arg)

@@ -10,7 +10,6 @@ namespace UnityEngine
         internal bool selfActive = true;
         internal bool keep;      // DontDestroyOnLoad
         internal bool isAsset;   // a prefab template: outside the scene, no life cycle
-        internal bool awoken;
         Transform tr;
 
         public string tag = "Untagged";

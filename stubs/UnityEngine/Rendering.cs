@@ -284,7 +284,7 @@ namespace UnityEngine
         }
     }
 
-    public static partial class AudioListener
+    public partial class AudioListener : Behaviour
     {
         public static float volume = 1f;
         public static bool pause;

@@ -479,7 +479,7 @@ public class GameServer : MonoBehaviour {
 
     void onReadPktMultiThread(Packet pkt) {
         pkt.readInt32();//length
-        pkt.readInt32();//cmd
+        if (pkt.readInt32() != (int)NetCode.CMD_RECV.USER_HEART_BEAT) return;//cmd: only heartbeat replies carry the time
         pkt.readInt32();//err
         TimeSpan t = (DateTime.Now - DateTime.FromBinary(BitConverter.ToInt64(pkt.bytes(), pkt.pos())));
         ping = (ping + (float)(t.TotalMilliseconds - 33.0f))* 0.5f;

@@ -140,11 +140,11 @@ public class TCPConnecter
         }
     }
 
-    protected void raise(OnConnectEvent e)
+    // the handlers are taken when the event runs: NetTester adds its onConnectOK right after connect()
+    protected void raise(Func<OnConnectEvent> e)
     {
-        if (e == null) return;
-        if (mCaller != null) mCaller.Post(delegate(object o) { e(); }, null);
-        else e();
+        if (mCaller != null) mCaller.Post(delegate(object o) { if (e() != null) e()(); }, null);
+        else if (e() != null) e()();
     }
 
     protected void run(TcpClient client, string ip, int port)
@@ -158,7 +158,7 @@ public class TCPConnecter
         }
         catch (Exception)
         {
-            if (isCurrent(client)) raise(onConnectFailed);
+            if (isCurrent(client)) raise(() => onConnectFailed);
             return;
         }
 
@@ -172,14 +172,14 @@ public class TCPConnecter
         writer.IsBackground = true;
         writer.Start();
 
-        raise(onConnectOK);
+        raise(() => onConnectOK);
 
         readLoop(client, stream);
 
         if (isCurrent(client))
         {
             disconnect();
-            raise(onDisconnected);
+            raise(() => onDisconnected);
         }
     }
 
