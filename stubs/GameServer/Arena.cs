@@ -47,8 +47,9 @@ namespace StandIn
 
     public class Arena
     {
-        public const int KillLimit = 30;
-        public const float TimeLimit = 600f, RespawnDelay = 5f, AuraTime = 20f, BoxLife = 20f, NextRoundDelay = 10f;
+        public int KillLimit = 30;
+        public float TimeLimit = 600f;
+        public const float RespawnDelay = 5f, AuraTime = 20f, BoxLife = 20f, NextRoundDelay = 10f;
         static readonly int[] BoxAuras = { 1, 2, 3, 8, 11, 12 };
 
         public World World;
@@ -145,7 +146,7 @@ namespace StandIn
         {
             Fighter f = Fighter(a);
             DateTime now = DateTime.UtcNow;
-            p.readInt32();   // the player id: the connection says who it is
+            int pid = p.readInt32();   // the player id: the connection's own, or one of NetTester's bots it drives
             switch ((CMD_SEND)cmd)
             {
                 case CMD_SEND.USER_ENTER_SCENE:
@@ -164,6 +165,8 @@ namespace StandIn
                     return;
                 }
             }
+            Fighter bot;
+            if (pid != a.Id && mFighters.TryGetValue(pid, out bot) && bot.Account.Name.StartsWith(World.TesterName)) { f = bot; a = bot.Account; }
             if (!f.InScene) return;
             switch ((CMD_SEND)cmd)
             {
@@ -585,6 +588,7 @@ namespace StandIn
             }
             toScene(roundPacket(now));
             foreach (Fighter f in inScene()) sendData(f);
+            createBox(new Vector3(0f, 1f, 0f), now);   // a bonus box waits in the middle of the map
             Console.WriteLine("[GameServer] room " + Id + ": round starts");
         }
 

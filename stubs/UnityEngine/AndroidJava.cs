@@ -16,7 +16,9 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void Call(string methodName, params object[] args) { }
+        // the game's Android activity has a stand-in beside the billing SDK's (stubs/Billing, AndroidActivity.Call)
+        static readonly System.Reflection.MethodInfo activity = Type.GetType("AndroidActivity, Billing") == null ? null : Type.GetType("AndroidActivity, Billing").GetMethod("Call");
+        public void Call(string methodName, params object[] args) { if (activity != null) activity.Invoke(null, new object[] { methodName, args }); }
 
         public T Get<T>(string fieldName)
         {

@@ -296,6 +296,7 @@ using UnityEngine;
              ta.from = 1f;
              ta.to =  0f;
          }
+         else TweenAlpha.Begin(_LabelMSGl.gameObject, 0f, 1f);
      }
      
      public override void Show()

@@ -695,7 +695,9 @@ public class SingleInfo : ScriptableObject
 		meshs.Clear();
 		
 		//表示重新读取
-		foreach (var v in mShopItems ) {
+		List<SItem> known = new List<SItem>(mShopItems);
+		foreach (var m in mMeshInfo) known.Add(new SItem { tmpl = m.meshId, shopType = TYPE_SHOP.MESH });
+		foreach (var v in known ) {
 			if(v .shopType == TYPE_SHOP.AURA )
 			{
 				if(PlayerPrefs .HasKey("AURA_TMPL_" + v .tmpl ))

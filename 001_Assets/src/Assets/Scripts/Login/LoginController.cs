@@ -92,7 +92,7 @@ public class LoginController : Controller {
 		userName = Regex.Replace (_offset.Find ("INPUT_NAME/Label").GetComponent<UILabel> ().text, "\\s", string.Empty);
 		password = Regex.Replace (_offset.Find ("INPUT_PWD/Label").GetComponent<UILabel> ().text,mRegularStr, string.Empty);
 		
-		_GameServer.loginAccount (_offset.Find ("INPUT_NAME/Label").GetComponent<UILabel> ().text, _offset.Find ("INPUT_PWD/Label").GetComponent<UILabel> ().text);
+		_GameServer.loginAccount (userName, password);
 	}
 
 

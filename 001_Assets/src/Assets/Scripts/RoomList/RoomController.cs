@@ -56,7 +56,7 @@ public class RoomController : Controller {
 	private void UpdateRoomInfo(){
 		_ROOT.Find ("_OFFSET/INFO/Label_RoomName").GetComponent<UILabel>().text = DataMgr.lan.str("Room NO.") + curSelected.id;
 		_ROOT.Find ("_OFFSET/INFO/Label_PlayerNum").GetComponent<UILabel>().text = DataMgr.lan.str("Player : ") + curSelected.plyNum +"/"+ curSelected.maxNum.ToString();
-		_ROOT.Find ("_OFFSET/INFO/Label_Mode").GetComponent<UILabel>().text = DataMgr.lan.str("Mode : ") + curSelected.id;
+		_ROOT.Find ("_OFFSET/INFO/Label_Mode").GetComponent<UILabel>().text = DataMgr.lan.str("Mode : ") + (curSelected.mode == 2 ? DataMgr.lan.str("Free For All") : DataMgr.lan.str("Team Death Match"));
 		_ROOT.Find ("_OFFSET/INFO/Label_SceneName").GetComponent<UILabel>().text = DataMgr.lan.str("Map : ") + DataMgr.lan.str (MenuUI.i.gameScenes [curSelected.map].name);
 		_ROOT.Find ("_OFFSET/ICON").GetComponent<UISprite> ().spriteName = "map"+curSelected.map;
 	}

@@ -74,6 +74,8 @@ public class MainListener : Controller{
 		SMapController.i.onBtnClicked = onBtnClicked;
 		SMainUIFSPController.i.onBtnClicked = onBtnClicked;
 		SShopFpsController.i.onBtnClicked = onBtnClicked;
+		SMainUIController.i.onBtnClicked = SShopUIController.i.onBtnClicked = onBtnClicked;
+		SGarageUIController.i.onBtnClicked = SExitUIController.i.onBtnClicked = onBtnClicked;
 	}
 	
 	private void CreateInitGameObect(){
@@ -148,6 +150,11 @@ public class MainListener : Controller{
 			}else if(curShop == TYPE_SHOP.CJ){
 				StartCoroutine(ResetGOList(UI_INDEX.UI_CJ_SHOP));
 			}
+		}else if(sui == SUI.MAINUI){
+			SGarageUIController.i.ResetMyMesh(); SMainUIController.i.refreshMyItems(); SMainUIController.i.UpdateStatus(); SMainUIController.i.Show();
+		}else if(sui == SUI.SHOP){ SShopUIController.i.Show();
+		}else if(sui == SUI.GARAGE){ SGarageUIController.i.Show();
+		}else if(sui == SUI.EXIT){ SExitUIController.i.Show();
 		}
 	}
 	
@@ -162,6 +169,7 @@ public class MainListener : Controller{
 		SMainUIFSPController.i.Hide();
 		
 		SShopFpsController.i.Hide();
+		SMainUIController.i.Hide(); SShopUIController.i.Hide(); SGarageUIController.i.Hide(); SExitUIController.i.Hide();
 	}
 	
 	private void BuySuccessfullForCJ(){
@@ -264,7 +272,7 @@ public class MainListener : Controller{
 				}
 			}else if ( "MSG_SHOP_MESHS" == message){
 				if(SShopUIController.i._CURTYPEOFSHOP != TYPE_SHOP.MESH){
-					SShopUIController.i._CURTYPEOFSHOP = TYPE_SHOP.WEAPON;
+					SShopUIController.i._CURTYPEOFSHOP = TYPE_SHOP.MESH;
 					ShowUI(SUI.SHOP);
 				}
 			} else if ( "MSG_SHOP_SECPROPTBUY" == message){

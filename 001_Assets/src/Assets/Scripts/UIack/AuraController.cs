@@ -159,6 +159,7 @@ public class AuraController: Controller
 
     public override void Show()
     {
+        StopCoroutine("UpdateData");
         StartCoroutine("UpdateData");
         _TankShow.show();
         _ROOT.gameObject.SetActive(true);

@@ -866,6 +866,7 @@ public class MenuUI : MonoBehaviour
     void onLoginOK(string msg)
     {
         Debug.LogError("onLoginOK__________________________________________________________");
+        LoginController.i._UserName = gameServer.myPlyData.name;
         MainController.i.ShowMsg(msg);
         ShowUI(UI.GARAGE);
         gameServer.cfg.write();

@@ -300,7 +300,7 @@ public class ZombieAnimation : MonoBehaviour {
         {
             if (null != tarClip)
             {
-                BlendAnimation(tarClip);
+                StartCoroutine(BlendAnimation(tarClip));
                 StartCoroutine(PlayAnimation(tarClip));
             }
         }

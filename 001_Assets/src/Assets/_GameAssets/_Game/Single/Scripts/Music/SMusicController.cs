@@ -136,7 +136,7 @@ public class SMusicController : MonoBehaviour
                 audioSource.Play();
             }
         }
-        if (bLoop)
+        if (bLoop && audioSource.enabled)
         {
             if (mode == 1)
             {

@@ -1,0 +1,161 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The single-player menus (Garage_Single, SubMenu), entered as the main menu enters them.</summary>
+public class SingleMenusTests : PlayerTest
+{
+    const string P = "UI Root/Camera/Anchor/Panel/";
+
+    // what the main menu does before SINGLE (MenuUI.createGameServer), then the scene load
+    void Enter(string scene = "Garage_Single")
+    {
+        DataMgr.preConfig();
+        GameObject gs = (GameObject)Object.Instantiate(Resources.Load("Prefabs/GameServer"));
+        gs.name = "GameServer";
+        DataMgr.loadAllData();
+        Application.LoadLevel(scene);
+        FramesUntil(() => false, 10);
+    }
+    static string Text(string path) { return Obj(P + path).GetComponent<UILabel>().text; }
+    static void Click(string path) { UICamera.Click(Obj(P + path)); FramesUntil(() => false, 5); }
+    static bool Shown(string path) { GameObject go = GameObject.Find(P + path); return go != null && go.activeInHierarchy; }
+
+    [Fact]
+    public void FpsMainMenuShowsTheSavedCoins()
+    {
+        Enter();
+        Assert.True(Shown("UI_MAINFPS"));
+        Assert.Equal("1500", Text("UI_MAINFPS/TOPLEFT/Label_Money"));
+        Assert.Equal("100", Text("UI_MAINFPS/TOPRIGHT/Label_Money"));
+    }
+
+    [Fact]
+    public void BattleListsMapsAndLevelsAndStartsALevel()
+    {
+        Enter();
+        Click("UI_MAINFPS/_OFFSET/BTN1_EATTLE");
+        Assert.Equal("SCENE1_FPSKL", Text("UI_MAP/_OFFSET/MAPS/ListView/Grid/item0/Label"));
+        Assert.True(Obj(P + "UI_MAP/_OFFSET/MAPS/ListView/Grid/item1/Sprite_Lock").GetComponent<UISprite>().enabled);
+        Assert.False(Obj(P + "UI_MAP/_OFFSET/LEVELS/ListView/Grid/item0/Sprite_Lock").GetComponent<UISprite>().enabled);
+        Assert.True(Obj(P + "UI_MAP/_OFFSET/LEVELS/ListView/Grid/item1/Sprite_Lock").GetComponent<UISprite>().enabled);
+        UICamera.Click(Obj(P + "UI_MAP/_OFFSET/LEVELS/ListView/Grid/item0"));
+        Assert.True(Shown("UI_LOADING"));
+        Assert.Equal("SCENE1_FPSKL", SingleMaster.i.selectFPSMap.map);
+        Assert.Equal(1, SingleMaster.i.selectFPLevel.level);
+        Assert.True(FramesUntil(() => Application.loadedLevelName == "SCENE1_FPSKL", 300));   // through the loading screen
+    }
+
+    [Fact]
+    public void WeaponShopBuysWithGoldAndFailsWithoutSilver()
+    {
+        Enter();
+        Click("UI_MAINFPS/_OFFSET/BTN2_WEAPON");
+        Assert.True(Obj(P + "UI_SHOPFPS/_OFFSET/ListView/Grid/item1/Sprite_Buy").GetComponent<UISprite>().enabled);
+        Click("UI_SHOPFPS/_OFFSET/ListView/Grid/item3");           // 18000 silver, the player has 1500
+        Click("UI_SHOPFPS/_SECPROMPT/BUTTONS/BTN_BUY");
+        Assert.Equal("Purchase failed.", Text("_Label_MSG"));
+        Assert.Equal(1500, SingleMaster.i._PlayerInfo.money);
+        SingleMaster.i._PlayerInfo.gold = 5000;
+        Click("UI_SHOPFPS/_OFFSET/ListView/Grid/item4");           // 1800 gold
+        Click("UI_SHOPFPS/_SECPROMPT/BUTTONS/BTN_BUY");
+        Assert.Equal(3200, SingleMaster.i._PlayerInfo.gold);
+        Assert.True(Obj(P + "UI_SHOPFPS/_OFFSET/ListView/Grid/item4/Sprite_Buy").GetComponent<UISprite>().enabled);
+    }
+
+    [Fact]
+    public void CoinPackIsAnsweredUnpaid()
+    {
+        Enter();
+        Click("UI_MAINFPS/TOPRIGHT/BTN_CJ");
+        Click("UI_SHOPFPS/_SHOP_CJ/ListView/Grid/item1");
+        Assert.Equal("Purchase failed.", Text("_Label_MSG"));
+        Assert.Equal(100, SingleMaster.i._PlayerInfo.gold);
+        Assert.Contains(log, l => l.Contains("BuySuccessFailedForCJ"));
+    }
+
+    [Fact]
+    public void ProgressAndOwnedMeshSurviveARestart()
+    {
+        Enter();
+        SingleMaster.i._PlayerInfo.gold = 5000;
+        Click("UI_MAINFPS/_OFFSET/BTN2_WEAPON");
+        Click("UI_SHOPFPS/_OFFSET/ListView/Grid/item4");
+        Click("UI_SHOPFPS/_SECPROMPT/BUTTONS/BTN_BUY");
+        Engine.Reset(); PlayerPrefs.Reload();                       // quit, start again: a new process loads its tables anew
+        DataMgr.lan = new Languager(); DataMgr.sfs = new SkinFonts(); DataMgr.ppd = new PropsData();
+        DataMgr.tkd = new TankData(); DataMgr.vl = new VersionList(); DataMgr.fpsLD = new FPSLevelsData();
+        Enter();
+        Assert.Equal("3200", Text("UI_MAINFPS/TOPRIGHT/Label_Money"));
+        Assert.Contains(SingleMaster.i._PlayerInfo.mMyWeapons, w => w.tmpl == 4003);
+        Assert.Equal(1307, SingleMaster.getCurSelectMesh().tmpl);
+    }
+
+    [Fact]
+    public void TankStyleMenusAndExitDialog()
+    {
+        DataMgr.preConfig();
+        GameObject gs = (GameObject)Object.Instantiate(Resources.Load("Prefabs/GameServer"));
+        gs.name = "GameServer";
+        DataMgr.loadAllData();
+        Application.LoadLevel("Garage_Single");
+        Engine.Frame();
+        Obj("UI Root/Camera").GetComponent<MainListener>().SUI_CURINDEX = SUI.MAINUI;
+        FramesUntil(() => false, 10);
+        Assert.True(Shown("UI_MAIN"));
+        Assert.Equal("1500", Text("UI_MAIN/STATUS/_OFFSET/_PLAYERINFO/Label_SliverCoin"));
+        Assert.Equal("100", Text("UI_MAIN/STATUS/_OFFSET/STATUS1/Label_value"));
+        Click("UI_MAIN/_OFFSET_RIGHTTOP/BTN_GAGAGE");
+        Assert.True(Shown("UI_GARAGE/_OFFSET/ListView/Grid/item0"));
+        Click("UI_GARAGE/_OFFSET_LEFTBOTTOM/BTN_BACK");
+        Click("UI_MAIN/_OFFSET_LEFTTOP/BTN_SHOP");
+        Click("UI_SHOP/_OFFSET/BUTTONS/BTN_AURA");
+        Assert.True(Shown("UI_SHOP/_OFFSET/ListView/Grid/item3"));
+        Assert.False(Shown("UI_SHOP/_OFFSET/ListView/Grid/item4"));
+        Click("UI_SHOP/_OFFSET/_OFFSET_LEFTBOTTOM/BTN_BACK");
+        Assert.True(Shown("UI_MAINFPS"));
+    }
+
+    [Fact]
+    public void SettingsAreSavedAndRestored()
+    {
+        Enter();
+        Click("UI_MAINFPS/_OFFSET/BTN3_SETTING");
+        Click("UI_SETTING/_OFFSET/CHECKBOX_MUSIC");
+        Obj(P + "UI_SETTING/_OFFSET/SLIDER_VOLUM").GetComponent<UISlider>().sliderValue = 0.4f;
+        Click("UI_SETTING/_OFFSET/BTN_CLOSE");
+        Assert.True(Shown("UI_MAINFPS"));
+        Assert.Equal("False", PlayerPrefs.GetString("openmusic", "False"));
+        Click("UI_MAINFPS/_OFFSET/BTN3_SETTING");
+        Assert.False(Obj(P + "UI_SETTING/_OFFSET/CHECKBOX_MUSIC").GetComponent<UICheckbox>().isChecked);
+        Assert.Equal(0.4f, Obj(P + "UI_SETTING/_OFFSET/SLIDER_VOLUM").GetComponent<UISlider>().sliderValue, 3);
+        Click("UI_SETTING/_OFFSET/BTN_CLOSE");
+        Click("UI_MAINFPS/_OFFSET/BTN4_EXIT");
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void RemoteKeysMoveTheHighlightAndClick()
+    {
+        Enter();
+        GameObject keys = Obj("AndroidKeyEvent");
+        keys.SendMessage("KEYCODE_DPAD_LEFT"); FramesUntil(() => false, 3);
+        Assert.Equal(Color.green, Obj(P + "UI_MAINFPS/_OFFSET/BTN2_WEAPON/Background").GetComponent<UISprite>().color);
+        Assert.Equal(Color.white, Obj(P + "UI_MAINFPS/_OFFSET/BTN1_EATTLE/Background").GetComponent<UISprite>().color);
+        keys.SendMessage("KEYCODE_DPAD_CENTER"); FramesUntil(() => false, 5);
+        Assert.True(Shown("UI_SHOPFPS/_OFFSET"));
+        keys.SendMessage("KEYCODE_BACK"); FramesUntil(() => false, 5);
+        Assert.True(Shown("UI_MAINFPS"));
+    }
+
+    [Fact]
+    public void SubMenuOpensSettingsAndBattleLoadsTheSingleMenus()
+    {
+        Enter("SubMenu");
+        UICamera.Press(Obj(P + "UI_SUBMENU/_OFFSET/BUTTONS/BTN_SETTING"), true); FramesUntil(() => false, 3);
+        Assert.True(Shown("UI_SETTING"));
+        Click("UI_SETTING/_OFFSET/BTN_CLOSE");
+        Assert.True(Shown("UI_SUBMENU"));
+        UICamera.Press(Obj(P + "UI_SUBMENU/_OFFSET/BUTTONS/BTN_BATTLE"), true);
+        Assert.True(FramesUntil(() => Application.loadedLevelName == "Garage_Single", 400));
+    }
+}
