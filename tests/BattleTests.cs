@@ -136,7 +136,7 @@ public class BattleTests : PlayerTest
         Assert.True(FramesUntil(() => other.Has(NetCode.CMD_RECV.USER_MOVE_END)));
     }
 
-    [Fact(Skip = "open: the shell does not damage the tank 12 ahead yet (see the battle report)")]
+    [Fact]
     public void FireHitsTheOtherTankAndAKillScoresAndItRespawns()
     {
         Join();
@@ -153,7 +153,7 @@ public class BattleTests : PlayerTest
         UISprite cd = Obj(HUD + "_OFFSET/RIGHT/BTN_FIRE/SPRITE_CULL").GetComponent<UISprite>();
         Click(HUD + "_OFFSET/RIGHT/BTN_FIRE");
         Assert.Equal(Color.red, cd.color);
-        Assert.True(FramesUntil(() => bar.sliderValue < 1f), string.Join("\n", log.Where(l => l.Contains("xception") || l.Contains("issile")).Take(8)) + Me.Find("body/Turret/GunMain/FirePoint").position + enemy.position);
+        Assert.True(FramesUntil(() => bar.sliderValue < 1f));
         Assert.True(FramesUntil(() => cd.color == Color.green));
         for (int shot = 0; shot < 10 && !enemy.GetComponent<GameData>().dead; shot++)
         {
@@ -166,22 +166,22 @@ public class BattleTests : PlayerTest
         Assert.True(FramesUntil(() => !enemy.GetComponent<GameData>().dead, 5000));   // the server's respawn time
     }
 
-    [Fact(Skip = "open: GameServer's createPlayer takes the testers before NetTester's createTester (see the battle report)")]
+    [Fact]
     public void NetTesterLogsItsBotsInAndTheyFightAsBotTanks()
     {
         Join();
-        NetTester nt = gs.gameObject.AddComponent<NetTester>();
-        nt.gs = gs; nt.ip = "127.0.0.1"; nt.port = server.Port;
-        Engine.Frame();
+        gs.tester.port = server.Port;   // the prefab's NetTester, pointed at the test's server as GameServer is
         GUI.Click("startCon");
-        Assert.True(FramesUntil(() => GameObject.FindWithTag("PLAYERSROOT").GetComponentsInChildren<BotAI>().Count(b => b.isNetTester) >= 10, 3000),
-            "bots " + GameObject.FindWithTag("PLAYERSROOT").transform.childCount);
-        BotAI bot = GameObject.FindWithTag("PLAYERSROOT").GetComponentsInChildren<BotAI>().First(b => b.isNetTester);
+        Func<BotAI[]> bots = () => GameObject.FindWithTag("PLAYERSROOT").GetComponentsInChildren<BotAI>().Where(b => b.isNetTester).ToArray();
+        Assert.True(FramesUntil(() => bots().Length == 18, 3000), "bots " + bots().Length + " of " + GameObject.FindWithTag("PLAYERSROOT").transform.childCount);
+        BotAI bot = bots()[0];
         Vector3 at = bot.transform.position;
         Assert.True(FramesUntil(() => (bot.transform.position - at).magnitude > 1f, 1000));
+        GameData me = Me.GetComponent<GameData>();
+        Assert.True(FramesUntil(() => me.template.health < me.template.maxHealth, 3000));   // their shells hit me
     }
 
-    [Fact(Skip = "open: the land-mine half does not hurt yet (see the battle report)")]
+    [Fact]
     public void ABonusBoxGivesItsAuraAndALandMineHurts()
     {
         Join();
@@ -214,8 +214,10 @@ public class BattleTests : PlayerTest
         other.MoveTo(new Vector3(20, 0, 20));
         Engine.Frames(10);
         float hp = gd.template.health;
-        Me.position = mine.transform.position + new Vector3(0, 0, -0.5f);
-        Assert.True(FramesUntil(() => gd.template.health < hp));
+        Me.position = mine.transform.position + new Vector3(-4, 0, 0);   // the server learns where I am from my moves
+        Me.rotation = Quaternion.Euler(0, 90, 0);
+        Input.SetTouch(0, new Vector2(100, 100), TouchPhase.Began); Engine.Frame();
+        Assert.True(FramesUntil(() => { Input.SetTouch(0, new Vector2(100, 140), TouchPhase.Moved); return gd.template.health < hp; }, 600));
         Assert.True(FramesUntil(() => UnityEngine.Object.FindObjectOfType<LandMine>() == null));
     }
 

@@ -22,7 +22,7 @@ namespace StandIn
         public bool InScene, Dead;
         public PlayerTmpl Tmpl;
         public int Kills, Deaths, DCount;
-        public DateTime RespawnAt;
+        public DateTime RespawnAt, EnteredAt;
         public Vector3 Pos;
         public float[] Rot = { 0f, 0f, 0f, 1f };
         public bool Moving;
@@ -61,6 +61,7 @@ namespace StandIn
         DateTime mEndsAt, mNextRoundAt = DateTime.MaxValue;
         List<Thing> mBoxes = new List<Thing>();
         List<Thing> mMines = new List<Thing>();
+        List<Fighter> mNewcomers = new List<Fighter>();
         int mTags = 0;
 
         public Arena(World w, int id, int maxNum, int mode, int map)
@@ -217,7 +218,7 @@ namespace StandIn
                     writeV4(r, readV4(p));
                     writeV3(r, readV3(p));
                     writeV4(r, readV4(p));
-                    toScene(r, f);
+                    toScene(r);   // the shooter too: its client fires the shell it drives (GameServer: no own-id check)
                     break;
                 }
                 case CMD_SEND.USER_BOMB_EXPLODE:
@@ -318,9 +319,10 @@ namespace StandIn
             f.Pos = spawnPoint(f);
             f.Rot = new float[] { 0f, 0f, 0f, 1f };
             f.Moving = false;
+            f.EnteredAt = now;
             a.Session.Send(enterPacket(f, now));
             foreach (Fighter o in inScene()) if (o != f) a.Session.Send(enterPacket(o, now));
-            toScene(enterPacket(f, now), f);
+            mNewcomers.Add(f);   // the others hear of it on a later tick (Tick)
             foreach (Fighter o in inScene())
                 foreach (Aura au in o.Auras) a.Session.Send(auraPacket(CMD_RECV.GAME_ADD_AURA, o, au));
             if (!Playing && mNextRoundAt == DateTime.MaxValue) startRound(now);
@@ -654,6 +656,13 @@ namespace StandIn
 
         public void Tick(DateTime now)
         {
+            // a newcomer reaches the others a tick after its own reply, never within the frame it entered, as over a
+            // network: NetTester reads its bot's entering on the bot's own connection before GameServer reads the room's
+            foreach (Fighter f in mNewcomers.Where(x => now >= x.EnteredAt.AddSeconds(0.1)).ToList())
+            {
+                mNewcomers.Remove(f);
+                if (f.InScene && Fighter(f.Account) == f) toScene(enterPacket(f, now), f);
+            }
             if (!inScene().Any()) return;
             if (!Playing)
             {

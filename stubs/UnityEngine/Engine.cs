@@ -160,6 +160,30 @@ namespace UnityEngine
         }
         static bool IsMessage(string n) { return n == "Start" || n == "OnLevelWasLoaded" || n.StartsWith("On"); }
 
+        /// <summary>As Unity's serializer leaves a script's serialized fields: never a null string, array, list or
+        /// [Serializable] class (references to assets and objects stay null).</summary>
+        internal static void SerializedDefaults(object o, int depth)
+        {
+            if (depth > 6) return;
+            for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic) continue;
+                    if (f.GetValue(o) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && !ft.IsGenericType && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object n = Activator.CreateInstance(ft);
+                        SerializedDefaults(n, depth + 1);
+                        f.SetValue(o, n);
+                    }
+                }
+        }
+
         // ---- life cycle -----------------------------------------------------------------------
         internal static void ComponentAdded(Component c)
         {
@@ -391,31 +415,31 @@ namespace UnityEngine
             GameObject go = o as GameObject;
             if (go != null)
             {
-                foreach (Transform t in go.transform.AllInHierarchy()) Dispose(t.gameObject);
+                // as Unity: every behaviour of the hierarchy is disabled, then told it is destroyed, then gone
+                List<Component> all = new List<Component>();
+                foreach (Transform t in go.transform.AllInHierarchy()) if (!t.gameObject.destroyed) all.AddRange(t.gameObject.components);
+                foreach (Component c in all) Disable(c);
+                foreach (Component c in all) DisposeComponent(c);
+                foreach (Transform t in go.transform.AllInHierarchy()) { t.gameObject.destroyed = true; sceneObjects.Remove(t.gameObject); }
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                 return;
             }
-            Component c = o as Component;
-            if (c == null) { o.destroyed = true; return; }
-            if (c is Transform) { DestroyNow(c.gameObject); return; }
-            DisposeComponent(c);
-            c.gameObject.components.Remove(c);
+            Component cp = o as Component;
+            if (cp == null) { o.destroyed = true; return; }
+            if (cp is Transform) { DestroyNow(cp.gameObject); return; }
+            Disable(cp);
+            DisposeComponent(cp);
+            cp.gameObject.components.Remove(cp);
         }
-        static void Dispose(GameObject go)
+        static void Disable(Component c)
         {
-            if (go.destroyed) return;
-            foreach (Component c in go.components.ToArray()) DisposeComponent(c);
-            go.destroyed = true;
-            sceneObjects.Remove(go);
+            Behaviour b = c as Behaviour;
+            if (b != null && b.awoken && !c.destroyed && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable", null);
         }
         static void DisposeComponent(Component c)
         {
             Behaviour b = c as Behaviour;
-            if (b != null && b.awoken && !c.destroyed)
-            {
-                if (b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable", null);
-                Call(b, "OnDestroy", null);
-            }
+            if (b != null && b.awoken && !c.destroyed) Call(b, "OnDestroy", null);
             c.destroyed = true;
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null) { mb.StopAllCoroutines(); mb.invokes.Clear(); tracked.Remove(mb); }

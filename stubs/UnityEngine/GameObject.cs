@@ -56,6 +56,7 @@ namespace UnityEngine
         public Component AddComponent(Type t)
         {
             Component c = (Component)Activator.CreateInstance(t, true);
+            if (c is MonoBehaviour) Engine.SerializedDefaults(c, 0);
             c.Attach(this);
             components.Add(c);
             Engine.ComponentAdded(c);

@@ -303,7 +303,12 @@ namespace UnityEngine
                     transform.position = transform.position + push;
                     Vector3 n = push.normalized;
                     float into = Vector3.Dot(mVelocity, n);
-                    if (into < 0f) mVelocity = mVelocity - n * into;
+                    if (into >= 0f) continue;
+                    mVelocity = mVelocity - n * into;
+                    // friction of the default material: the sliding speed loses up to 0.6 of the speed stopped along the contact
+                    Vector3 slide = mVelocity - n * Vector3.Dot(mVelocity, n);
+                    float cut = 0.6f * -into;
+                    mVelocity = mVelocity - (slide.magnitude <= cut ? slide : slide.normalized * cut);
                 }
             }
         }

@@ -59,7 +59,7 @@ public class SimpleBullet : MonoBehaviour {
         RaycastHit hit;
 
         Ray ray = new Ray();
-        ray.origin = currentPos;
+        ray.origin = currentPos - mImpluse * Time.deltaTime;
         ray.direction = transform.forward;
         if (Physics.Raycast(ray, out hit, mImpluse.magnitude * Time.deltaTime))
         {

@@ -213,7 +213,7 @@ public class FPSGamemaster : BaseMono
                 labelReadTime.GetComponent<UILabel>().color = textCl;
             }
         }
-        bGamePlaying = true;
+        bGamePlaying = true; bGameEnd = false;
         int nChild = fpsLevel.waveCount;
         GameObject _SPWN_ROOT = GameObject.Find("_SPWN_ROOT_");
         if (null == _SPWN_ROOT)
