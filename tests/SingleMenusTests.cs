@@ -90,29 +90,71 @@ public class SingleMenusTests : PlayerTest
         Assert.Equal(1307, SingleMaster.getCurSelectMesh().tmpl);
     }
 
-    [Fact]
-    public void TankStyleMenusAndExitDialog()
+    // the tank-style menus show when the scene's MainListener.SUI_CURINDEX is MAINUI (the field's own default); this scene
+    // holds MAINUIFPS and no button leads there, so the test sets it before MainListener starts
+    void EnterTankMenus()
     {
-        DataMgr.preConfig();
-        GameObject gs = (GameObject)Object.Instantiate(Resources.Load("Prefabs/GameServer"));
-        gs.name = "GameServer";
-        DataMgr.loadAllData();
+        if (GameObject.Find("GameServer") == null) { DataMgr.preConfig(); Object.Instantiate(Resources.Load("Prefabs/GameServer")).name = "GameServer"; DataMgr.loadAllData(); }
         Application.LoadLevel("Garage_Single");
         Engine.Frame();
         Obj("UI Root/Camera").GetComponent<MainListener>().SUI_CURINDEX = SUI.MAINUI;
         FramesUntil(() => false, 10);
+    }
+
+    [Fact]
+    public void TankStyleMainGarageAndExitDialog()
+    {
+        EnterTankMenus();
         Assert.True(Shown("UI_MAIN"));
         Assert.Equal("1500", Text("UI_MAIN/STATUS/_OFFSET/_PLAYERINFO/Label_SliverCoin"));
         Assert.Equal("100", Text("UI_MAIN/STATUS/_OFFSET/STATUS1/Label_value"));
+        SingleMaster.UpdateMyItems(new SItem { tmpl = 1413, shopType = TYPE_SHOP.MESH });   // a second tank owned
         Click("UI_MAIN/_OFFSET_RIGHTTOP/BTN_GAGAGE");
-        Assert.True(Shown("UI_GARAGE/_OFFSET/ListView/Grid/item0"));
+        Click("UI_GARAGE/_OFFSET/ListView/Grid/item1");                 // select it
+        Assert.True(Obj(P + "UI_GARAGE/_OFFSET/ListView/Grid/item1/Sprite_EQUIPED").GetComponent<UISprite>().enabled);
+        Assert.False(Obj(P + "UI_GARAGE/_OFFSET/ListView/Grid/item0/Sprite_EQUIPED").GetComponent<UISprite>().enabled);
+        Assert.Equal("60", Text("UI_GARAGE/_OFFSET/_MESHINFO/_OFFSET/STATUS4/Label_value"));
+        Assert.Equal(1413, Obj("TankShow").GetComponent<TankShow>().meshID());
         Click("UI_GARAGE/_OFFSET_LEFTBOTTOM/BTN_BACK");
+        Assert.Equal("110", Text("UI_MAIN/STATUS/_OFFSET/STATUS1/Label_value"));
+        Click("UI_MAIN/_OFFSET_LEFTBOTTOM/BTN_BACK");                   // the exit dialog
+        Assert.True(Shown("UI_EXIT"));
+        Click("UI_EXIT/BUTTONS/BTN_CANCEL");
+        Assert.True(Shown("UI_MAIN"));
+        Click("UI_MAIN/_OFFSET_LEFTBOTTOM/BTN_BACK");
+        Click("UI_EXIT/BUTTONS/BTN_CONFIRM");
+        Assert.True(Engine.QuitRequested);
+        Assert.Equal(1, PlayerPrefs.GetInt("MESH_CURSELECT", 0));         // the selection is saved on quit
+    }
+
+    [Fact]
+    public void TankStyleShopTabsAndBuyWithTheSecondPrompt()
+    {
+        EnterTankMenus();
+        Click("UI_MAIN/_OFFSET_LEFTTOP/BTN_SHOP");
+        Assert.True(Shown("UI_SHOP/_OFFSET/ListView/Grid/item24"));       // ALL: 16 coin packs, 3 auras, 5 weapons
+        Assert.False(Shown("UI_SHOP/_OFFSET/ListView/Grid/item25"));
+        Click("UI_SHOP/_OFFSET/BUTTONS/BTN_MESH");
+        Assert.False(Shown("UI_SHOP/_OFFSET/ListView/Grid/item1"));       // the catalogue sells no tank
+        Click("UI_SHOP/_OFFSET/BUTTONS/BTN_CJ");
+        Assert.Equal("156 Gold", Text("UI_SHOP/_OFFSET/ListView/Grid/item2/Label_Name"));
+        Assert.False(Shown("UI_SHOP/_OFFSET/ListView/Grid/item17"));
+        Click("UI_SHOP/_OFFSET/ListView/Grid/item2");
+        Click("UI_SHOP/_SECPROMPT/BUTTONS/BTN_BUY");                      // billing answers unpaid
+        Assert.Equal("Purchase failed.", Text("_Label_MSG"));
+        Assert.Equal(100, SingleMaster.i._PlayerInfo.gold);
+        Assert.Contains(log, l => l.Contains("BuySuccessFailedForCJ"));
+        SingleMaster.i._PlayerInfo.money = 5000;
+        EnterTankMenus();
         Click("UI_MAIN/_OFFSET_LEFTTOP/BTN_SHOP");
         Click("UI_SHOP/_OFFSET/BUTTONS/BTN_AURA");
-        Assert.True(Shown("UI_SHOP/_OFFSET/ListView/Grid/item3"));
+        Assert.Equal("Repair", Text("UI_SHOP/_OFFSET/ListView/Grid/item1/Label_Name"));
         Assert.False(Shown("UI_SHOP/_OFFSET/ListView/Grid/item4"));
-        Click("UI_SHOP/_OFFSET/_OFFSET_LEFTBOTTOM/BTN_BACK");
-        Assert.True(Shown("UI_MAINFPS"));
+        Click("UI_SHOP/_OFFSET/ListView/Grid/item1");                     // 2000 silver
+        Click("UI_SHOP/_SECPROMPT/BUTTONS/BTN_BUY");
+        Assert.Equal("Purchase successful!", Text("_Label_MSG"));
+        Assert.Equal(3000, SingleMaster.i._PlayerInfo.money);
+        Assert.Equal(4, SingleMaster.i._PlayerInfo.mMyAuras.Find(a => a.tmpl == 1).num);
     }
 
     [Fact]
@@ -148,7 +190,7 @@ public class SingleMenusTests : PlayerTest
     }
 
     [Fact]
-    public void SubMenuOpensSettingsAndBattleLoadsTheSingleMenus()
+    public void SubMenuOpensSettingsBattleLoadsTheSingleMenusExitQuits()
     {
         Enter("SubMenu");
         UICamera.Press(Obj(P + "UI_SUBMENU/_OFFSET/BUTTONS/BTN_SETTING"), true); FramesUntil(() => false, 3);
@@ -157,5 +199,8 @@ public class SingleMenusTests : PlayerTest
         Assert.True(Shown("UI_SUBMENU"));
         UICamera.Press(Obj(P + "UI_SUBMENU/_OFFSET/BUTTONS/BTN_BATTLE"), true);
         Assert.True(FramesUntil(() => Application.loadedLevelName == "Garage_Single", 400));
+        Application.LoadLevel("SubMenu"); FramesUntil(() => false, 5);
+        UICamera.Press(Obj(P + "UI_SUBMENU/_OFFSET/BUTTONS/BTN_EXIT"), true);
+        Assert.True(Engine.QuitRequested);
     }
 }

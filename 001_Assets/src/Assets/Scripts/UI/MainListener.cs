@@ -202,7 +202,7 @@ public class MainListener : Controller{
 	}
 	
 	private void BuyGoods(){
-		SItem si = SShopFpsController.i._CurSelected.sit;
+		SItem si = (SUI_CURINDEX == SUI.SHOP ? SShopUIController.i._CurSelected : SShopFpsController.i._CurSelected).sit;
 		PlayerInfo pi = SingleMaster.i._PlayerInfo;
 	
 		Debug.LogError("TEST  \t\tTmpl: " + si.tmpl + "\t\tMoney: " + si.money + "\t\tPaytype" + si.paytype + "\t\tNum: " + si.num + "\t\t" +si.shopType);
