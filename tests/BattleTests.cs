@@ -116,6 +116,7 @@ public class BattleTests : PlayerTest
         Assert.Equal("100%", Label(HUD + "_OFFSET/LEFTTOP/_OFFSET_STATUS/Label_DM"));
         Assert.Equal("100%", Label(HUD + "_OFFSET/LEFTTOP/_OFFSET_STATUS/Label_AM"));
         Assert.NotEqual("", Label(HUD + "_OFFSET/RIGHTTOP/_OFFSET/Label_PING"));
+        Assert.Equal(gs.myPlyData.money + "$", Label(HUD + "_OFFSET/RIGHTBOTTOM/_OFFSET/Label_MONEY"));
     }
 
     [Fact]

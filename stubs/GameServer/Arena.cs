@@ -321,6 +321,7 @@ namespace StandIn
             f.Moving = false;
             f.EnteredAt = now;
             a.Session.Send(enterPacket(f, now));
+            World.serverInfo(a.Session);   // his money and the counts, which the HUD shows
             foreach (Fighter o in inScene()) if (o != f) a.Session.Send(enterPacket(o, now));
             mNewcomers.Add(f);   // the others hear of it on a later tick (Tick)
             foreach (Fighter o in inScene())
@@ -419,6 +420,7 @@ namespace StandIn
             }
             Fighter k = killer ?? victims[0];
             if (bonus > 0) k.Account.Money += bonus;
+            if (bonus > 0 && k.Account.Session != null) World.serverInfo(k.Account.Session);
             Packet r = Session.Begin(CMD_RECV.USER_PLY_DEATH, CMD_ERR.OK);
             r.writeBool(landmine);
             r.writeInt32(k.Account.Id);

@@ -297,7 +297,7 @@ namespace StandIn
 
         // ---- server info, rooms ----------------------------------------------------------------
 
-        void serverInfo(Session s)
+        public void serverInfo(Session s)
         {
             Account a = s.Account;
             Packet r = Session.Begin(CMD_RECV.USER_SVR_INFO, CMD_ERR.OK);
