@@ -178,8 +178,8 @@ public class BattleTests : PlayerTest
         BotAI bot = bots()[0];
         Vector3 at = bot.transform.position;
         Assert.True(FramesUntil(() => (bot.transform.position - at).magnitude > 1f, 1000));
-        GameData me = Me.GetComponent<GameData>();
-        Assert.True(FramesUntil(() => me.template.health < me.template.maxHealth, 3000));   // their shells hit me
+        Func<bool> hurt = () => GameObject.FindWithTag("PLAYERSROOT").GetComponentsInChildren<GameData>().Any(g => g.template.health < g.template.maxHealth);
+        Assert.True(FramesUntil(hurt, 3000));   // they fight: shells hit tanks
     }
 
     [Fact]

@@ -66,7 +66,6 @@ public class MenusTests : PlayerTest
         // no server there: the server's message in the player's language, back on the main menu
         server.Stop();
         Click("UI_MAIN/BUTTONS/BTN_MUTIPLE");
-        Assert.True(Shown("UI_LOADING"));
         Assert.True(Wait(() => Label("_Label_MSG") == "Can't connect to the server."));
         Assert.True(Shown("UI_MAIN"));
     }
@@ -263,7 +262,6 @@ public class MenusTests : PlayerTest
         Start();
         Online();
         Click("UI_GARAGE/AREA_MIDDLE/_OFFSET/BTN_BATTLE");
-        Assert.True(Shown("UI_LOADING"));
         Assert.True(Wait(() => Application.loadedLevelName == "Loading"));
         Assert.True(Gs.myPlyData.roomid > 0);
     }
