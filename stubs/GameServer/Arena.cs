@@ -363,6 +363,15 @@ namespace StandIn
         void sendData(Fighter f)
         {
             Packet r = Session.Begin(CMD_RECV.USER_PLY_DATA, CMD_ERR.OK);
+            writeStats(r, f);
+            r.writeInt32(f.Kills);
+            r.writeInt32(f.Deaths);
+            toScene(r);
+        }
+
+        // id, tmpl (int32), health, maxHealth, armor, damage, speed
+        static void writeStats(Packet r, Fighter f)
+        {
             r.writeInt32(f.Account.Id);
             r.writeInt32(f.Tmpl.tmpl);
             r.writeFloat(f.Tmpl.health);
@@ -370,9 +379,6 @@ namespace StandIn
             r.writeFloat(f.Tmpl.armor);
             r.writeFloat(f.Tmpl.damage);
             r.writeFloat(f.Tmpl.speed);
-            r.writeInt32(f.Kills);
-            r.writeInt32(f.Deaths);
-            toScene(r);
         }
 
         // ---- damage, death, respawn -------------------------------------------------------------------
@@ -443,13 +449,7 @@ namespace StandIn
             f.Rot = new float[] { 0f, 0f, 0f, 1f };
             f.Moving = false;
             Packet r = Session.Begin(CMD_RECV.USER_PLY_RESPAWN, CMD_ERR.OK);
-            r.writeInt32(f.Account.Id);
-            r.writeInt32(f.Tmpl.tmpl);
-            r.writeFloat(f.Tmpl.health);
-            r.writeFloat(f.Tmpl.maxHealth);
-            r.writeFloat(f.Tmpl.armor);
-            r.writeFloat(f.Tmpl.damage);
-            r.writeFloat(f.Tmpl.speed);
+            writeStats(r, f);
             writeV3(r, f.Pos);
             writeV4(r, f.Rot);
             toScene(r);
