@@ -223,6 +223,28 @@ public class BattleTests : PlayerTest
     }
 
     [Fact]
+    public void MyLandMineIgnoresMyTankAndAnEnemySetsItOff()
+    {
+        Join();
+        lock (server.World)
+        {
+            StandIn.Account me = server.World.Accounts["tanker"];
+            me.Slots.Add(new StandIn.ItemSlot { Tmpl = 6, Num = 1, Used = true });
+            server.World.myItems(me);
+        }
+        const string Btn = HUD + "_OFFSET/RIGHTBOTTOM/_OFFSET/AURA/BTN_AURA1";
+        Assert.True(FramesUntil(() => Obj(Btn).GetComponent<AuraInfo>().tmpl == 6));
+        Click(Btn);
+        LandMine mine = null;
+        Assert.True(FramesUntil(() => (mine = UnityEngine.Object.FindObjectOfType<LandMine>()) != null));
+        Engine.Frames(30);   // planted under my tank, which the game reports as colliding
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<LandMine>());
+        Peer other = new Peer(server, "rover");
+        other.Send(NetCode.CMD_SEND.USER_COLLIDE_LANDMINE, p => p.writeInt32(mine.id));
+        Assert.True(FramesUntil(() => UnityEngine.Object.FindObjectOfType<LandMine>() == null));
+    }
+
+    [Fact]
     public void AChatMessageReachesTheOtherPlayersList()
     {
         Join();
@@ -283,6 +305,7 @@ public class BattleTests : PlayerTest
         Click(P + "UI_DEAD/_OFFSET/RIGHT/_OFFSET/BTN_RELIVE");
         Assert.True(FramesUntil(() => !gd.dead && Active(P + "UI_NORMAL")));
         Assert.Equal(money - 2, gs.myPlyData.money);
+        Assert.True(FramesUntil(() => Label(HUD + "_OFFSET/RIGHTBOTTOM/_OFFSET/Label_MONEY") == (money - 2) + "$"));
     }
 
     [Fact]

@@ -252,7 +252,10 @@ public class MenusTests : PlayerTest
         Click("UI_ROOM/_OFFSET/BUTTONS/BTN_JOIN");
         Assert.True(Wait(() => Application.loadedLevelName == "Loading"));
         Assert.Equal(3, Gs.myPlyData.roomid);
-        Assert.NotNull(GameObject.Find("SLIDER_PROGRESS"));
+        UISlider bar = Obj("SLIDER_PROGRESS").GetComponent<UISlider>();
+        Engine.Frames(100);   // the slider fills at 0.33 a second before the map may show
+        Assert.Equal("Loading", Application.loadedLevelName);
+        Assert.InRange(bar.sliderValue, 0.3f, 0.99f);
         Assert.True(Wait(() => Application.loadedLevelName == "BrickWalls"));
     }
 

@@ -249,7 +249,8 @@ namespace StandIn
                     int tag = p.readInt32();
                     Thing mine = mMines.FirstOrDefault(m => m.Tag == tag);
                     if (mine == null) return;
-                    if ((CMD_SEND)cmd == CMD_SEND.USER_USE_LANDMINE && mine.Owner != a.Id) return;
+                    // a collide is reported for every tank on the mine, its owner's too: our own mines are ignored
+                    if (((CMD_SEND)cmd == CMD_SEND.USER_USE_LANDMINE) != (mine.Owner == a.Id)) return;
                     detonate(mine, now);
                     break;
                 }
@@ -281,6 +282,7 @@ namespace StandIn
                     r.writeInt32(a.Id);
                     r.writeInt32(a.Money);
                     toScene(r);
+                    if (a.Session != null) World.serverInfo(a.Session);   // his new money, which the HUD shows
                     respawn(f, now);
                     break;
                 }

@@ -126,9 +126,9 @@ namespace UnityEngine
     }
     public partial class AsyncOperation : YieldInstruction
     {
-        internal bool done;
+        internal bool done, held;   // held: loaded up to its activation, which allowSceneActivation withholds
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
+        public float progress { get { return done ? 1f : held ? 0.9f : 0f; } }
         public bool allowSceneActivation = true;
         public int priority;
     }

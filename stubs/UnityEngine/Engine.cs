@@ -290,7 +290,9 @@ namespace UnityEngine
             RunRoutines(true);
             Input.EndFrame();
             RunDestroys();
-            if (pendingLoad != null) DoLoad();
+            if (pendingLoad == null) return;
+            if (pendingOp != null && !pendingOp.allowSceneActivation) pendingOp.held = true;   // the old scene runs on
+            else DoLoad();
         }
         /// <summary>Runs n frames.</summary>
         public static void Frames(int n) { for (int i = 0; i < n && !QuitRequested; i++) Frame(); }
