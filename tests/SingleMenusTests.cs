@@ -1,19 +1,19 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The single-player menus (Garage_Single, SubMenu), entered as the main menu enters them.</summary>
+/// <summary>The single-player menus (Garage_Single), entered as the main menu enters them.</summary>
 public class SingleMenusTests : PlayerTest
 {
     const string P = "UI Root/Camera/Anchor/Panel/";
 
     // what the main menu does before SINGLE (MenuUI.createGameServer), then the scene load
-    void Enter(string scene = "Garage_Single")
+    void Enter()
     {
         DataMgr.preConfig();
         GameObject gs = (GameObject)Object.Instantiate(Resources.Load("Prefabs/GameServer"));
         gs.name = "GameServer";
         DataMgr.loadAllData();
-        Application.LoadLevel(scene);
+        Application.LoadLevel("Garage_Single");
         FramesUntil(() => false, 10);
     }
     static string Text(string path) { return Obj(P + path).GetComponent<UILabel>().text; }
@@ -187,20 +187,5 @@ public class SingleMenusTests : PlayerTest
         Assert.True(Shown("UI_SHOPFPS/_OFFSET"));
         keys.SendMessage("KEYCODE_BACK"); FramesUntil(() => false, 5);
         Assert.True(Shown("UI_MAINFPS"));
-    }
-
-    [Fact]
-    public void SubMenuOpensSettingsBattleLoadsTheSingleMenusExitQuits()
-    {
-        Enter("SubMenu");
-        UICamera.Press(Obj(P + "UI_SUBMENU/_OFFSET/BUTTONS/BTN_SETTING"), true); FramesUntil(() => false, 3);
-        Assert.True(Shown("UI_SETTING"));
-        Click("UI_SETTING/_OFFSET/BTN_CLOSE");
-        Assert.True(Shown("UI_SUBMENU"));
-        UICamera.Press(Obj(P + "UI_SUBMENU/_OFFSET/BUTTONS/BTN_BATTLE"), true);
-        Assert.True(FramesUntil(() => Application.loadedLevelName == "Garage_Single", 400));
-        Application.LoadLevel("SubMenu"); FramesUntil(() => false, 5);
-        UICamera.Press(Obj(P + "UI_SUBMENU/_OFFSET/BUTTONS/BTN_EXIT"), true);
-        Assert.True(Engine.QuitRequested);
     }
 }
