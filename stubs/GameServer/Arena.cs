@@ -250,7 +250,7 @@ namespace StandIn
                     Thing mine = mMines.FirstOrDefault(m => m.Tag == tag);
                     if (mine == null) return;
                     // a collide is reported for every tank on the mine, its owner's too: our own mines are ignored
-                    if (((CMD_SEND)cmd == CMD_SEND.USER_USE_LANDMINE) != (mine.Owner == a.Id)) return;
+                    if ((CMD_SEND)cmd == CMD_SEND.USER_USE_LANDMINE ? mine.Owner != a.Id : mine.Owner == a.Id) return;
                     detonate(mine, now);
                     break;
                 }
