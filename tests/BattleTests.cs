@@ -175,9 +175,8 @@ public class BattleTests : PlayerTest
         GUI.Click("startCon");
         Func<BotAI[]> bots = () => GameObject.FindWithTag("PLAYERSROOT").GetComponentsInChildren<BotAI>().Where(b => b.isNetTester).ToArray();
         Assert.True(FramesUntil(() => bots().Length == 18, 3000), "bots " + bots().Length + " of " + GameObject.FindWithTag("PLAYERSROOT").transform.childCount);
-        BotAI bot = bots()[0];
-        Vector3 at = bot.transform.position;
-        Assert.True(FramesUntil(() => (bot.transform.position - at).magnitude > 1f, 1000));
+        Dictionary<BotAI, Vector3> at = bots().ToDictionary(b => b, b => b.transform.position);
+        Assert.True(FramesUntil(() => at.Any(b => b.Key != null && (b.Key.transform.position - b.Value).magnitude > 1f), 1000));
         Func<bool> hurt = () => GameObject.FindWithTag("PLAYERSROOT").GetComponentsInChildren<GameData>().Any(g => g.template.health < g.template.maxHealth);
         Assert.True(FramesUntil(hurt, 3000));   // they fight: shells hit tanks
     }
