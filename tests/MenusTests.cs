@@ -137,7 +137,7 @@ public class MenusTests : PlayerTest
 
         // the name is sent without its blanks
         Obj(P + "UI_LOGIN/_OFFSET/INPUT_NAME/Label").GetComponent<UILabel>().text = " " + name.Insert(2, " ") + " ";
-        Obj(P + "UI_LOGIN/_OFFSET/INPUT_PWD/Label").GetComponent<UILabel>().text = "12345678";
+        Obj(P + "UI_LOGIN/_OFFSET/INPUT_PWD/Label").GetComponent<UILabel>().text = PlayerPrefs.GetString("userpass");
         Click("UI_LOGIN/_OFFSET/BUTTONS/BTN_CONFIRM");
         Assert.True(Wait(() => Shown("UI_GARAGE")));
         Assert.Equal(name, Label("UI_GARAGE/AREA_MIDDLE/_OFFSET/STATUS/Label_PLAYERNAME"));

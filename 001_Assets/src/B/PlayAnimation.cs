@@ -126,7 +126,7 @@ public class PlayAnimation : MonoBehaviour
         fireTarget = moveAI.fireTarget;
         minAttackDis = minWalkDis * 0.5f;
 
-        fireMode = Random.Range(0, 1);
+        fireMode = Random.Range(0, 2);
     }
 
     void Update()
@@ -164,6 +164,7 @@ public class PlayAnimation : MonoBehaviour
             {
                 aniCmp[walkFireClip.name].enabled = false;
                 aniCmp[lyFireClip.name].enabled = false;
+                aniCmp[fireSquat.name].enabled = false;
 
                 if (dis > minRunDis)
                 {
@@ -218,6 +219,7 @@ public class PlayAnimation : MonoBehaviour
                 if (!afx)
                 {
                     aniCmp[lyFireClip.name].enabled = false;
+                    aniCmp[fireSquat.name].enabled = false;
                     aniCmp[walkFireClip.name].enabled = true;
                 }
                 break;
@@ -298,6 +300,10 @@ public class PlayAnimation : MonoBehaviour
         else if (ai_type == AI_TYPE.AI_WALK_FIRE)
         {
             deadClip = dayingOnBeltClip;
+        }
+        else if (ai_type == AI_TYPE.AI_FIRE_SQUAT)
+        {
+            deadClip = squatDayingClip;
         }
         else deadClip = dayingOnBeltClip;
         StartCoroutine(PlayDeadAnimation(deadClip));

@@ -33,6 +33,7 @@ public class SignalSender
 		{
 			foreach (var item in receiver)
 				sender.StartCoroutine(item.SendSignalWithDelay(sender));
+			hasFire = true;
 		}
 	}
 }

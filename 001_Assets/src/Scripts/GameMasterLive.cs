@@ -2029,7 +2029,7 @@ public class GameMaster : BaseMono
 			return;
 		
 		if (!mLMines.TryGetValue(l.id, out lm)) {
-			Destroy(lm.gameObject);
+			Destroy(l.gameObject);
 			return;
 		}
 		
@@ -2084,7 +2084,7 @@ public class GameMaster : BaseMono
 	{
 		List<Transform> lt	= new List<Transform>();
 		foreach (KeyValuePair<int, Player> kvp in mPlayers) {
-			if ((kvp.Value.ts.gameObject.layer & mask) == 0)
+			if (((1 << kvp.Value.ts.gameObject.layer) & mask) == 0)
 				continue;
 			
 			Vector3 v		= kvp.Value.ts.position - p;

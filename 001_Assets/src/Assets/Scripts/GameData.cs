@@ -923,7 +923,7 @@ public class GameData : BaseMono
         effectPlaying = true;
         pe.target.position -= pe.impulse;
 
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(pe.time);
         if (pe.target != null)
         {
             pe.target.localPosition = Vector3.zero;
@@ -954,7 +954,7 @@ public class GameData : BaseMono
     {
         effectPlaying = true;
         this.GetComponent<MoveCtrl>().outOfControl = true;
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(time);
         this.GetComponent<MoveCtrl>().outOfControl = false;
         effectPlaying = false;
     }

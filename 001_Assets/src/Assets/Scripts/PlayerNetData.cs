@@ -23,6 +23,7 @@ public class PlayerTmpl
         speed = 4;
         meshID = 1000;
         skinID = 2000;
+        level = 1;
     }
 }
 public class PlayerNetData

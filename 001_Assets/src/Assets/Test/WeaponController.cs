@@ -5,7 +5,7 @@ public class WeaponController : MonoBehaviour {
 	public Transform[] gunTrans;
 	Transform bodyTr;
 	public int curSelect;
-	public float lastSwitchTime;
+	public float lastSwitchTime = float.NegativeInfinity;
 	public float switchTimer = 1;
 	// Use this for initialization
 	void Awake () {

@@ -912,6 +912,7 @@ public class FPSNormalUI : Controller
                         }
                         break;
                     }
+                case TouchPhase.Canceled:
                 case TouchPhase.Ended:
                     {
                         if (fingerId == touch.fingerId)
@@ -920,7 +921,7 @@ public class FPSNormalUI : Controller
                             {
                                 _GunAnimation.shoot(false, 0);
                             }
-                            else if (Vector2.Distance(pressPos, touch.position) < 5.0f && Time.time - pressTime < 0.1f)//0.1second
+                            else if (TouchPhase.Ended == touch.phase && Vector2.Distance(pressPos, touch.position) < 5.0f && Time.time - pressTime < 0.1f)//0.1second
                             {
                                 _GunAnimation.shoot(true, 0);
 

@@ -68,6 +68,7 @@ public class MessageFrame : UIElement
 	public void addMessage(string str, MessageTypeForGame t)
 	{
 		Message tmpmsg, msg = new Message();
+		msg.type = t;
 		msg.text = str;
 		msg.empty = false;
 		msg.color = messageColor(t);

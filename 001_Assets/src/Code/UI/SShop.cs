@@ -186,6 +186,7 @@ public class SShopUIController : Controller
             Debug.LogError("onBtnClicked is mull");
             return;
         }
+        HideSelecctedLine();
         _GO.transform.Find("Sprite_Line").GetComponent<UISprite>().enabled = false;
         onBtnClicked("MSG_SHOP_ALL", null);
 	}
@@ -196,6 +197,7 @@ public class SShopUIController : Controller
             Debug.LogError("onBtnClicked is mull");
             return;
         }
+        HideSelecctedLine();
         _GO.transform.Find("Sprite_Line").GetComponent<UISprite>().enabled = false;
         onBtnClicked("MSG_SHOP_AURAS", null);
 	}
@@ -206,6 +208,7 @@ public class SShopUIController : Controller
             Debug.LogError("onBtnClicked is mull");
             return;
         }
+        HideSelecctedLine();
         _GO.transform.Find("Sprite_Line").GetComponent<UISprite>().enabled = false;
         onBtnClicked("MSG_SHOP_CJS", null);
 	}
@@ -216,6 +219,7 @@ public class SShopUIController : Controller
             Debug.LogError("onBtnClicked is mull");
             return;
         }
+        HideSelecctedLine();
         _GO.transform.Find("Sprite_Line").GetComponent<UISprite>().enabled = false;
         onBtnClicked("MSG_SHOP_MESHS", null);
 	}

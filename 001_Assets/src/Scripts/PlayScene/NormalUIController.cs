@@ -595,6 +595,8 @@ using UnityEngine;
  
      public void ResetViewMode()
      {
+         ViewMode = 0;
+         _ROOT.Find("_OFFSET/RIGHT/BTN_TELEVIEW/Background").GetComponent<UISprite>().spriteName = "telnor";
          ON_BTN_TURRETVIEW_CLICKED_GAMEUI_HANDLER(null);
      }
  
@@ -715,9 +717,10 @@ using UnityEngine;
                      GameMaster.Instance.getMainPlayer().GetComponent<FireCtrl>().adjustRoatation(_touch.deltaPosition);
                  }
              }
-             else if (TouchPhase.Ended == _touch.phase)
+             else if (TouchPhase.Ended == _touch.phase || TouchPhase.Canceled == _touch.phase)
              {
-                 if (fingerId == _fingerId)
+                 bool bJoystickFinger = fingerId == _fingerId;
+                 if (bJoystickFinger)
                  {
                      _TouchColider.transform.localPosition = Vector3.zero;
                      localPos = Vector3.zero;
@@ -727,7 +730,7 @@ using UnityEngine;
                  {
                      finger2Id = -1;
                  }
-                 if (!_fingerId.Equals(fingerId))
+                 if (!bJoystickFinger && TouchPhase.Ended == _touch.phase)
                  {
                      Ray pressRay = _MainCamera.ScreenPointToRay(_touch.position);
                      RaycastHit hitt;

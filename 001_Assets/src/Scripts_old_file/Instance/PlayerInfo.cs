@@ -120,7 +120,7 @@ public class PlayerInfo  {
 	public void AddExp(float addExp)
 	{
 		exp += addExp;
-		if (exp >= nextExp) {
+		while (exp >= nextExp) {
 			level ++ ;
 			exp -= nextExp;
 			nextExp = GetNextExp();
@@ -190,7 +190,7 @@ public class PlayerInfo  {
 		money = PlayerPrefs.GetInt(name +"_MONEY");
 		
 		gold = PlayerPrefs.GetInt(name + "_GOLD");
-		level = PlayerPrefs.GetInt(name + "_LEVEL");
+		level = PlayerPrefs.GetInt(name + "_LEVEL", 1);
 		exp = PlayerPrefs.GetFloat(name + "_EXP");
 		vip = PlayerPrefs.GetInt(name + "_VIP");
 		

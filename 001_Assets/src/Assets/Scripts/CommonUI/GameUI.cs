@@ -194,7 +194,7 @@ public class GameUI : BaseMono
 			if (tar.Length <= 0) //  to: all | from: other
 			{
 				mRichMsgFrame.addMessage("[", send, gameServer.lan.str("] said:"), msg, Color.white);
-				ChatSysController.i.addMessage(string.Format("[{0}{1}", send, DataMgr.lan.str("] said:" + msg)), CHATMSG_TYPE.MSG_WHITE);
+				ChatSysController.i.addMessage(string.Format("[{0}{1}", send, DataMgr.lan.str("] said:") + msg), CHATMSG_TYPE.MSG_WHITE);
 			}
 			else if (tar == gameServer.myPlyData.name) // to: self | from: other
 			{
@@ -295,8 +295,8 @@ public class GameUI : BaseMono
 		{
 			if (gameServer.online)
 			{
-				mRichMsgFrame.addMessage(gameServer.lan.str("You got $1"));
-				ChatSysController.i.addMessage(DataMgr.lan.str("You got $1"), CHATMSG_TYPE.MSG_WHITE);
+				mRichMsgFrame.addMessage(gameServer.lan.str("You got $1").Replace("$1", "$" + mny));
+				ChatSysController.i.addMessage(DataMgr.lan.str("You got $1").Replace("$1", "$" + mny), CHATMSG_TYPE.MSG_WHITE);
 				NormalUIController.i.ShowMsg("+" + mny.ToString() + "$", MSG_SIZE.NORMAL, MSG_TYPE.NOALPHA, COLOR.GREEN);
 			}
 

@@ -242,7 +242,8 @@ public class BotAI : BaseMono
         Vector3 euler = Quaternion.LookRotation(mTargetPosition - transform.position).eulerAngles;
         euler.x = transform.eulerAngles.x;
         euler.z = transform.eulerAngles.z;
-        transform.eulerAngles = Vector3.MoveTowards(transform.eulerAngles, euler, 1.0f);
+        euler.y = Mathf.MoveTowardsAngle(transform.eulerAngles.y, euler.y, 1.0f);
+        transform.eulerAngles = euler;
     }
 
     private void ReFindPath()

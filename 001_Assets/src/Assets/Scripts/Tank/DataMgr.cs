@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 using garvoTia.PreDefine;
@@ -259,7 +260,7 @@ public class FPSLevelsData:XmlDataReader
 
                 l1.level = int.Parse(lvl.attrValues[0] as string);
                 l1.numOfWaves = int.Parse(lvl.attrValues[1] as string);
-                l1.spanTime = float.Parse(lvl.attrValues[2] as string);
+                l1.spanTime = float.Parse(lvl.attrValues[2] as string, CultureInfo.InvariantCulture);
                 l1.enemys = int.Parse(lvl.attrValues[3] as string);
                 l1.enemys = 0;
                 l1.playerPos = lvl.attrValues[4] as string;
@@ -270,7 +271,7 @@ public class FPSLevelsData:XmlDataReader
                 {
                     FPSWave w1 = new FPSWave();
                     w1.NO = int.Parse(wave.attrValues[0] as string);
-                    w1.spawnTime = float.Parse(wave.attrValues[1] as string);
+                    w1.spawnTime = float.Parse(wave.attrValues[1] as string, CultureInfo.InvariantCulture);
                     w1.spanPos = wave.attrValues[2] as string;
                     
                     foreach (XmlNode enemy in wave.childs)
@@ -316,9 +317,9 @@ public class FPSLevelsData:XmlDataReader
                         }
                         e1.eType = eType;
                         e1.numOfEnemy = int.Parse(enemy.attrValues[1] as string);
-                        e1.health = float.Parse(enemy.attrValues[2] as string);
-                        e1.maxHealth = float.Parse(enemy.attrValues[3] as string);
-                        e1.damage = float.Parse(enemy.attrValues[4] as string);
+                        e1.health = float.Parse(enemy.attrValues[2] as string, CultureInfo.InvariantCulture);
+                        e1.maxHealth = float.Parse(enemy.attrValues[3] as string, CultureInfo.InvariantCulture);
+                        e1.damage = float.Parse(enemy.attrValues[4] as string, CultureInfo.InvariantCulture);
                         e1.iAiLevel = int.Parse(enemy.attrValues[5] as string);
                         e1.score = int.Parse(enemy.attrValues[6] as string);
                         e1.coin = int.Parse(enemy.attrValues[7] as string);
@@ -550,12 +551,12 @@ foreach(XmlNode enemy in lvl.childs)
 					e.num = int.Parse(enemy.attrValues[3] as string);
 					e.name = enemy.attrValues[4] as string;
 					e.mesh = int.Parse(enemy.attrValues[5] as string);
-					e.health = float.Parse(enemy.attrValues[6] as string);
-					e.maxHealth = float.Parse(enemy.attrValues[7] as string);
-					e.damage = float.Parse(enemy.attrValues[8] as string);
-					e.armor = float.Parse(enemy.attrValues[9] as string);
-					e.speed = float.Parse(enemy.attrValues[10] as string);
-					e.htime = float.Parse(enemy.attrValues[11] as string);
+					e.health = float.Parse(enemy.attrValues[6] as string, CultureInfo.InvariantCulture);
+					e.maxHealth = float.Parse(enemy.attrValues[7] as string, CultureInfo.InvariantCulture);
+					e.damage = float.Parse(enemy.attrValues[8] as string, CultureInfo.InvariantCulture);
+					e.armor = float.Parse(enemy.attrValues[9] as string, CultureInfo.InvariantCulture);
+					e.speed = float.Parse(enemy.attrValues[10] as string, CultureInfo.InvariantCulture);
+					e.htime = float.Parse(enemy.attrValues[11] as string, CultureInfo.InvariantCulture);
 					e.rank = int.Parse(enemy.attrValues[12] as string);
 					e.aiLevel = int.Parse(enemy.attrValues[13] as string);
 					e.pos = enemy.attrValues[14] as string;
@@ -735,6 +736,7 @@ public class XmlDataReader
 		while(!www.isDone);
 		
 		mXmlParser.readString(www.text);
+		www.Dispose();
 		
 		readDataImpl();
 

@@ -305,10 +305,9 @@ public class MainListener : Controller{
 					SShopFpsController.i._CURTYPEOFSHOP = TYPE_SHOP.WEAPON;
 					ShowUI(SUI.FPSHOP);
 			} else if ( "MSG_MAP_BACK" == message) {
-				ShowUI(SUI.MAINUIFPS);
 				if(SUI_LASTINDEX == SUI.MAINUI){
 					ShowUI(SUI.MAINUI);
-				}else if(SUI_LASTINDEX == SUI.MAINUIFPS){
+				}else{
 					ShowUI(SUI.MAINUIFPS);
 				}
 			} else if ( "MSG_MAP_BATTLE" == message) {
@@ -678,7 +677,7 @@ public class MainListener : Controller{
 			}
 			
 		}else if(curSelectUI == UI_INDEX.UI_CJ_SECPROMPT){
-			if(keyCode == KEYCODE.KEYCODE_DOWN || keyCode == KEYCODE.KEYCODE_UP){
+			if(keyCode == KEYCODE.KEYCODE_DOWN || keyCode == KEYCODE.KEYCODE_UP || keyCode == KEYCODE.KEYCODE_LEFT || keyCode == KEYCODE.KEYCODE_RIGHT){
 				ResetSelected();
 				if(keyCode == KEYCODE.KEYCODE_LEFT || keyCode == KEYCODE.KEYCODE_RIGHT){
 					

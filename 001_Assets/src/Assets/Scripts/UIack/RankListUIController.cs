@@ -88,7 +88,7 @@ public class RankListUIController : Controller
             prefab = Resources.Load("Prefabs/GameUI/" + assetName, typeof(Transform)) as Transform;
         }
 
-        int index = mPlayerInfos.Count;
+        int index = 1;
         foreach (PlayerInfo pi in mPlayerInfos)
         {
             Transform newTran = Instantiate(prefab) as Transform;
@@ -96,7 +96,7 @@ public class RankListUIController : Controller
             newTran.localScale = Vector3.one;
             newTran.localRotation = Quaternion.identity;
             newTran.name = "item" + index;
-            newTran.Find("Label_NUM").GetComponent<UILabel>().text = ""+(index--);
+            newTran.Find("Label_NUM").GetComponent<UILabel>().text = ""+(index++);
             newTran.Find("Label_NAME").GetComponent<UILabel>().text = pi.name;
             newTran.Find("Label_KILLANDDEATH").GetComponent<UILabel>().text = pi.kills + "/" + pi.death;
             newTran.Find("Sprite_CTRY").GetComponent<UISprite>().spriteName = pi.ctry.ToLower();

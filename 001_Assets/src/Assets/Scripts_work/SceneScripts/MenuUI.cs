@@ -313,6 +313,7 @@ public class MenuUI : MonoBehaviour
         gameServer.onIStoreChanged -= onIStoreChanged;
         gameServer.onIStoreBuy -= onIStoreBuy;
         gameServer.onTop10List -= onTop10List;
+        gameServer.onFindPassEnd -= onFindPassEnd;
         LoadingController.i.onBtnClicked -= onBtnClicked;
         MainController.i.onBtnClicked -= onBtnClicked;
         GarageController.i.onBtnClicked -= onBtnClicked;
@@ -481,7 +482,7 @@ public class MenuUI : MonoBehaviour
                 }
                 else if (message.Equals("MSG_LOGIN_REGISTER"))
                 {
-                    LoginController.i._Password = "12345678";
+                    LoginController.i._Password = System.Guid.NewGuid().ToString("N").Substring(0, 8);
                     gameServer.cfg.userPass = LoginController.i._Password;
                     gameServer.registerAccount(string.Empty, LoginController.i._Password, string.Empty);
                 }
@@ -857,7 +858,7 @@ public class MenuUI : MonoBehaviour
         }
         else
         {
-            LoginController.i._Password = "12345678";
+            LoginController.i._Password = System.Guid.NewGuid().ToString("N").Substring(0, 8);
             gameServer.cfg.userPass = LoginController.i._Password;
             gameServer.registerAccount(string.Empty, LoginController.i._Password, string.Empty);
         }

@@ -11,7 +11,7 @@ public class TexAnimation : MonoBehaviour
 
 	void LateUpdate() 
     {
-        if ((transform.position - Camera.main.transform.position).sqrMagnitude > Mathf.Pow(distance, 2f))
+        if (null == Camera.main || (transform.position - Camera.main.transform.position).sqrMagnitude > Mathf.Pow(distance, 2f))
         {
             return; 
         }

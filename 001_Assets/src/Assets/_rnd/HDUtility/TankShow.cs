@@ -14,7 +14,7 @@ public class TankShow : MonoBehaviour
 	int mCurMeshID = 0;
 	int mCurSkinID = 0;
 	
-	bool mShow = false;
+	bool mShow = true;
 
 	// Use this for initialization
 	void Start() 
@@ -157,7 +157,7 @@ public class TankShow : MonoBehaviour
 	{
 		float fieldview = _MainCameraTr.camera.fieldOfView;
 		fieldview += delta * rateOfFieldView;
-		_MainCameraTr.camera.fieldOfView = Mathf.Clamp(fieldview, 25f, 45f);
+		_MainCameraTr.camera.fieldOfView = Mathf.Clamp(fieldview, minFieldView, maxFieldView);
 	}
 		
 

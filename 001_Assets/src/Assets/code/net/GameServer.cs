@@ -189,7 +189,7 @@ public class GameServer : MonoBehaviour {
             return;
         }
 		
-		StartCoroutine(checkOnline());
+		StartCoroutine("checkOnline");
     }
 
 	IEnumerator checkOnline()
@@ -217,6 +217,7 @@ public class GameServer : MonoBehaviour {
 
     public void onConnectFailed()
     {
+        StopCoroutine("checkOnline");
         if (onConnectedFailed != null)
             onConnectedFailed.Invoke("Can't Connect Server");
         online = false;

@@ -158,7 +158,11 @@ public class TCPConnecter
         }
         catch (Exception)
         {
-            if (isCurrent(client)) raise(() => onConnectFailed);
+            if (isCurrent(client))
+            {
+                disconnect();
+                raise(() => onConnectFailed);
+            }
             return;
         }
 

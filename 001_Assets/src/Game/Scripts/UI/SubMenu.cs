@@ -258,6 +258,7 @@ public class SubMenu : UIElement {
 			roomInfo(skin);
 			break;
 		case 2:
+			myItems(skin);
 			break;
 		case 3:
 			shop(skin);

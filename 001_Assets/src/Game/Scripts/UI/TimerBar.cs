@@ -36,10 +36,10 @@ public class TimerBar : UIElement {
 		if (mTimer <= 0.0f || mLength <= 0.0f || !visible) return;
 		
 		mTimer -= Time.deltaTime;
-		if (mTimer <= 0.0f && onTimeEnd != null) {
+		if (mTimer <= 0.0f) {
 			mTimer = 0.0f;
 			visible = false;
-			onTimeEnd(this);
+			if (onTimeEnd != null) onTimeEnd(this);
 		}
 	}
 	

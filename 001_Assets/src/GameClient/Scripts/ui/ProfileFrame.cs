@@ -219,7 +219,14 @@ public class ProfileFrame : UIElement
 			regPass2 = val;
 		}
 
-		regMail = regName + "@" + regPass + ".";
+		// mail
+		r = Rector.rect(0, 0, mRegRect4.width * 0.25f, mRegRect4.height, mRegRect4, GUIAlign.Left);
+		GUI.Label(r, lan.str("Email:"), skin.label);
+		r = Rector.rect(0, 0, mRegRect4.width * 0.75f, mRegRect4.height, r, GUIAlign.Left, GUIAlign.Right);
+		val = GUI.TextField(r, regMail, skin.textField);
+		if (val != regMail)
+			mailWrong = false;
+		regMail = System.Text.RegularExpressions.Regex.Replace(val, @"\s", string.Empty);
 		if (GUI.Button(mRegOKRect, lan.str("OK"), skin.button))
 		{
 			nameWrong = !checkName();

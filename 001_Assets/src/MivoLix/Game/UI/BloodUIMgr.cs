@@ -36,6 +36,7 @@ public class BloodUIMgr : MonoBehaviour
     }
     public void Remove(int id)
     {
+        if (mBloods == null) return;
         if (mBloods.ContainsKey(id)) Destroy(mBloods[id].gameObject);
         mBloods.Remove(id);
     }

@@ -134,10 +134,10 @@ public class SShopFpsController : Controller
             Object.Destroy(GridTran.GetChild(i).gameObject);
         }
         List<WeaponInfo> _MyWeapon = SingleMaster.i._PlayerInfo.mMyWeapons;
-        string _MyWt = "4000";
+        string _MyWt = ",4000,";
         foreach (WeaponInfo wt in _MyWeapon)
         {
-            _MyWt += wt.tmpl.ToString();
+            _MyWt += wt.tmpl.ToString() + ",";
         }
         Debug.LogError(_MyWt + "______________");
         GridTran.GetComponent<UIGrid>().repositionNow = true;
@@ -187,7 +187,7 @@ public class SShopFpsController : Controller
             {
                 item_shop.Find("Sprite_Money").GetComponent<UISprite>().spriteName = "rmb";
             }
-            if (_MyWt.Contains(s.tmpl.ToString()) && s.shopType == TYPE_SHOP.WEAPON)//已经购买
+            if (_MyWt.Contains("," + s.tmpl + ",") && s.shopType == TYPE_SHOP.WEAPON)//已经购买
             {
                 item_shop.Find("Sprite_Buy").GetComponent<UISprite>().enabled = true;
                 item_shop.Find("Label_Money").GetComponent<UILabel>().enabled = false;
@@ -234,16 +234,16 @@ public class SShopFpsController : Controller
     private void RefreshShopItems()
     {
         List<WeaponInfo> _MyWeapon = SingleMaster.i._PlayerInfo.mMyWeapons;
-        string _MyWt = "4000";
+        string _MyWt = ",4000,";
         foreach (WeaponInfo wt in _MyWeapon)
         {
-            _MyWt += wt.tmpl.ToString();
+            _MyWt += wt.tmpl.ToString() + ",";
         }
         for (int i = 0, max = GridTran.childCount; i < max; i++)
         {
             Transform tmp = GridTran.GetChild(i);
             SItem st = tmp.GetComponent<SItemInfo>().sit;
-            if (_MyWt.Contains(st.tmpl.ToString()) && st.shopType == TYPE_SHOP.WEAPON)//已经购买
+            if (_MyWt.Contains("," + st.tmpl + ",") && st.shopType == TYPE_SHOP.WEAPON)//已经购买
             {
                 tmp.Find("Sprite_Buy").GetComponent<UISprite>().enabled = true;
                 tmp.Find("Sprite_Money").GetComponent<UISprite>().enabled = false;
@@ -277,7 +277,7 @@ public class SShopFpsController : Controller
         _ROOT.Find("_SECPROMPT/ICON").GetComponent<UISprite>().spriteName = curSelected.pd.icon;
         if (curSelected.sit.tmpl == 4000)
         {
-            Vector3 v = (Vector3)_ROOT.Find("_SECPROMPT/ICON").lossyScale;
+            Vector3 v = (Vector3)_ROOT.Find("_SECPROMPT/ICON").localScale;
             v.x = 68;
             v.y = 50;
             _ROOT.Find("_SECPROMPT/ICON").localScale = v;

@@ -110,7 +110,7 @@ public class ZombieAnimation : MonoBehaviour {
         dead = false;
         timer = UnityEngine.Random.Range(idleTime * .2f, idleTime);
         lastAniType = aniType = ANI_TYPE.TYPE_IDLE;
-        tarClip = idleClips[UnityEngine.Random.Range(0, idleClips.Length - 1)];
+        tarClip = idleClips[UnityEngine.Random.Range(0, idleClips.Length)];
         InitAnimationCLip();
     }
 
@@ -208,6 +208,7 @@ public class ZombieAnimation : MonoBehaviour {
                 if (dis < attDis)
                 {
                     aniType = ANI_TYPE.TYPE_ATTACK;
+                    tarClip = moveMode == MOVE_MODE.CRAWLING ? crawling_attack : attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
                 }
                 else
                 {
@@ -223,13 +224,13 @@ public class ZombieAnimation : MonoBehaviour {
                             if (dis > walkDis)
                             {
                                 moveMode = MOVE_MODE.RUN;
-                                tarClip = runClips[UnityEngine.Random.Range(0, runClips.Length - 1)];
+                                tarClip = runClips[UnityEngine.Random.Range(0, runClips.Length)];
                                 moveSpd = runSpd;
                             }
                             else
                             {
                                 moveMode = MOVE_MODE.WALK;
-                                tarClip = walkClips[UnityEngine.Random.Range(0, walkClips.Length - 1)];
+                                tarClip = walkClips[UnityEngine.Random.Range(0, walkClips.Length)];
                                 moveSpd = walkSPd;
                             }
                         }
@@ -265,7 +266,7 @@ public class ZombieAnimation : MonoBehaviour {
                 }
                 else
                 {
-                    tarClip = attackClips[UnityEngine.Random.Range(0, attackClips.Length - 1)];
+                    tarClip = attackClips[UnityEngine.Random.Range(0, attackClips.Length)];
                 }
                 _Agent.Stop();
             }
@@ -323,7 +324,7 @@ public class ZombieAnimation : MonoBehaviour {
 
         if (!bSFX && Time.time - lastPlayZombieSoundTime > attackTimeSpan)
         {
-            StartCoroutine(PlaySound(attackSoundClips[UnityEngine.Random.Range(0, attackSoundClips.Length - 1)]));
+            StartCoroutine(PlaySound(attackSoundClips[UnityEngine.Random.Range(0, attackSoundClips.Length)]));
             lastPlayZombieSoundTime = Time.time;
         }
     }
@@ -335,7 +336,7 @@ public class ZombieAnimation : MonoBehaviour {
 
         if (!bSFX && Time.time - lastPlayZombieSoundTime > zombieSoundTimeSpan)
         {
-            StartCoroutine(PlaySound(zombieSoundClips[UnityEngine.Random.Range(0, zombieSoundClips.Length - 1)]));
+            StartCoroutine(PlaySound(zombieSoundClips[UnityEngine.Random.Range(0, zombieSoundClips.Length)]));
             lastPlayZombieSoundTime = Time.time;
             zombieSoundTimeSpan = UnityEngine.Random.Range(1.0f, 3.0f);
         }
@@ -369,7 +370,7 @@ public class ZombieAnimation : MonoBehaviour {
         {
             _Agent.Stop();
             aniType = ANI_TYPE.TYPE_IDLE;
-            tarClip = idleClips[UnityEngine.Random.Range(0, idleClips.Length - 1)];
+            tarClip = idleClips[UnityEngine.Random.Range(0, idleClips.Length)];
         }
         bAfx = false;
     }
@@ -391,7 +392,7 @@ public class ZombieAnimation : MonoBehaviour {
         }
         else if (mode == 1)
         {
-            tarClip = shootUpClips[UnityEngine.Random.Range(0, shootUpClips.Length - 1)];
+            tarClip = shootUpClips[UnityEngine.Random.Range(0, shootUpClips.Length)];
             timer = idleTime * .2f;
         }
         else if (mode == 2)
@@ -407,7 +408,7 @@ public class ZombieAnimation : MonoBehaviour {
                 }
                 else
                 {
-                    tarClip = shootDownClips[UnityEngine.Random.Range(0, shootDownClips.Length - 1)];
+                    tarClip = shootDownClips[UnityEngine.Random.Range(0, shootDownClips.Length)];
                     timer = idleTime * .5f;
                 }
             }
@@ -424,12 +425,12 @@ public class ZombieAnimation : MonoBehaviour {
         {
             if (UnityEngine.Random.Range(0, 5) < 2)
             { 
-                tarClip = shootHeadClips[UnityEngine.Random.Range(0, shootHeadClips.Length - 1)];
+                tarClip = shootHeadClips[UnityEngine.Random.Range(0, shootHeadClips.Length)];
                 timer = idleTime * .8f;
             }
             else
             {
-                tarClip = hyperShootClips[UnityEngine.Random.Range(0, hyperShootClips.Length - 1)];
+                tarClip = hyperShootClips[UnityEngine.Random.Range(0, hyperShootClips.Length)];
                 timer = idleTime * 2.0f;
             }
         }
@@ -469,7 +470,7 @@ public class ZombieAnimation : MonoBehaviour {
             }
             else 
             {
-                tarClip = idleClips[UnityEngine.Random.Range(0, idleClips.Length - 1)];
+                tarClip = idleClips[UnityEngine.Random.Range(0, idleClips.Length)];
             }
             if (this.gameObject.activeSelf)
             {
@@ -479,7 +480,7 @@ public class ZombieAnimation : MonoBehaviour {
 
             if (zombieSource.enabled && tarClip.name == idleClips[2].name)
             {
-                zombieSource.clip = zombieCrush[UnityEngine.Random.Range(0, zombieCrush.Length - 1)];
+                zombieSource.clip = zombieCrush[UnityEngine.Random.Range(0, zombieCrush.Length)];
                 zombieSource.Play();
             }
         }

@@ -28,7 +28,7 @@ public class AlignTex : MonoBehaviour
 		float width = height / Screen.height * Screen.width;
 		
 		localPosition.y = height * relativeRate.y;
-		localPosition.x = height * relativeRate.x;
+		localPosition.x = width * relativeRate.x;
 		
 		transform.localPosition = localPosition;
 	}

@@ -223,7 +223,7 @@ public class FPSGamemaster : BaseMono
         }
         ConfigParser cfg = GameServer.i.cfg;
         Transform spawnRoot = respawnRoot;
-        for(int i=0;i<nChild;i++)
+        for(int i=0;i<nChild && bGamePlaying;i++)
         {
             garvoTia.PreDefine.FPSWave wave = fpsLevel.GetWaveByIndex(i);
             Transform spawnPosTr = spawnRoot.Find(wave.spanPos);

@@ -204,7 +204,7 @@ public class MoveCtrl : BaseMono
 
     public bool isRunning()
     {
-        return curMoveSpd > 0;
+        return curMoveSpd != 0;
     }
 
     public void moveTo(Vector3 tp, float spd)

@@ -89,7 +89,7 @@ public class MoveSimulator : BaseMono
 
     public bool isRunning()
     {
-        return curMoveSpd > 0;
+        return curMoveSpd != 0;
     }
 
     public void runStartSimply(Vector3 fp, Quaternion fr, Vector3 dir,

@@ -294,6 +294,7 @@ public class GameUIListener : Controller
                         }
                         else
                         {
+                            Time.timeScale = 0;
                             ShowUI(G_UI.PAUSE);
                         }
                     }

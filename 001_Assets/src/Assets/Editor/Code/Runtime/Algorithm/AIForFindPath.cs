@@ -22,6 +22,7 @@ public class AIForFindPath : MonoBehaviour
 	{
 		if (GUILayout.Button("FindPath", new GUILayoutOption[0]))
 		{
+			base.StopAllCoroutines();
 			base.StartCoroutine(this.FindPath());
 		}
 	}
@@ -156,7 +157,7 @@ public class AIForFindPath : MonoBehaviour
 
 	private void FindInOpenList(Transform start, Transform endTr, Transform tr)
 	{
-		int num = this.CalG(start, tr);
+		int num = start.GetComponent<RespawnInfo>().G + this.CalG(start, tr);
 		RespawnInfo component = tr.GetComponent<RespawnInfo>();
 		if (num < component.G)
 		{
@@ -170,12 +171,12 @@ public class AIForFindPath : MonoBehaviour
 	{
 		RespawnInfo component = tr.GetComponent<RespawnInfo>();
 		RespawnInfo respawnInfo = null;
+		component.parent = start;
 		if (component.parent != null)
 		{
-			respawnInfo = component.GetComponent<RespawnInfo>();
+			respawnInfo = component.parent.GetComponent<RespawnInfo>();
 		}
-		component.parent = start;
-		component.H = this.CalH(start, endTr);
+		component.H = this.CalH(tr, endTr);
 		component.G = ((!(respawnInfo != null)) ? 0 : respawnInfo.G) + this.CalG(start, tr);
 		component.CalF();
 		this.OpenList.Add(tr);

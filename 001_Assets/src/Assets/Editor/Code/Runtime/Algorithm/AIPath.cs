@@ -13,7 +13,7 @@ public class AIPath : MonoBehaviour
 
 	public static void StartFindPath(MonoBehaviour mo, Transform startTr, Transform endTr, ref List<Transform> OpenList, ref List<Transform> CloseList)
 	{
-		AIPath.i.StopCoroutine("FindPath");
+		AIPath.i.StopAllCoroutines();
 		OpenList.Clear();
 		CloseList.Clear();
 		AIPath.i.StartCoroutine(AIPath.i.FindPath(mo, startTr, endTr, OpenList, CloseList));
@@ -116,7 +116,7 @@ public class AIPath : MonoBehaviour
 
 	private void FindInOpenList(Transform start, Transform endTr, Transform tr)
 	{
-		int num = this.CalG(start, tr);
+		int num = start.GetComponent<RespawnInfo>().G + this.CalG(start, tr);
 		RespawnInfo component = tr.GetComponent<RespawnInfo>();
 		if (num < component.G)
 		{
@@ -130,12 +130,12 @@ public class AIPath : MonoBehaviour
 	{
 		RespawnInfo component = tr.GetComponent<RespawnInfo>();
 		RespawnInfo respawnInfo = null;
+		component.parent = start;
 		if (component.parent != null)
 		{
-			respawnInfo = component.GetComponent<RespawnInfo>();
+			respawnInfo = component.parent.GetComponent<RespawnInfo>();
 		}
-		component.parent = start;
-		component.H = this.CalH(start, endTr);
+		component.H = this.CalH(tr, endTr);
 		component.G = ((!(respawnInfo != null)) ? 0 : respawnInfo.G) + this.CalG(start, tr);
 		component.CalF();
 		OpenList.Add(tr);

@@ -79,6 +79,7 @@ public class EnemyMoveAI : MonoBehaviour {
 					moveTarget = curPathNode.transform;
 					direction = moveTarget.position - transform.position;
 					direction.y = 0;
+					distance = direction.magnitude;
 				}
 				else{
 					bMoveStop = true;
@@ -109,6 +110,7 @@ public class EnemyMoveAI : MonoBehaviour {
 		enabled = false;
 	}
 	public void onPlayerRespawn () {
+		motor2.enabled = true;
 		enabled = true;
 		dead = false;
 	}

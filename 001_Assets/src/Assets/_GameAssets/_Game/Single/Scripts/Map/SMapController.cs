@@ -245,7 +245,7 @@ public class SMapController : Controller
 
             if (null != curSelectLevel && curSelectLevel.level == level)
             {
-                ( t.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = _colorsel;
+                ( t.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = Color.green;
             }
             else
             {
@@ -352,9 +352,10 @@ public class SMapController : Controller
         SLevelInfo lInfo = _GO.GetComponent<SLevelInfo>();
 
         //先选中目标
-        (( curSelectMap.transform.Find("SpriteSelect") as Transform ).GetComponent<UISprite>() as UISprite).enabled = false;
+        if (null != curSelectLevel)
+            ( curSelectLevel.transform.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = new Color(255 / 255f, 123 / 255f, 0 / 255f, 255 / 255f);
         curSelectLevel = lInfo;
-        (( curSelectMap.transform.Find("SpriteSelect") as Transform ).GetComponent<UISprite>() as UISprite).enabled = true;
+        ( curSelectLevel.transform.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = Color.green;
 
         if (bShowLevelInfo)
         {

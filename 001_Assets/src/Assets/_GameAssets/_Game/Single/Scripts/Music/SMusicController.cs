@@ -45,6 +45,8 @@ public class SMusicController : MonoBehaviour
 
     private float musicVolumn = 1;
     private float soundVolumn = 1;
+    private IEnumerator musicPlay;
+    private IEnumerator soundPlay;
     static public void PlayMusic(bool bPlay, float volumn, float delay = 0, bool bLoop = true, float loopDelay = 0, bool bReplay = false)
     {
         i.musicAudio.enabled = bPlay;
@@ -55,18 +57,19 @@ public class SMusicController : MonoBehaviour
             {
                 if (bReplay)
                 {
-                    i.StopCoroutine("BeginPlayMusic");
-                    i.StartCoroutine(i.BeginAudioPlay(i.musicAudio, volumn, delay, bLoop, loopDelay, bReplay));
+                    i.StopCoroutine(i.musicPlay);
+                    i.StartCoroutine(i.musicPlay = i.BeginAudioPlay(i.musicAudio, volumn, delay, bLoop, loopDelay, bReplay));
                 }
             }
             else
             {
-                i.StartCoroutine(i.BeginAudioPlay(i.musicAudio, volumn, delay, bLoop, loopDelay, bReplay));
+                i.StopCoroutine(i.musicPlay);
+                i.StartCoroutine(i.musicPlay = i.BeginAudioPlay(i.musicAudio, volumn, delay, bLoop, loopDelay, bReplay));
             }
         }
         else
         {
-            i.StopCoroutine("BeginPlayMusic");
+            i.StopCoroutine(i.musicPlay);
             i.musicAudio.Stop();
         }
     }
@@ -100,18 +103,19 @@ public class SMusicController : MonoBehaviour
                 {
                     if (bReplay)
                     {
-                        i.StopCoroutine("BeginPlayMusic");
-                        i.StartCoroutine(i.BeginAudioPlay(i.soundAudio, volumn, delay, bLoop, loopDelay, bReplay));
+                        i.StopCoroutine(i.soundPlay);
+                        i.StartCoroutine(i.soundPlay = i.BeginAudioPlay(i.soundAudio, volumn, delay, bLoop, loopDelay, bReplay));
                     }
                 }
                 else
                 {
-                    i.StartCoroutine(i.BeginAudioPlay(i.soundAudio, volumn, delay, bLoop, loopDelay, bReplay));
+                    i.StopCoroutine(i.soundPlay);
+                    i.StartCoroutine(i.soundPlay = i.BeginAudioPlay(i.soundAudio, volumn, delay, bLoop, loopDelay, bReplay));
                 }
             }
             else
             {
-                i.StopCoroutine("BeginPlaySound");
+                i.StopCoroutine(i.soundPlay);
                 i.soundAudio.Stop();
             }
         }
@@ -142,12 +146,15 @@ public class SMusicController : MonoBehaviour
             {
                 yield return new WaitForSeconds(audioSource.clip.length - audioSource.time);
                 yield return new WaitForSeconds(loopDelay);
-                index = (++index) % musicClip.Length;
-                if (index > musicClip.Length - 1)
+                if (audioSource == musicAudio)
                 {
-                    index = 0;
+                    index = (++index) % musicClip.Length;
+                    if (index > musicClip.Length - 1)
+                    {
+                        index = 0;
+                    }
+                    musicAudio.clip = musicClip[index];
                 }
-                musicAudio.clip = musicClip[index];
             }
             else if (mode == 0)
             {
@@ -155,7 +162,9 @@ public class SMusicController : MonoBehaviour
                 yield return new WaitForSeconds(loopDelay);
             }
 
-            i.StartCoroutine(i.BeginAudioPlay(audioSource, volumn, delay, bLoop, loopDelay, bReplay));
+            IEnumerator next = i.BeginAudioPlay(audioSource, volumn, delay, bLoop, loopDelay, bReplay);
+            if (audioSource == musicAudio) musicPlay = next; else soundPlay = next;
+            i.StartCoroutine(next);
         }
     }
 }

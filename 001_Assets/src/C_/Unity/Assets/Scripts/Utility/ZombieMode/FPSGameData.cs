@@ -42,7 +42,7 @@ public class FPSGameData : BaseMono{
 		if(transform != FPSGamemaster.Instance._MainPlayer){
 			transform.Find("Body").GetComponent<DinosaurAnimation>().onReRespawn();
 		}
-		tmpl.health = tmpl.health;
+		tmpl.health = tmpl.maxHealth;
 	}
 	public void OnPlayerDead () {
 		dead = true;

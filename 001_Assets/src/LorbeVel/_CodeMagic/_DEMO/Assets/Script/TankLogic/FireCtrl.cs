@@ -17,6 +17,7 @@ public class FireCtrl : BaseMono
     protected Transform             mAimTransform       ;
     protected Transform             turretRotTr         ;
     protected Transform             mGunTransform       ;
+    protected Vector3               mGunPos             ;
     protected Missile[]             mMissiles           ;
     protected bool                  mFiring             ;
     protected bool                  mCDing              ;
@@ -94,6 +95,7 @@ public class FireCtrl : BaseMono
         mAimTransform   = transform.Find("body/Turret");
         _NT_            = mAimTransform.Find("_NT_");
         mGunTransform   = mAimTransform.Find("GunMain");
+        mGunPos         = mGunTransform.localPosition;
     }
 
     protected void rotateAimTrans()
@@ -146,7 +148,7 @@ public class FireCtrl : BaseMono
         dir.y = 0;
         dir.Normalize();
 
-        Vector3 tv = mAimTransform.TransformDirection(mAimTransform.forward);
+        Vector3 tv = mAimTransform.forward;
         tv.y = 0;
         tv.Normalize();
         tv *= -1;
@@ -155,7 +157,7 @@ public class FireCtrl : BaseMono
         float ang = Vector3.Angle(tv, dir);
         mAimTransform.localRotation = Quaternion.Euler(mAimTransform.localRotation.eulerAngles + vAxis * ang);
         
-        tv = mAimTransform.TransformDirection(mAimTransform.forward);
+        tv = mAimTransform.forward;
         tv.y = 0;
         tv.Normalize();
         tv *= -1;
@@ -208,7 +210,7 @@ public class FireCtrl : BaseMono
     IEnumerator PlayFireAni()
     {
         // 后退
-        Vector3 vGunPos = mGunTransform.localPosition;
+        Vector3 vGunPos = mGunPos;
         Vector3 vTargetPos = vGunPos + mGunTransform.localRotation * Vector3.back;
         mGunTransform.localPosition = vTargetPos;
         yield return new WaitForSeconds(0.2f);		
@@ -218,6 +220,9 @@ public class FireCtrl : BaseMono
     int shootCounter = 0;
     public void shootContinued()
     {
+        if (missileAllBusy())
+            return;
+
         GetComponent<GameData>().playFireEffect(_FirePoint1.position);
         Missile m = getFreeMissile();
         m.gameObject.layer = transform.gameObject.layer + 2; // 绑定子弹和碰撞
@@ -276,7 +281,7 @@ public class FireCtrl : BaseMono
         dir.y = 0;
         dir.Normalize();
 
-        Vector3 tv = mAimTransform.TransformDirection(mAimTransform.forward);
+        Vector3 tv = mAimTransform.forward;
         tv.y = 0;
         tv.Normalize();
         tv *= -1;
@@ -287,7 +292,7 @@ public class FireCtrl : BaseMono
         Vector3 ldir = mAimTransform.localRotation.eulerAngles;
         mAimTransform.localRotation = Quaternion.Euler(mAimTransform.localRotation.eulerAngles + vAxis * ang);
 
-        tv = mAimTransform.TransformDirection(mAimTransform.forward);
+        tv = mAimTransform.forward;
         tv.y = 0;
         tv.Normalize();
         tv *= -1;

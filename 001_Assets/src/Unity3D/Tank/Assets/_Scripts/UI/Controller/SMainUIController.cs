@@ -167,19 +167,19 @@ public class SMainUIController : Controller {
         MeshInfo ptmax = SingleMaster.getMaxLevelMeshInfo(curpt.meshID);
         float value = curpt.maxHealth * 1.0f;
         _StatusTr.Find("_OFFSET/STATUS1/Label_value").GetComponent<UILabel>().text = value.ToString("f0");
-        _StatusTr.Find("_OFFSET/STATUS1/SLIDER_VALUE").GetComponent<UISlider>().sliderValue = value;
+        _StatusTr.Find("_OFFSET/STATUS1/SLIDER_VALUE").GetComponent<UISlider>().sliderValue = value / ptmax.maxHealth;
 
         value = curpt.armor;
         _StatusTr.Find("_OFFSET/STATUS2/Label_value").GetComponent<UILabel>().text = value.ToString("f0");
-        _StatusTr.Find("_OFFSET/STATUS2/SLIDER_VALUE").GetComponent<UISlider>().sliderValue = value;
+        _StatusTr.Find("_OFFSET/STATUS2/SLIDER_VALUE").GetComponent<UISlider>().sliderValue = value / ptmax.armor;
 
         value = curpt.speed;
         _StatusTr.Find("_OFFSET/STATUS3/Label_value").GetComponent<UILabel>().text = value.ToString("f0");
-        _StatusTr.Find("_OFFSET/STATUS3/SLIDER_VALUE").GetComponent<UISlider>().sliderValue = value;
+        _StatusTr.Find("_OFFSET/STATUS3/SLIDER_VALUE").GetComponent<UISlider>().sliderValue = value / ptmax.speed;
 
         value = curpt.damage;
         _StatusTr.Find("_OFFSET/STATUS4/Label_value").GetComponent<UILabel>().text = value.ToString("f0");
-        _StatusTr.Find("_OFFSET/STATUS4/SLIDER_VALUE").GetComponent<UISlider>().sliderValue = value;
+        _StatusTr.Find("_OFFSET/STATUS4/SLIDER_VALUE").GetComponent<UISlider>().sliderValue = value / ptmax.damage;
     }
     #endregion
 
