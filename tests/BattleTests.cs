@@ -135,12 +135,17 @@ public class BattleTests : PlayerTest
         Assert.True(mv.readFloat() > 0f);
         Input.SetTouch(0, new Vector2(100, 140), TouchPhase.Ended);
         Assert.True(FramesUntil(() => other.Has(NetCode.CMD_RECV.USER_MOVE_END)));
+        // a touch the system cancels lets the joystick go as a lifted finger does
+        Input.SetTouch(0, new Vector2(100, 100), TouchPhase.Began); Engine.Frame();
+        Input.SetTouch(0, new Vector2(100, 140), TouchPhase.Moved); Engine.Frame();
+        Input.SetTouch(0, new Vector2(100, 140), TouchPhase.Canceled); Engine.Frame();
+        Assert.Equal(Vector3.zero, NormalUIController.i.JoyPos);
     }
 
     [Fact]
     public void FireHitsTheOtherTankAndAKillScoresAndItRespawns()
     {
-        Join();
+        Join(true);
         Peer other = new Peer(server, "rival");
         Transform enemy = Tank(other.id);
         other.MoveTo(Me.position + new Vector3(0, 0, 12));
@@ -165,6 +170,26 @@ public class BattleTests : PlayerTest
         Assert.Equal("1", Label(HUD + "_OFFSET/TOP/_OFFSET/Label_Group1"));
         Assert.Contains(ChatLines(), l => l.Contains("rival"));
         Assert.True(FramesUntil(() => !enemy.GetComponent<GameData>().dead, 5000));   // the server's respawn time
+        // the rank list numbers its rows from the most kills down
+        Click(HUD + "_OFFSET/LEFTTOP/BTN_PAUSE");
+        Click(P + "UI_PAUSE/_OFFSET/BTN_RANK");
+        Transform grid = Obj(P + "UI_RANKLIST/_OFFSET/ListView/Grid").transform;
+        Assert.True(FramesUntil(() => grid.childCount == 2));
+        Assert.Equal("tanker", grid.GetChild(0).Find("Label_NAME").GetComponent<UILabel>().text);
+        Assert.Equal("1", grid.GetChild(0).Find("Label_NUM").GetComponent<UILabel>().text);
+        Assert.Equal("2", grid.GetChild(1).Find("Label_NUM").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void AThreeShotVolleyWaitsWhileAllItsShellsFly()
+    {
+        Join();
+        Engine.Frames(10);
+        FireCtrl fc = Me.GetComponent<FireCtrl>();
+        fc.setMissileType(Missile.Type.Shoot3);   // as the three-shot aura sets it
+        for (Missile m = fc.getFreeMissile(); m != null; m = fc.getFreeMissile()) m.busy = true;   // shots relayed close together
+        fc.shootContinued();                       // the volley's next shot, from its repeating invoke
+        Assert.True(fc.missileAllBusy());
     }
 
     [Fact]
@@ -179,6 +204,14 @@ public class BattleTests : PlayerTest
         Assert.True(FramesUntil(() => at.Any(b => b.Key != null && (b.Key.transform.position - b.Value).magnitude > 1f), 1000));
         Func<bool> hurt = () => GameObject.FindWithTag("PLAYERSROOT").GetComponentsInChildren<GameData>().Any(g => g.template.health < g.template.maxHealth);
         Assert.True(FramesUntil(hurt, 3000));   // they fight: shells hit tanks
+        // a bot that sees me turns to me the short way round: heading 350°, my bearing 10°
+        Me.position = new Vector3(30, Me.position.y, 0);
+        BotAI bot = null;
+        Assert.True(FramesUntil(() => (bot = bots().FirstOrDefault(b => b != null && b.bFinishFindPath && !b.bRefindPath && b.nIndex > 0 && !b.GetComponent<GameData>().dead)) != null, 1000));
+        bot.transform.position = Me.position + Quaternion.Euler(0, 190, 0) * Vector3.forward * 15;
+        bot.transform.rotation = Quaternion.Euler(0, 350, 0);
+        Engine.Frame();
+        Assert.InRange(bot.transform.eulerAngles.y, 350.5f, 352f);
     }
 
     [Fact]
@@ -333,5 +366,48 @@ public class BattleTests : PlayerTest
         Assert.True(FramesUntil(() => GameObject.Find("Players/leaver") == null));
         Engine.Frame();
         Assert.Null(GameObject.Find(P + "BLOODS/BLOOD" + other.id));
+    }
+
+    // what BotAI is to AIPath: the component its road search tells CompleteFindPath
+    public class PathAsker : MonoBehaviour
+    {
+        public int completed;
+        void CompleteFindPath() { completed++; }
+    }
+
+    static Transform RoadPoint(GameObject roads, string name, float x, float z)
+    {
+        Transform t = new GameObject(name, typeof(RespawnInfo)).transform;
+        t.parent = roads.transform;
+        t.position = new Vector3(x, 1, z);
+        return t;
+    }
+
+    [Fact]
+    public void TheBotsRoadSearchGoesTheShortWayRoundAWallAndANewSearchReplacesTheLast()
+    {
+        // the road points (AIPath): a wall on MAP between S and E; A goes round it the short way, B starts nearer S
+        // but goes round the long way
+        GameObject roads = new GameObject("RoadPoints", typeof(AIPath));
+        Transform S = RoadPoint(roads, "S", 0, 0), E = RoadPoint(roads, "E", 20, 0);
+        RoadPoint(roads, "A", 10, 5);
+        RoadPoint(roads, "B", 0, -8);
+        GameObject wall = new GameObject("Wall", typeof(BoxCollider));
+        wall.layer = LayerMask.NameToLayer("MAP");
+        wall.transform.position = new Vector3(10, 1, 0);
+        wall.GetComponent<BoxCollider>().size = new Vector3(1, 4, 6);
+        PathAsker first = new GameObject("first", typeof(PathAsker)).GetComponent<PathAsker>();
+        PathAsker second = new GameObject("second", typeof(PathAsker)).GetComponent<PathAsker>();
+        List<Transform> open1 = new List<Transform>(), closed1 = new List<Transform>();
+        List<Transform> open2 = new List<Transform>(), closed2 = new List<Transform>();
+        for (int search = 1; search <= 4; search++)   // the points keep their costs from one search to the next
+        {
+            AIPath.StartFindPath(first, S, E, ref open1, ref closed1);
+            AIPath.StartFindPath(second, S, E, ref open2, ref closed2);   // another bot asks in the same frame
+            Engine.Frames(10);
+            Assert.Equal("S A E", string.Join(" ", closed2.Select(t => t.name)));
+            Assert.Equal(search, second.completed);
+        }
+        Assert.Equal(0, first.completed);
     }
 }

@@ -70,6 +70,8 @@ public class FpsTests : PlayerTest
     {
         Playing("SCENE1_FPSKL", 1);
         float yaw = Player.eulerAngles.y;
+        Input.SetTouch(1, new Vector2(100, 100), TouchPhase.Began); Engine.Frame();   // a touch the system cancels
+        Input.SetTouch(1, new Vector2(100, 100), TouchPhase.Canceled); Engine.Frame();
         Input.SetTouch(0, new Vector2(100, 100), TouchPhase.Began); Engine.Frame();
         Input.SetTouch(0, new Vector2(140, 100), TouchPhase.Moved); Engine.Frame();
         Input.SetTouch(0, new Vector2(140, 100), TouchPhase.Ended); Engine.Frame();

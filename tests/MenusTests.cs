@@ -95,6 +95,23 @@ public class MenusTests : PlayerTest
     }
 
     [Fact]
+    public void MusicSwitchedOffAndOnAgainRestartsOnlyOnItsOwnLoop()
+    {
+        Start();
+        AudioSource music = Obj("Main Camera/Music").audio;
+        Engine.Frames(500);
+        for (int i = 0; i < 2; i++)   // off, then on again 10 s into the 60 s track
+        {
+            Click("UI_MAIN/BUTTONS/BTN_SETTING");
+            Click("UI_SETTING/_OFFSET/CHECKBOX_MUSIC");
+            Click("UI_SETTING/_OFFSET/BTN_CLOSE");
+        }
+        Assert.True(music.isPlaying);
+        Engine.Frames(1950);   // past the first loop's restart (at 80% of the track), which was stopped
+        Assert.True(music.time > 30f, "restarted at " + music.time);
+    }
+
+    [Fact]
     public void AboutOpensAndCloses()
     {
         Start();
@@ -127,6 +144,7 @@ public class MenusTests : PlayerTest
         Start();
         Online();
         string name = Label("UI_GARAGE/AREA_MIDDLE/_OFFSET/STATUS/Label_PLAYERNAME");
+        string pass = PlayerPrefs.GetString("userpass");
         Click("UI_GARAGE/AREA_MIDDLE/_OFFSET/BTN_RELOGIN");
         Assert.Equal(name, Label("UI_LOGIN/_OFFSET/INPUT_NAME/Label"));
 
@@ -146,6 +164,7 @@ public class MenusTests : PlayerTest
         Click("UI_LOGIN/_OFFSET/BUTTONS/BTN_REGISTER");
         Assert.True(Wait(() => Shown("UI_GARAGE")));
         Assert.NotEqual(name, Label("UI_GARAGE/AREA_MIDDLE/_OFFSET/STATUS/Label_PLAYERNAME"));
+        Assert.NotEqual(pass, PlayerPrefs.GetString("userpass"));   // each registered account has a password of its own
 
         Click("UI_GARAGE/AREA_MIDDLE/_OFFSET/BTN_RELOGIN");
         Click("UI_LOGIN/_OFFSET/BUTTONS/BTN_EXIT");

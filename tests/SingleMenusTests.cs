@@ -108,12 +108,14 @@ public class SingleMenusTests : PlayerTest
         Assert.True(Shown("UI_MAIN"));
         Assert.Equal("1500", Text("UI_MAIN/STATUS/_OFFSET/_PLAYERINFO/Label_SliverCoin"));
         Assert.Equal("100", Text("UI_MAIN/STATUS/_OFFSET/STATUS1/Label_value"));
+        Assert.InRange(Obj(P + "UI_MAIN/STATUS/_OFFSET/STATUS1/SLIDER_VALUE").GetComponent<UISlider>().sliderValue, 0.01f, 0.99f);   // of the max level's
         SingleMaster.UpdateMyItems(new SItem { tmpl = 1413, shopType = TYPE_SHOP.MESH });   // a second tank owned
         Click("UI_MAIN/_OFFSET_RIGHTTOP/BTN_GAGAGE");
         Click("UI_GARAGE/_OFFSET/ListView/Grid/item1");                 // select it
         Assert.True(Obj(P + "UI_GARAGE/_OFFSET/ListView/Grid/item1/Sprite_EQUIPED").GetComponent<UISprite>().enabled);
         Assert.False(Obj(P + "UI_GARAGE/_OFFSET/ListView/Grid/item0/Sprite_EQUIPED").GetComponent<UISprite>().enabled);
         Assert.Equal("60", Text("UI_GARAGE/_OFFSET/_MESHINFO/_OFFSET/STATUS4/Label_value"));
+        Assert.InRange(Obj(P + "UI_GARAGE/_OFFSET/_MESHINFO/_OFFSET/STATUS4/SLIDER_VALUE").GetComponent<UISlider>().sliderValue, 0.01f, 0.99f);
         Assert.Equal(1413, Obj("TankShow").GetComponent<TankShow>().meshID());
         Click("UI_GARAGE/_OFFSET_LEFTBOTTOM/BTN_BACK");
         Assert.Equal("110", Text("UI_MAIN/STATUS/_OFFSET/STATUS1/Label_value"));
