@@ -12,7 +12,7 @@ public static class Play
 {
     const string Help = @"frames N | click <path> | press <path> true|false | gui <button text> | type <field text> <value>
 key <KeyCode> | button <name> | axis <name> <value> | mouse <button> true|false | mousepos <x> <y>
-touch <finger> <x> <y> began|moved|stationary|ended | text <path> <value> | slider <path> <value>
+touch <finger> <x> <y> began|moved|stationary|ended|canceled | text <path> <value> | slider <path> <value>
 send <path> <method> [arg] | show | scene | prefs | quit";
 
     public static int Main(string[] args)

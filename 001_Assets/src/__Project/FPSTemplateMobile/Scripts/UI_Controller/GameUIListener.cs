@@ -294,7 +294,6 @@ public class GameUIListener : Controller
                         }
                         else
                         {
-                            Time.timeScale = 0;
                             ShowUI(G_UI.PAUSE);
                         }
                     }
