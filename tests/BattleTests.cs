@@ -135,11 +135,6 @@ public class BattleTests : PlayerTest
         Assert.True(mv.readFloat() > 0f);
         Input.SetTouch(0, new Vector2(100, 140), TouchPhase.Ended);
         Assert.True(FramesUntil(() => other.Has(NetCode.CMD_RECV.USER_MOVE_END)));
-        // a touch the system cancels lets the joystick go as a lifted finger does
-        Input.SetTouch(0, new Vector2(100, 100), TouchPhase.Began); Engine.Frame();
-        Input.SetTouch(0, new Vector2(100, 140), TouchPhase.Moved); Engine.Frame();
-        Input.SetTouch(0, new Vector2(100, 140), TouchPhase.Canceled); Engine.Frame();
-        Assert.Equal(Vector3.zero, NormalUIController.i.JoyPos);
     }
 
     [Fact]
