@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Animaciones : UnityEngine.MonoBehaviour
+public class Animaciones : MonoBehaviour
 {
 void Update () {
 

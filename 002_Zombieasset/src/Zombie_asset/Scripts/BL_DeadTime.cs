@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class BL_DeadTime : UnityEngine.MonoBehaviour
+public class BL_DeadTime : MonoBehaviour
 {
 public float deadTime;
 void Awake () {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Buttons : UnityEngine.MonoBehaviour
+public class Buttons : MonoBehaviour
 {
 void OnGUI () {
 //////////////////idle//////////////////

@@ -1,9 +1,8 @@
 using UnityEngine;
 
-public partial class Camara_f : UnityEngine.MonoBehaviour
+public class Camara_f : MonoBehaviour
 {
-public float speed;
-public Camara_f () { speed = 1f; }
+public float speed = 1f;
 void Update () {
 	camera.fieldOfView -= Input.GetAxis ("Mouse ScrollWheel") * speed;
 }

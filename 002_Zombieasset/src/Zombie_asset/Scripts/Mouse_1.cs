@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Mouse_1 : UnityEngine.MonoBehaviour
+public class Mouse_1 : MonoBehaviour
 {
 public float xDeg, yDeg, speed, friction, lerpSpeed;
 public Quaternion fromRotation, toRotation;

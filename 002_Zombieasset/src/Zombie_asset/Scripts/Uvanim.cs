@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Uvanim : UnityEngine.MonoBehaviour
+public class Uvanim : MonoBehaviour
 {
 public float scrollSpeed;
 void Update () {

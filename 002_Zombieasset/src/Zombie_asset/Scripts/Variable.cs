@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Variable : UnityEngine.MonoBehaviour
+public class Variable : MonoBehaviour
 {
 public static int animacion = 1;
 public static int One = 1;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Skins : UnityEngine.MonoBehaviour
+public class Skins : MonoBehaviour
 {
 public GameObject one, two, three, four, five;
 void OnGUI () {

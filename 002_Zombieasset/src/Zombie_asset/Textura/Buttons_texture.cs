@@ -1,7 +1,6 @@
-using System;
 using UnityEngine;
 
-public class Buttons_texture : UnityEngine.MonoBehaviour
+public class Buttons_texture : MonoBehaviour
 {
 void OnGUI () {
 

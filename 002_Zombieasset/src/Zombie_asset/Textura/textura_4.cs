@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class textura_4 : UnityEngine.MonoBehaviour
+public class textura_4 : MonoBehaviour
 {
 public Texture one, two, three;
 void Update () {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class textura_5 : UnityEngine.MonoBehaviour
+public class textura_5 : MonoBehaviour
 {
 public Texture one, two, three;
 void Update () {
