@@ -219,7 +219,7 @@ public class GameMaster : BaseMono
 
         singleGameHardLevel = gameServer.singleGameHardLevel;
         winMode = 2;
-        Transform ts = randomRespawnPoint(8, winMode);
+        Transform ts = randomRespawnPoint((int)GameLayer.RED_PLAYER, winMode);
 
         Transform levelRoot = GameObject.Find("_LEVELS").transform;
         Level level = SingleMaster.i.selectLevel;
@@ -252,7 +252,7 @@ public class GameMaster : BaseMono
         ct.tmpl = ct.meshID = 1000;
 
         winMode = singleGameHardLevel == 0 ? 2 : 1;
-        Transform ts = randomRespawnPoint(8, winMode);
+        Transform ts = randomRespawnPoint((int)GameLayer.RED_PLAYER, winMode);
         createMainPlayer(0, 1, "Player", ts.position, ts.rotation, ct, 0, 0, "zz", 1);
 
         Debug.LogError(ct.tmpl + "\t\t" + ct.health);
@@ -292,7 +292,7 @@ public class GameMaster : BaseMono
                 {
                     if (kvp.Key != gameServer.myPlyData.id)
                     {
-                        kvp.Value.ts.gameObject.layer = 9;
+                        kvp.Value.ts.gameObject.layer = (int)GameLayer.BLUE_PLAYER;
                     }
                 }
 
@@ -523,7 +523,7 @@ public class GameMaster : BaseMono
             {
                 if (kvp.Key != gameServer.myPlyData.id)
                 {
-                    kvp.Value.ts.gameObject.layer = 9;
+                    kvp.Value.ts.gameObject.layer = (int)GameLayer.BLUE_PLAYER;
                 }
             }
 
@@ -834,7 +834,7 @@ public class GameMaster : BaseMono
 	{
 		if (singleGame)
         {
-			if (att.gameObject.layer == 8)
+			if (att.gameObject.layer == (int)GameLayer.RED_PLAYER)
             {
 				mGameKills1++;
 			}
@@ -907,7 +907,7 @@ public class GameMaster : BaseMono
         else
         {
 			int d	= Random.Range(0, 5);
-			ts		= teamid == 8 ? Respawn1[d] : Respawn2[d];
+			ts		= teamid == (int)GameLayer.RED_PLAYER ? Respawn1[d] : Respawn2[d];
 		}
 		
 		return ts;
@@ -1286,7 +1286,7 @@ public class GameMaster : BaseMono
 		Transform _p							= Instantiate(Character, p, q) as Transform;
 		_p.parent								= BaseMono._PlayersRoot;
 		_p.gameObject.name						= name;
-		_p.gameObject.layer						= winMode == 2 ? 9 : (teamid+7);
+		_p.gameObject.layer						= winMode == 2 ? (int)GameLayer.BLUE_PLAYER : (teamid+7);
 		_p.GetComponent<GameData>().playerID    = id;
 		_p.GetComponent<GameData>().template    = t;
 		_p.GetComponent<GameData>().showCharName(name, teamid, winMode, rank);
@@ -1331,7 +1331,7 @@ public class GameMaster : BaseMono
 		Transform _p							= Instantiate(Character, p, q) as Transform;
 		_p.parent								= BaseMono._PlayersRoot;
 		_p.gameObject.name						= name;
-		_p.gameObject.layer						= winMode == 2 ? 9 : (teamid+7);
+		_p.gameObject.layer						= winMode == 2 ? (int)GameLayer.BLUE_PLAYER : (teamid+7);
 		_p.GetComponent<GameData>().playerID	= id;
 		_p.GetComponent<GameData>().template	= t;
 		_p.GetComponent<GameData>().showCharName(name, teamid, winMode, rank);
@@ -1378,7 +1378,7 @@ public class GameMaster : BaseMono
 		Transform _p						= Instantiate(Character, p, q) as Transform;
 		_p.parent							= BaseMono._PlayersRoot;
 		_p.gameObject.name					= name;
-		_p.gameObject.layer					= winMode == 2 ? 9 : (teamid+7);
+		_p.gameObject.layer					= winMode == 2 ? (int)GameLayer.BLUE_PLAYER : (teamid+7);
 		_p.GetComponent<GameData>().playerID	= id;
 		_p.GetComponent<GameData>().template	= t;
 		_p.GetComponent<GameData>().showCharName(name, teamid, winMode, Random.Range(1,11));
@@ -1422,7 +1422,7 @@ public class GameMaster : BaseMono
         Transform _p = Instantiate(Character, p, q) as Transform;
         _p.parent = BaseMono._PlayersRoot;
         _p.gameObject.name = name;
-        _p.gameObject.layer = winMode == 2 ? 9 : (teamid + 7);
+        _p.gameObject.layer = winMode == 2 ? (int)GameLayer.BLUE_PLAYER : (teamid + 7);
         _p.GetComponent<GameData>().playerID = id;
         _p.GetComponent<GameData>().template = t;
         _p.GetComponent<GameData>().showCharName(name, teamid, winMode, Random.Range(1, 11));

@@ -32,7 +32,7 @@ using UnityEngine;
      private int fingerId = -1;
      private int finger2Id = -1;
  
-     private int enemyLayer = 1 << 9;
+     private int enemyLayer = 1 << (int)GameLayer.BLUE_PLAYER;
      public static NormalUIController i = null;
  
      protected override Transform _ROOT
