@@ -347,37 +347,37 @@ public class GameMaster : BaseMono
 	
 	public bool checkGameEnd()
 	{
-		bool t			= false;
+		bool ended		= false;
 		switch (winMode)
         {
 		case 0:
-			t			= mGameKills1 >= maxEnemyKill || mGameKills2 >= maxEnemyKill;
+			ended		= mGameKills1 >= maxEnemyKill || mGameKills2 >= maxEnemyKill;
 			break;
 			
 		case 1:
-			t			= mGameLeftTimer <= 0f;
+			ended		= mGameLeftTimer <= 0f;
 			break;
 
         case 2:
             if (singleGame)
-                t = (mGameLeftTimer <= 0f || mGameKills1 >= maxBotNumber);
+                ended = (mGameLeftTimer <= 0f || mGameKills1 >= maxBotNumber);
             else
-                t = (mGameLeftTimer <= 0f);
+                ended = (mGameLeftTimer <= 0f);
             break;
 		case 3:
-			t			= true;
+			ended		= true;
 			break;
 		
 		case 4:
-			t			= mGameLeftTimer >= maxGameTime;
+			ended		= mGameLeftTimer >= maxGameTime;
 			break;
 		}
 				
-		if (t)
+		if (ended)
 		{
 			onGameOver();
 		}
-		return t;
+		return ended;
 	}
 	
 	public Transform getMainPlayer()
@@ -845,10 +845,10 @@ public class GameMaster : BaseMono
             
 			GameData gdA		= att.GetComponent<GameData>();
 			GameData gdD		= ts.GetComponent<GameData>();
-			int A				= att.gameObject.layer - 7;
-			int D				= ts.gameObject.layer - 7;
+			int attTeam			= att.gameObject.layer - 7;
+			int deadTeam		= ts.gameObject.layer - 7;
 									
-			_GameUI.onPlayerKillDeath(gdA.playerID, gdD.playerID, att.name, ts.name, A, D,"zz","zz");
+			_GameUI.onPlayerKillDeath(gdA.playerID, gdD.playerID, att.name, ts.name, attTeam, deadTeam,"zz","zz");
 
 			
 			ts.GetComponent<BotAI>().onDead(att);
@@ -883,7 +883,7 @@ public class GameMaster : BaseMono
 		return randomRespawnPoint(ts.gameObject.layer);
 	}
 	
-	public Transform randomRespawnPoint(int teamid, int mode)
+	public Transform randomRespawnPoint(int layer, int mode)
 	{
 		Transform ts;
 		
@@ -907,15 +907,15 @@ public class GameMaster : BaseMono
         else
         {
 			int d	= Random.Range(0, 5);
-			ts		= teamid == (int)GameLayer.RED_PLAYER ? Respawn1[d] : Respawn2[d];
+			ts		= layer == (int)GameLayer.RED_PLAYER ? Respawn1[d] : Respawn2[d];
 		}
 		
 		return ts;
 	}
 	
-	public Transform randomRespawnPoint(int teamid)
+	public Transform randomRespawnPoint(int layer)
 	{
-		return randomRespawnPoint(teamid, winMode);
+		return randomRespawnPoint(layer, winMode);
 	}
 
 	public void onPlayerGhost(Transform ts, Transform att)
@@ -935,9 +935,9 @@ public class GameMaster : BaseMono
 		if (singleGame)
         {
 			changeCharModel(ts);
-			Transform tzt = randomRespawnPoint(ts.gameObject.layer, winMode);
-			ts.position = tzt.position;
-			ts.rotation = tzt.rotation;
+			Transform point = randomRespawnPoint(ts.gameObject.layer, winMode);
+			ts.position = point.position;
+			ts.rotation = point.rotation;
 			GameData gd	= ts.GetComponent<GameData>();
 			gd.template.health = 100f;
 			gd.template.maxHealth = gd.template.health;
@@ -1530,24 +1530,24 @@ public class GameMaster : BaseMono
 	
 	public void onPlayerDead(int killer, int death, bool landmineKilled)
 	{
-		Player _1;
-		bool b1			= mPlayers.TryGetValue(killer, out _1);
-		Player _2;
-		bool b2			= mPlayers.TryGetValue(death, out _2);
+		Player killerPly;
+		bool hasKiller	= mPlayers.TryGetValue(killer, out killerPly);
+		Player deadPly;
+		bool hasDead	= mPlayers.TryGetValue(death, out deadPly);
 		
-		if (!b2)
+		if (!hasDead)
 			return;
 		
-		if (_2.ts == mMainPlayer) {
-			_2.dCount++;
-			_GameUI.onSelfDCountChanged(_2.dCount);
+		if (deadPly.ts == mMainPlayer) {
+			deadPly.dCount++;
+			_GameUI.onSelfDCountChanged(deadPly.dCount);
 		}
 		
-		onPlayerDead(b1 ? _1.ts : null, _2.ts);
+		onPlayerDead(hasKiller ? killerPly.ts : null, deadPly.ts);
 		if (landmineKilled) {
-			_GameUI.onPlyKillDeathByLM(b1 ? _1 : null, _2);
-		} else if (b1) {
-			_GameUI.onPlayerKillDeath(killer, death, _1.name, _2.name, _1.teamid, _2.teamid, _1.ctry, _2.ctry);
+			_GameUI.onPlyKillDeathByLM(hasKiller ? killerPly : null, deadPly);
+		} else if (hasKiller) {
+			_GameUI.onPlayerKillDeath(killer, death, killerPly.name, deadPly.name, killerPly.teamid, deadPly.teamid, killerPly.ctry, deadPly.ctry);
 		}
 	}
 	
@@ -1739,10 +1739,10 @@ public class GameMaster : BaseMono
 	{
 		if (missileId == 6)
         {
-			Transform tbx	= null;
-			if (mLMines.TryGetValue(plyid, out tbx))
+			Transform mine	= null;
+			if (mLMines.TryGetValue(plyid, out mine))
             {
-				Destroy(tbx.gameObject);
+				Destroy(mine.gameObject);
 				mLMines.Remove(plyid);
 				playLandmineEffect(p);
 			}
