@@ -164,7 +164,6 @@ public class GameMaster : BaseMono
             pt.armor = e.armor;
             pt.speed = e.speed;
             pt.level = e.aiLevel;
-            string en = e.name;
 
             Debug.Log(e.pos + "\t\t\t" + (null == levelRoot));
             Transform ts = levelRoot.Find(e.pos);
@@ -868,7 +867,7 @@ public class GameMaster : BaseMono
         {
 			ts.GetComponent<BotAI>().onDead(att);
 			ts.rigidbody.constraints	= RigidbodyConstraints.None;
-			ts.rigidbody.AddForceAtPosition(Vector3.up*(float)Random.Range(3,4), Vector3.zero, ForceMode.VelocityChange);
+			ts.rigidbody.AddForceAtPosition(Vector3.up*Random.Range(3,4), Vector3.zero, ForceMode.VelocityChange);
 			if (ts == mMainPlayer) {
 				_GameUI.showCtrlPanel(true);
 			}
