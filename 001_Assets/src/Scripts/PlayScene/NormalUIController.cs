@@ -529,7 +529,7 @@ using UnityEngine;
          while (timer < secs)
          {
              timer += Time.deltaTime;
-             sp.fillAmount = timer / (float)secs;
+             sp.fillAmount = timer / secs;
              yield return 0;
          }
  
@@ -612,7 +612,7 @@ using UnityEngine;
          while (timer < cdTime)
          {
              timer += Time.deltaTime;
-             _FireCDSPrite.fillAmount = timer / (float)cdTime;
+             _FireCDSPrite.fillAmount = timer / cdTime;
              yield return 0;
          }
          //fire complete here

@@ -147,7 +147,7 @@ public class SShopFpsController : Controller
         GridTran.gameObject.SetActive(false);
         Vector3 v;
         Transform item = _ItemPrefabForShop;
-        float ICONSCALE = ((Vector3)_ItemPrefabForShop.Find("ICON").GetComponent<UISprite>().cachedTransform.localScale).x;
+        float ICONSCALE = _ItemPrefabForShop.Find("ICON").GetComponent<UISprite>().cachedTransform.localScale.x;
         foreach (SItem s in shopItems)
         {
             if (s.shopType != TYPE_SHOP.WEAPON)
@@ -277,7 +277,7 @@ public class SShopFpsController : Controller
         _ROOT.Find("_SECPROMPT/ICON").GetComponent<UISprite>().spriteName = curSelected.pd.icon;
         if (curSelected.sit.tmpl == 4000)
         {
-            Vector3 v = (Vector3)_ROOT.Find("_SECPROMPT/ICON").localScale;
+            Vector3 v = _ROOT.Find("_SECPROMPT/ICON").localScale;
             v.x = 68;
             v.y = 50;
             _ROOT.Find("_SECPROMPT/ICON").localScale = v;
@@ -347,7 +347,7 @@ public class SShopFpsController : Controller
         Vector3 v;
         Transform item = _ItemPrefabForCJShop;
         Debug.LogError(item.name);
-        float ICONSCALE = ((Vector3)_ItemPrefabForCJShop.Find("ICON").GetComponent<UISprite>().cachedTransform.localScale).x;
+        float ICONSCALE = _ItemPrefabForCJShop.Find("ICON").GetComponent<UISprite>().cachedTransform.localScale.x;
         bool bBoughtYesNo = SingleMaster.i._PlayerInfo.bNewPlayer;
         foreach (SItem s in shopItems)
         {
