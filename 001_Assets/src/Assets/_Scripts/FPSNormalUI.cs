@@ -591,16 +591,16 @@ public class FPSNormalUI : Controller
             AuraInfo ai = _ROOT.transform.Find("_OFFSET" + "/" + "RIGHTBOTTOM" + "/" + "_OFFSET" + "/" + "AURA" + "/" + "BTN_AURA" + (index + 1)).GetComponent<AuraInfo>();
             mAuras.Add(tmpl, ai);
         }
-        AuraInfo ai2 = null;
-        if (mAuras.TryGetValue(tmpl, out ai2))
+        AuraInfo aura = null;
+        if (mAuras.TryGetValue(tmpl, out aura))
         {
-            ai2.tmpl = tmpl;
-            ai2.num = num;
-            ai2.transform.Find("Label_NUM").GetComponent<UILabel>().text = ai2.num.ToString();
-            ai2.transform.Find("ICON").GetComponent<UISprite>().spriteName = icon;
-            ai2.transform.Find("ICON").GetComponent<UISprite>().enabled = true;
-            ai2.transform.Find("SpriteCull").GetComponent<UISprite>().enabled = true;
-            ai2.collider.enabled = true;
+            aura.tmpl = tmpl;
+            aura.num = num;
+            aura.transform.Find("Label_NUM").GetComponent<UILabel>().text = aura.num.ToString();
+            aura.transform.Find("ICON").GetComponent<UISprite>().spriteName = icon;
+            aura.transform.Find("ICON").GetComponent<UISprite>().enabled = true;
+            aura.transform.Find("SpriteCull").GetComponent<UISprite>().enabled = true;
+            aura.collider.enabled = true;
         }
     }
 

@@ -494,16 +494,16 @@ using UnityEngine;
              mAuras.Add(tmpl, ai);
          }
  
-         AuraInfo ret = null;
-         if (true == mAuras.TryGetValue(tmpl, out ret))
+         AuraInfo aura = null;
+         if (true == mAuras.TryGetValue(tmpl, out aura))
          {
-             ret.tmpl = tmpl;
-             ret.num = num;
-             ret.transform.Find("Label_NUM").GetComponent<UILabel>().text = ret.num.ToString();
-             ret.transform.Find("ICON").GetComponent<UISprite>().spriteName = icon;
-             ret.transform.Find("ICON").GetComponent<UISprite>().enabled = true;
-             ret.transform.Find("SpriteCull").GetComponent<UISprite>().enabled = true;
-             ret.collider.enabled = true;
+             aura.tmpl = tmpl;
+             aura.num = num;
+             aura.transform.Find("Label_NUM").GetComponent<UILabel>().text = aura.num.ToString();
+             aura.transform.Find("ICON").GetComponent<UISprite>().spriteName = icon;
+             aura.transform.Find("ICON").GetComponent<UISprite>().enabled = true;
+             aura.transform.Find("SpriteCull").GetComponent<UISprite>().enabled = true;
+             aura.collider.enabled = true;
          }
      }
  
