@@ -326,8 +326,8 @@ public class GameMaster : BaseMono
 
 		int teamid = mPlayers.Count % 2 == 0 || winMode == 2 ?  2 : 1;
         teamid = 2;
-        Transform ran = randomRespawnPoint(teamid+7, winMode);
-        createBOT(mPlayers.Count, teamid, name, ran.position, ran.rotation, ct, 0, 0);
+        Transform point = randomRespawnPoint(teamid+7, winMode);
+        createBOT(mPlayers.Count, teamid, name, point.position, point.rotation, ct, 0, 0);
 	}
 
 	private void clear()
