@@ -214,7 +214,7 @@ public class FPSGamemaster : BaseMono
             }
         }
         bGamePlaying = true; bGameEnd = false;
-        int nChild = fpsLevel.waveCount;
+        int waveCount = fpsLevel.waveCount;
         GameObject _SPWN_ROOT = GameObject.Find("_SPWN_ROOT_");
         if (null == _SPWN_ROOT)
         {
@@ -223,7 +223,7 @@ public class FPSGamemaster : BaseMono
         }
         ConfigParser cfg = GameServer.i.cfg;
         Transform spawnRoot = respawnRoot;
-        for(int i=0;i<nChild && bGamePlaying;i++)
+        for(int i=0;i<waveCount && bGamePlaying;i++)
         {
             garvoTia.PreDefine.FPSWave wave = fpsLevel.GetWaveByIndex(i);
             Transform spawnPosTr = spawnRoot.Find(wave.spanPos);
