@@ -115,10 +115,10 @@ public class BaseMono : MonoBehaviour
 
 	public static Vector3 WorldToUI(Vector3 point)
 	{
-		Vector3 position = Camera.main.WorldToScreenPoint(point);
-		Vector3 vector = UICamera.currentCamera.ScreenToWorldPoint(position);
-		vector.z = 0f;
-		return vector;
+		Vector3 screenPos = Camera.main.WorldToScreenPoint(point);
+		Vector3 uiPos = UICamera.currentCamera.ScreenToWorldPoint(screenPos);
+		uiPos.z = 0f;
+		return uiPos;
 	}
 
 	protected static float ClampAngle(float angle, float fAngle, float tAngle)

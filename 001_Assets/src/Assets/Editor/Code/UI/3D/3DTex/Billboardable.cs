@@ -32,9 +32,9 @@ public class Billboardable : MonoBehaviour
 		base.transform.forward = forward;
 		if (!this.scaleable)
 		{
-			Vector3 vector = Camera.main.WorldToScreenPoint(base.transform.position);
-			float num = Mathf.Max(1f, vector.z / this.depth);
-			base.transform.localScale = new Vector3(num, num, 0f);
+			Vector3 screenPos = Camera.main.WorldToScreenPoint(base.transform.position);
+			float scale = Mathf.Max(1f, screenPos.z / this.depth);
+			base.transform.localScale = new Vector3(scale, scale, 0f);
 		}
 	}
 }
