@@ -97,47 +97,47 @@ public class AIPath : MonoBehaviour
 	private void ListOpenList(List<Transform> OpenList)
 	{
 		Debug.LogError("ListOpenList_______" + OpenList.Count);
-		foreach (Transform current in OpenList)
+		foreach (Transform point in OpenList)
 		{
-			RespawnInfo component = current.GetComponent<RespawnInfo>();
-			Debug.LogError(component.name + "____" + component.F);
+			RespawnInfo info = point.GetComponent<RespawnInfo>();
+			Debug.LogError(info.name + "____" + info.F);
 		}
 	}
 
 	private void ListCloseList(List<Transform> CloseList)
 	{
 		Debug.LogError("ListCloseList" + CloseList.Count);
-		foreach (Transform current in CloseList)
+		foreach (Transform point in CloseList)
 		{
-			RespawnInfo component = current.GetComponent<RespawnInfo>();
-			Debug.LogError(component.name + "____" + component.F);
+			RespawnInfo info = point.GetComponent<RespawnInfo>();
+			Debug.LogError(info.name + "____" + info.F);
 		}
 	}
 
 	private void FindInOpenList(Transform start, Transform endTr, Transform tr)
 	{
-		int num = start.GetComponent<RespawnInfo>().G + this.CalG(start, tr);
-		RespawnInfo component = tr.GetComponent<RespawnInfo>();
-		if (num < component.G)
+		int newG = start.GetComponent<RespawnInfo>().G + this.CalG(start, tr);
+		RespawnInfo info = tr.GetComponent<RespawnInfo>();
+		if (newG < info.G)
 		{
-			component.parent = start;
-			component.G = num;
-			component.CalF();
+			info.parent = start;
+			info.G = newG;
+			info.CalF();
 		}
 	}
 
 	private void NotFindInOpenList(Transform start, Transform endTr, Transform tr, List<Transform> OpenList)
 	{
-		RespawnInfo component = tr.GetComponent<RespawnInfo>();
-		RespawnInfo respawnInfo = null;
-		component.parent = start;
-		if (component.parent != null)
+		RespawnInfo info = tr.GetComponent<RespawnInfo>();
+		RespawnInfo parentInfo = null;
+		info.parent = start;
+		if (info.parent != null)
 		{
-			respawnInfo = component.parent.GetComponent<RespawnInfo>();
+			parentInfo = info.parent.GetComponent<RespawnInfo>();
 		}
-		component.H = this.CalH(tr, endTr);
-		component.G = ((!(respawnInfo != null)) ? 0 : respawnInfo.G) + this.CalG(start, tr);
-		component.CalF();
+		info.H = this.CalH(tr, endTr);
+		info.G = ((!(parentInfo != null)) ? 0 : parentInfo.G) + this.CalG(start, tr);
+		info.CalF();
 		OpenList.Add(tr);
 	}
 
@@ -155,13 +155,13 @@ public class AIPath : MonoBehaviour
 	{
 		public int Compare(Transform tr1, Transform tr2)
 		{
-			RespawnInfo component = tr1.GetComponent<RespawnInfo>();
-			RespawnInfo component2 = tr2.GetComponent<RespawnInfo>();
-			if (component.F < component2.F)
+			RespawnInfo info1 = tr1.GetComponent<RespawnInfo>();
+			RespawnInfo info2 = tr2.GetComponent<RespawnInfo>();
+			if (info1.F < info2.F)
 			{
 				return -1;
 			}
-			if (component.F > component2.F)
+			if (info1.F > info2.F)
 			{
 				return 1;
 			}
