@@ -35,11 +35,10 @@ public class BonusBox : MonoBehaviour
 		{
 			base.transform.position = Vector3.up * 0.5f + raycastHit.point;
 		}
-		Renderer[] componentsInChildren = base.GetComponentsInChildren<Renderer>();
-		Renderer[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		Renderer[] renderers = base.GetComponentsInChildren<Renderer>();
+		for (int i = 0; i < renderers.Length; i++)
 		{
-			Renderer renderer = array[i];
+			Renderer renderer = renderers[i];
 			renderer.gameObject.AddComponent<RenderEvent>();
 		}
 	}
@@ -53,11 +52,10 @@ public class BonusBox : MonoBehaviour
 				UnityEngine.Object.Destroy(base.gameObject);
 			}
 			this.curAlpha = this.tarAlpha;
-			MeshRenderer[] componentsInChildren = base.GetComponentsInChildren<MeshRenderer>();
-			MeshRenderer[] array = componentsInChildren;
-			for (int i = 0; i < array.Length; i++)
+			MeshRenderer[] meshRenderers = base.GetComponentsInChildren<MeshRenderer>();
+			for (int i = 0; i < meshRenderers.Length; i++)
 			{
-				MeshRenderer meshRenderer = array[i];
+				MeshRenderer meshRenderer = meshRenderers[i];
 				Color color = meshRenderer.material.GetColor("_BlendColor");
 				color.a = this.curAlpha;
 				meshRenderer.material.SetColor("_BlendColor", color);
@@ -85,11 +83,10 @@ public class BonusBox : MonoBehaviour
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
 			}
-			MeshRenderer[] componentsInChildren = base.GetComponentsInChildren<MeshRenderer>();
-			MeshRenderer[] array = componentsInChildren;
-			for (int i = 0; i < array.Length; i++)
+			MeshRenderer[] meshRenderers = base.GetComponentsInChildren<MeshRenderer>();
+			for (int i = 0; i < meshRenderers.Length; i++)
 			{
-				MeshRenderer meshRenderer = array[i];
+				MeshRenderer meshRenderer = meshRenderers[i];
 				Color color = meshRenderer.material.GetColor("_BlendColor");
 				color.a = this.curAlpha;
 				meshRenderer.material.SetColor("_BlendColor", color);
@@ -118,7 +115,7 @@ public class BonusBox : MonoBehaviour
 		}
 		this.mAura.type = this.auraType;
 		this.mAura.caster = base.transform;
-		UnityEngine.Debug.Log("createAura type is " + this.auraType + "; tmpl is " + this.propTmpl);
+		Debug.Log("createAura type is " + this.auraType + "; tmpl is " + this.propTmpl);
 		PropData propData = DataMgr.prop(this.propTmpl);
 		switch (this.auraType)
 		{
