@@ -115,32 +115,32 @@ public class SingleMaster : MonoBehaviour
 
 	public GameObject GetNextWeaponPrefab()
 	{
-		int i = 0;
-		List<WeaponInfo> mMyWeapons = this._PlayerInfo.mMyWeapons;
-		for (int j = 0; j < mMyWeapons.Count; j++)
+		int index = 0;
+		List<WeaponInfo> myWeapons = this._PlayerInfo.mMyWeapons;
+		for (int j = 0; j < myWeapons.Count; j++)
 		{
-			if (mMyWeapons[j].tmpl == this._SingleInfo.curSelectWeapon)
+			if (myWeapons[j].tmpl == this._SingleInfo.curSelectWeapon)
 			{
-				i = j;
+				index = j;
 				break;
 			}
 		}
-		i = (i + 1) % mMyWeapons.Count;
-		this._SingleInfo.curSelectWeapon = mMyWeapons[i].tmpl;
-		return mMyWeapons[i].prefab;
+		index = (index + 1) % myWeapons.Count;
+		this._SingleInfo.curSelectWeapon = myWeapons[index].tmpl;
+		return myWeapons[index].prefab;
 	}
 
 	public GameObject GetCurWeapon()
 	{
-		List<WeaponInfo> mMyWeapons = this._PlayerInfo.mMyWeapons;
-		foreach (WeaponInfo current in mMyWeapons)
+		List<WeaponInfo> myWeapons = this._PlayerInfo.mMyWeapons;
+		foreach (WeaponInfo weapon in myWeapons)
 		{
-			if (current.tmpl == this._SingleInfo.curSelectWeapon)
+			if (weapon.tmpl == this._SingleInfo.curSelectWeapon)
 			{
-				return current.prefab;
+				return weapon.prefab;
 			}
 		}
-		return mMyWeapons[0].prefab;
+		return myWeapons[0].prefab;
 	}
 
 	private void Awake()
@@ -158,18 +158,18 @@ public class SingleMaster : MonoBehaviour
 
 	public static void UpdateMyAuras(int tmpl, int num)
 	{
-		List<Aura> mMyAuras = SingleMaster.i._PlayerInfo.mMyAuras;
-		foreach (Aura current in mMyAuras)
+		List<Aura> myAuras = SingleMaster.i._PlayerInfo.mMyAuras;
+		foreach (Aura aura in myAuras)
 		{
-			if (tmpl == current.tmpl)
+			if (tmpl == aura.tmpl)
 			{
 				if (num <= 0)
 				{
-					mMyAuras.Remove(current);
+					myAuras.Remove(aura);
 				}
 				else
 				{
-					current.num = num;
+					aura.num = num;
 				}
 				break;
 			}
@@ -193,11 +193,11 @@ public class SingleMaster : MonoBehaviour
 
 	public static Enemy GetEnemyInfo(int id)
 	{
-		foreach (Enemy current in SingleMaster.i.selectLevel.mEnemys)
+		foreach (Enemy enemy in SingleMaster.i.selectLevel.mEnemys)
 		{
-			if (id == current.id)
+			if (id == enemy.id)
 			{
-				return current;
+				return enemy;
 			}
 		}
 		return null;
@@ -210,9 +210,9 @@ public class SingleMaster : MonoBehaviour
 
 	public static void UpdateGameRecord(bool bFinish)
 	{
-		KillInfo mKillInfo = SingleMaster.i.mKillInfo;
+		KillInfo killInfo = SingleMaster.i.mKillInfo;
 		int level = SingleMaster.i.selectFPLevel.level;
-		mKillInfo.bNewLevel = (level > SingleMaster.GetSeceneLevel(SingleMaster.i.selectFPSMap.name));
+		killInfo.bNewLevel = (level > SingleMaster.GetSeceneLevel(SingleMaster.i.selectFPSMap.name));
 		Debug.LogError("SCENE:__" + SingleMaster.i.selectFPSMap.name);
 		Debug.LogError(string.Concat(new object[]
 		{
@@ -235,18 +235,17 @@ public class SingleMaster : MonoBehaviour
 				SingleMaster.i.playerInfo._CanOpenMaxMapLevel++;
 			}
 		}
-		mKillInfo.bWin = (mKillInfo.kills >= SingleMaster.i.selectFPLevel.enemys);
-		mKillInfo.prizeExp = (mKillInfo.bWin ? (200f * Mathf.Pow((float)level, 1.1f)) : 0f);
-		float num = mKillInfo.bNewLevel ? mKillInfo.prizeExp : 0f;
-		mKillInfo.exp += num;
-		mKillInfo.coin += Mathf.CeilToInt((!mKillInfo.bWin) ? 0f : (50f * Mathf.Pow((float)level, 2f)));
-		if (mKillInfo.bWin)
+		killInfo.bWin = (killInfo.kills >= SingleMaster.i.selectFPLevel.enemys);
+		killInfo.prizeExp = (killInfo.bWin ? (200f * Mathf.Pow(level, 1.1f)) : 0f);
+		killInfo.exp += killInfo.bNewLevel ? killInfo.prizeExp : 0f;
+		killInfo.coin += Mathf.CeilToInt((!killInfo.bWin) ? 0f : (50f * Mathf.Pow(level, 2f)));
+		if (killInfo.bWin)
 		{
-			mKillInfo.coin += (mKillInfo.bNewLevel ? (5000 * level) : 0);
+			killInfo.coin += (killInfo.bNewLevel ? (5000 * level) : 0);
 		}
-		SingleMaster.i._PlayerInfo.AddExp(mKillInfo.exp);
-		SingleMaster.i._PlayerInfo.UpdateMyMoney(0, mKillInfo.coin);
-		SingleMaster.UpdateGameRecord(SingleMaster.i.selectFPSMap.name, level, mKillInfo.coin, mKillInfo.score, mKillInfo.kills, bFinish);
+		SingleMaster.i._PlayerInfo.AddExp(killInfo.exp);
+		SingleMaster.i._PlayerInfo.UpdateMyMoney(0, killInfo.coin);
+		SingleMaster.UpdateGameRecord(SingleMaster.i.selectFPSMap.name, level, killInfo.coin, killInfo.score, killInfo.kills, bFinish);
 	}
 
 	public static int GetSeceneLevel(string sceneName)
