@@ -261,7 +261,7 @@ public class MoveCtrl : BaseMono
     void sendMoveStart(Vector3 fp, Vector3 tp)
     {
         Packet pkt = new Packet(68);
-        pkt.writeInt32(4106);
+        pkt.writeInt32((int)NetCode.CMD_SEND.USER_MOVE_START);
         pkt.writeInt32(GameMaster.Instance.gameServer.myPlyData.id);
         pkt.writeFloat(curMoveSpd);
         pkt.writeVector3(fp.x, fp.y, fp.z);
@@ -277,7 +277,7 @@ public class MoveCtrl : BaseMono
     void sendMoveStop()
     {
         Packet pkt = new Packet(36);
-        pkt.writeInt32(4107);
+        pkt.writeInt32((int)NetCode.CMD_SEND.USER_MOVE_END);
         pkt.writeInt32(GameMaster.Instance.gameServer.myPlyData.id);
         pkt.writeVector3(transform.position.x, transform.position.y, transform.position.z);
         pkt.writeVector4(transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w);
@@ -287,7 +287,7 @@ public class MoveCtrl : BaseMono
     void sendGrounded()
     {
         Packet pkt = new Packet(32);
-        pkt.writeInt32(28);
+        pkt.writeInt32((int)NetCode.CMD_RELAY.RELAY_GAME_GROUNDED);
         pkt.writeVector3(transform.position.x, transform.position.y, transform.position.z);
         pkt.writeVector4(transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w);
     }
@@ -295,7 +295,7 @@ public class MoveCtrl : BaseMono
     void sendFixPosition()
     {
         Packet pkt = new Packet(32);
-        pkt.writeInt32(29);
+        pkt.writeInt32((int)NetCode.CMD_RELAY.RELAY_GAME_FIX_POS);
         pkt.writeVector3(transform.position.x, transform.position.y, transform.position.z);
         pkt.writeVector4(transform.rotation.x, transform.rotation.y, transform.rotation.z, transform.rotation.w);
     }
