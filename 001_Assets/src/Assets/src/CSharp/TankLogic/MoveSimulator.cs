@@ -95,10 +95,7 @@ public class MoveSimulator : BaseMono
     public void runStartSimply(Vector3 fp, Quaternion fr, Vector3 dir,
                             float spd, Vector3 tp, float rotspd)
     {
-        Vector3 vp = transform.position;
-        Vector3 vfp = fp;
-
-        if (Vector3.SqrMagnitude(vp - vfp) >= 0.020000001f)
+        if (Vector3.SqrMagnitude(transform.position - fp) >= 0.020000001f)
         {
             transform.position = transform.position * 0.8f + fp * 0.2f;
         }
