@@ -10,7 +10,7 @@ public class SMainUIFSPController : Controller
         {
             if (null == root)
             {
-                root = Controller._UICamera.transform.Find("Anchor/Panel/UI_MAINFPS") as Transform;
+                root = Controller._UICamera.transform.Find("Anchor/Panel/UI_MAINFPS");
             }
 
             return root;
@@ -50,8 +50,8 @@ public class SMainUIFSPController : Controller
     private void UpdateData()
     {
         PlayerInfo _PInfo = SingleMaster.i._PlayerInfo;
-        ( _ROOT.Find("TOPLEFT/Label_Money") as Transform ).GetComponent<UILabel>().text = _PInfo.money.ToString();
-        ( _ROOT.Find("TOPRIGHT/Label_Money") as Transform ).GetComponent<UILabel>().text = _PInfo.gold.ToString();
+        _ROOT.Find("TOPLEFT/Label_Money").GetComponent<UILabel>().text = _PInfo.money.ToString();
+        _ROOT.Find("TOPRIGHT/Label_Money").GetComponent<UILabel>().text = _PInfo.gold.ToString();
     }
 
     public override void Show()
@@ -73,15 +73,15 @@ public class SMainUIFSPController : Controller
         i = this;
 
         //TOP
-        UIEventListener.Get((_ROOT.transform.Find("TOPLEFT/BTN_HELP") as Transform).gameObject).onClick = ON_BTN_HELP_CLICKED_SETTINGUI_MAINMENU_HANDLER;
+        UIEventListener.Get(_ROOT.transform.Find("TOPLEFT/BTN_HELP").gameObject).onClick = ON_BTN_HELP_CLICKED_SETTINGUI_MAINMENU_HANDLER;
 
         //MID
-        UIEventListener.Get((_ROOT.transform.Find("_OFFSET/BTN1_EATTLE") as Transform).gameObject).onClick = ON_BTN1_EATTLE_CLICKED_SETTINGUI_MAINMENU_HANDLER;
-        UIEventListener.Get((_ROOT.transform.Find("_OFFSET/BTN2_WEAPON") as Transform).gameObject).onClick = ON_BTN2_WEAPON_CLICKED_SETTINGUI_MAINMENU_HANDLER;
-        UIEventListener.Get((_ROOT.transform.Find("_OFFSET/BTN3_SETTING") as Transform).gameObject).onClick = ON_BTN3_SETTING_CLICKED_SETTINGUI_MAINMENU_HANDLER;
-        UIEventListener.Get((_ROOT.transform.Find("_OFFSET/BTN4_EXIT") as Transform).gameObject).onClick = ON_BTN4_EXIT_CLICKED_SETTINGUI_MAINMENU_HANDLER;
+        UIEventListener.Get(_ROOT.transform.Find("_OFFSET/BTN1_EATTLE").gameObject).onClick = ON_BTN1_EATTLE_CLICKED_SETTINGUI_MAINMENU_HANDLER;
+        UIEventListener.Get(_ROOT.transform.Find("_OFFSET/BTN2_WEAPON").gameObject).onClick = ON_BTN2_WEAPON_CLICKED_SETTINGUI_MAINMENU_HANDLER;
+        UIEventListener.Get(_ROOT.transform.Find("_OFFSET/BTN3_SETTING").gameObject).onClick = ON_BTN3_SETTING_CLICKED_SETTINGUI_MAINMENU_HANDLER;
+        UIEventListener.Get(_ROOT.transform.Find("_OFFSET/BTN4_EXIT").gameObject).onClick = ON_BTN4_EXIT_CLICKED_SETTINGUI_MAINMENU_HANDLER;
 
-        UIEventListener.Get((_ROOT.transform.Find("TOPRIGHT/BTN_CJ") as Transform).gameObject).onClick = ON_BTN_CJ_CLICKED_SETTINGUI_MAINMENU_HANDLER;
+        UIEventListener.Get(_ROOT.transform.Find("TOPRIGHT/BTN_CJ").gameObject).onClick = ON_BTN_CJ_CLICKED_SETTINGUI_MAINMENU_HANDLER;
     }
 
     private void ON_BTN_HELP_CLICKED_SETTINGUI_MAINMENU_HANDLER(GameObject _GO)
