@@ -12,7 +12,7 @@ public class SMapController : Controller
         {
             if (null == root)
             {
-                root = Controller._UICamera.transform.Find("Anchor/Panel/UI_MAP") as Transform;
+                root = Controller._UICamera.transform.Find("Anchor/Panel/UI_MAP");
             }
 
             return root;
@@ -25,7 +25,7 @@ public class SMapController : Controller
         {
             if (null == _gridtranForMap)
             {
-                _gridtranForMap = _ROOT.Find("_OFFSET/MAPS/ListView/Grid") as Transform;
+                _gridtranForMap = _ROOT.Find("_OFFSET/MAPS/ListView/Grid");
             }
             return _gridtranForMap;
         }
@@ -51,7 +51,7 @@ public class SMapController : Controller
         {
             if (null == _gridtranForLevel)
             {
-                _gridtranForLevel = _ROOT.Find("_OFFSET/LEVELS/ListView/Grid") as Transform;
+                _gridtranForLevel = _ROOT.Find("_OFFSET/LEVELS/ListView/Grid");
             }
             return _gridtranForLevel;
         }
@@ -76,7 +76,7 @@ public class SMapController : Controller
     private float lastChTime;
     private bool bHomeTV = true;
 
-    private System.Int32 SelectMode;
+    private Int32 SelectMode;
 
     public override void Show()
     {
@@ -109,11 +109,11 @@ public class SMapController : Controller
     {
         base.Init();
         i = this;
-        UIEventListener.Get((_ROOT.Find("_OFFSET/BTN_SHOP") as Transform).gameObject).onClick = ON_BTN_SHOP_CLICKED_MAP_SINGLE_HANDLER;
-        UIEventListener.Get((_ROOT.Find("_OFFSET/BTN_BACK") as Transform).gameObject).onClick = ON_BTN_BACK_CLICKED_MAP_SINGLE_HANDLER;
+        UIEventListener.Get(_ROOT.Find("_OFFSET/BTN_SHOP").gameObject).onClick = ON_BTN_SHOP_CLICKED_MAP_SINGLE_HANDLER;
+        UIEventListener.Get(_ROOT.Find("_OFFSET/BTN_BACK").gameObject).onClick = ON_BTN_BACK_CLICKED_MAP_SINGLE_HANDLER;
 
-        UIEventListener.Get((_ROOT.Find("LEVELINFO/BTN_BACK") as Transform).gameObject).onClick = ON_BTN_BACK_CLICKED_MAP_LEVELINFO_SINGLE_HANDLER;
-        UIEventListener.Get((_ROOT.Find("LEVELINFO/BTN_BATTLE") as Transform).gameObject).onClick = ON_BTN_BATTLE_CLICKED_MAP_LEVELINFO_SINGLE_HANDLER;
+        UIEventListener.Get(_ROOT.Find("LEVELINFO/BTN_BACK").gameObject).onClick = ON_BTN_BACK_CLICKED_MAP_LEVELINFO_SINGLE_HANDLER;
+        UIEventListener.Get(_ROOT.Find("LEVELINFO/BTN_BATTLE").gameObject).onClick = ON_BTN_BATTLE_CLICKED_MAP_LEVELINFO_SINGLE_HANDLER;
     }
 
     private void UpdateData()
@@ -151,8 +151,8 @@ public class SMapController : Controller
             t.localPosition = Vector3.zero;
 
 
-            ( t.Find("Label") as Transform ).GetComponent<UILabel>().text = map.map;
-            (t.Find("Background") as Transform).GetComponent<UISprite>().spriteName = map.icon;
+            t.Find("Label").GetComponent<UILabel>().text = map.map;
+            t.Find("Background").GetComponent<UISprite>().spriteName = map.icon;
 
             mapInfo = t.GetComponent<SMapInfo>();
             mapInfo.map = map;
@@ -160,32 +160,32 @@ public class SMapController : Controller
             // 选中
             if (null != curSelectMap && curSelectMap.map == map)
             {
-                ( t.Find("SpriteSelect") as Transform ).GetComponent<UISprite>().enabled = true;
+                t.Find("SpriteSelect").GetComponent<UISprite>().enabled = true;
             }
             else
             {
-                ( t.Find("SpriteSelect") as Transform ).GetComponent<UISprite>().enabled = false;
+                t.Find("SpriteSelect").GetComponent<UISprite>().enabled = false;
                 if (null == curSelectMap)
                 {
                     curSelectMap = mapInfo;
-                    ( t.Find("SpriteSelect") as Transform ).GetComponent<UISprite>().enabled = true;
+                    t.Find("SpriteSelect").GetComponent<UISprite>().enabled = true;
                 }
             }
 
             if (map.mapLevel <= bCanOpenMaxMapLevel)
             {
                 UIEventListener.Get(t.gameObject).onClick = ON_ITEM_MAP_CLICKED_HANDLER;
-                ( t.Find("Sprite_Lock") as Transform ).GetComponent<UISprite>().enabled = false;
+                t.Find("Sprite_Lock").GetComponent<UISprite>().enabled = false;
             }
             else
             {
-                ( t.Find("Sprite_Lock") as Transform ).GetComponent<UISprite>().enabled = true;
+                t.Find("Sprite_Lock").GetComponent<UISprite>().enabled = true;
             }
 
         }
-        (_GridTranForMap.parent as Transform).GetComponent<UIDraggablePanel>().verticalScrollBar.scrollValue = 0;
+        _GridTranForMap.parent.GetComponent<UIDraggablePanel>().verticalScrollBar.scrollValue = 0;
         _GridTranForMap.GetComponent<UIGrid>().repositionNow = true;
-        (_GridTranForMap.GetComponent<UIGrid>() as UIGrid).gameObject.SetActive(true);
+        _GridTranForMap.GetComponent<UIGrid>().gameObject.SetActive(true);
 
         Debug.Log(curSelectMap.name + "_____________________SEKECT SCEBE");
 
@@ -219,25 +219,25 @@ public class SMapController : Controller
             t.localRotation = Quaternion.identity;
             t.localPosition = Vector3.zero;
 
-            ( t.Find("Label_Level") as Transform ).GetComponent<UILabel>().text = "LEVEL " + level.level;
-            ( t.Find("Label_TASK") as Transform ).GetComponent<UILabel>().text = DataMgr.lan.str(Secenename + "_LEVEL_" + level.level);
-            ( t ).GetComponent<SLevelInfo>().level = level;
+            t.Find("Label_Level").GetComponent<UILabel>().text = "LEVEL " + level.level;
+            t.Find("Label_TASK").GetComponent<UILabel>().text = DataMgr.lan.str(Secenename + "_LEVEL_" + level.level);
+            t.GetComponent<SLevelInfo>().level = level;
 
             if (_index <= canopenMaxlevel)
             {
-                ( t.Find("Sprite_Right") as Transform ).gameObject.SetActive(true);
-                ( t.Find("Sprite_Lock") as Transform ).GetComponent<UISprite>().enabled = false;
+                t.Find("Sprite_Right").gameObject.SetActive(true);
+                t.Find("Sprite_Lock").GetComponent<UISprite>().enabled = false;
                 UIEventListener.Get(t.gameObject).onClick = ON_ITEM_LEVEL_CLICKED_HANDLER;
             }
             else if (_index > canopenMaxlevel + 1)
             {
-                ( t.Find("Sprite_Right") as Transform ).gameObject.SetActive(false);
-                ( t.Find("Sprite_Lock") as Transform ).GetComponent<UISprite>().enabled = true;
+                t.Find("Sprite_Right").gameObject.SetActive(false);
+                t.Find("Sprite_Lock").GetComponent<UISprite>().enabled = true;
             }
             else
             {
-                ( t.Find("Sprite_Right") as Transform ).gameObject.SetActive(false);
-                ( t.Find("Sprite_Lock") as Transform ).GetComponent<UISprite>().enabled = false;
+                t.Find("Sprite_Right").gameObject.SetActive(false);
+                t.Find("Sprite_Lock").GetComponent<UISprite>().enabled = false;
                 UIEventListener.Get(t.gameObject).onClick = ON_ITEM_LEVEL_CLICKED_HANDLER;
             }
             //level选中
@@ -245,24 +245,24 @@ public class SMapController : Controller
 
             if (null != curSelectLevel && curSelectLevel.level == level)
             {
-                ( t.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = Color.green;
+                t.Find("Label_Level").GetComponent<UILabel>().color = Color.green;
             }
             else
             {
                 if (null == curSelectLevel && _index == canopenMaxlevel + 1)
                 {
-                    curSelectLevel = ( t ).GetComponent<SLevelInfo>();
-                    ( t.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = Color.green;
+                    curSelectLevel = t.GetComponent<SLevelInfo>();
+                    t.Find("Label_Level").GetComponent<UILabel>().color = Color.green;
                 }
                 else
                 {
-                    ( t.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = _colorsel;
+                    t.Find("Label_Level").GetComponent<UILabel>().color = _colorsel;
                 }
             }
         }
-        (_GridTranForLevel.parent as Transform).GetComponent<UIDraggablePanel>().verticalScrollBar.scrollValue = 0;
+        _GridTranForLevel.parent.GetComponent<UIDraggablePanel>().verticalScrollBar.scrollValue = 0;
         _GridTranForLevel.GetComponent<UIGrid>().repositionNow = true;
-        (_GridTranForLevel as Transform).gameObject.SetActive(true);
+        _GridTranForLevel.gameObject.SetActive(true);
     }
 
     private void UpdateLevelInfo()
@@ -302,8 +302,8 @@ public class SMapController : Controller
     bool bShowLevelInfo = false;
     private void showLevelInfo(bool bTrue)
     {
-        (_ROOT.Find("_OFFSET") as Transform).gameObject.SetActive(!bTrue);
-        (_ROOT.Find("LEVELINFO") as Transform).gameObject.SetActive(bTrue);
+        _ROOT.Find("_OFFSET").gameObject.SetActive(!bTrue);
+        _ROOT.Find("LEVELINFO").gameObject.SetActive(bTrue);
         if (bTrue)
         {
             UpdateLevelInfo();
@@ -336,10 +336,10 @@ public class SMapController : Controller
             return;
         }
         //先恢复，再点击
-        ((curSelectMap.transform.Find("SpriteSelect") as Transform).GetComponent<UISprite>() as UISprite).enabled = false;
+        curSelectMap.transform.Find("SpriteSelect").GetComponent<UISprite>().enabled = false;
 
         curSelectMap = mInfo;
-        (( curSelectMap.transform.Find("SpriteSelect") as Transform ).GetComponent<UISprite>() as UISprite).enabled = true;
+        curSelectMap.transform.Find("SpriteSelect").GetComponent<UISprite>().enabled = true;
 
         //恢复 level 选中状态
         curSelectLevel = null;
@@ -353,9 +353,9 @@ public class SMapController : Controller
 
         //先选中目标
         if (null != curSelectLevel)
-            ( curSelectLevel.transform.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = new Color(255 / 255f, 123 / 255f, 0 / 255f, 255 / 255f);
+            curSelectLevel.transform.Find("Label_Level").GetComponent<UILabel>().color = new Color(255 / 255f, 123 / 255f, 0 / 255f, 255 / 255f);
         curSelectLevel = lInfo;
-        ( curSelectLevel.transform.Find("Label_Level") as Transform ).GetComponent<UILabel>().color = Color.green;
+        curSelectLevel.transform.Find("Label_Level").GetComponent<UILabel>().color = Color.green;
 
         if (bShowLevelInfo)
         {
@@ -399,7 +399,7 @@ public class SMapController : Controller
     {
         if (mode == 1)
         {
-            UIDraggablePanel dPanel = (_GridTranForLevel.parent as Transform).GetComponent<UIDraggablePanel>();
+            UIDraggablePanel dPanel = _GridTranForLevel.parent.GetComponent<UIDraggablePanel>();
             Vector3 parPos = dPanel.transform.localPosition;
 
             float itemHeight = 40;
@@ -417,7 +417,7 @@ public class SMapController : Controller
         }
         else
         {
-            UIDraggablePanel dPanel = (_GridTranForMap.parent as Transform).GetComponent<UIDraggablePanel>();
+            UIDraggablePanel dPanel = _GridTranForMap.parent.GetComponent<UIDraggablePanel>();
             Vector3 parPos = dPanel.transform.localPosition;
 
             float itemHeight = 85f;
@@ -439,7 +439,7 @@ public class SMapController : Controller
     {
         foreach (GameObject g in _GOList)
         {
-            (( g.transform.Find("SpriteSelect") as Transform ).GetComponent<UISprite>() as UISprite).enabled = false;
+            g.transform.Find("SpriteSelect").GetComponent<UISprite>().enabled = false;
         }
     }
 }
