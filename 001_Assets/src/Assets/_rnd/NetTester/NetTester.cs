@@ -249,8 +249,8 @@ public class NetTester : MonoBehaviour
 			int scid = pkt.readInt32();
 			NetCode.CMD_PLAYER_STATE masterState = (NetCode.CMD_PLAYER_STATE)pkt.readInt8();
 			string name = pkt.readString();
-			int level = (int)pkt.readInt8();
-			int group = (int)pkt.readInt8();
+			int level = pkt.readInt8();
+			int group = pkt.readInt8();
 
 			PlayerTmpl tmpl = new PlayerTmpl();
 			tmpl.tmpl = pkt.readInt8();
@@ -274,8 +274,8 @@ public class NetTester : MonoBehaviour
 			}
 
 			int id = pkt.readInt32();
-			int ownerIndex = (int)pkt.readInt8();
-			int camp = (int)pkt.readInt8();
+			int ownerIndex = pkt.readInt8();
+			int camp = pkt.readInt8();
 			string name = pkt.readUTF8String();
 			string guild = pkt.readString();
 			
@@ -291,7 +291,7 @@ public class NetTester : MonoBehaviour
 
 			int userID = pkt.readInt32();
 			int meshTmpl = pkt.readInt32();
-			int state = (int)pkt.readInt8();
+			int state = pkt.readInt8();
 
 			PlayerTmpl tmpl = new PlayerTmpl();
 			tmpl.tmpl = pkt.readInt8();
