@@ -19,9 +19,9 @@ public class TankShow : MonoBehaviour
 	// Use this for initialization
 	void Start() 
 	{
-		rateOfRotateY = (float)828 / (float)Screen.width * -1.0f;
-		rateOfFieldView = (float)(maxFieldView - minFieldView) * 3.0f / (float)Screen.height;
-		rateOfDIsY = (float)(maxHeight - minHeight) * 3.0f / (float)Screen.height * -1;
+		rateOfRotateY = 828f / Screen.width * -1.0f;
+		rateOfFieldView = (maxFieldView - minFieldView) * 3.0f / Screen.height;
+		rateOfDIsY = (maxHeight - minHeight) * 3.0f / Screen.height * -1;
 
 		distance = Vector3.Distance(rotTr.position, _MainCameraTr.position);
 
