@@ -494,7 +494,7 @@ public class GameServer : MonoBehaviour {
 
         if (pkt.size() == pkt.pos())
         {
-            UnityEngine.Debug.Log("onReadPacket size<" + pkt.size() + ">pos<" + pkt.pos() + ">");
+            Debug.Log("onReadPacket size<" + pkt.size() + ">pos<" + pkt.pos() + ">");
         }
 
         pkt.readInt32();//length
@@ -503,7 +503,7 @@ public class GameServer : MonoBehaviour {
 
         if (err != NetCode.CMD_ERR.NONE) {
 			
-            UnityEngine.Debug.Log("[GameServer] I have received a packet! length is " + pkt.size() + " cmd is " + cmd.ToString() + " err is " + err.ToString());
+            Debug.Log("[GameServer] I have received a packet! length is " + pkt.size() + " cmd is " + cmd.ToString() + " err is " + err.ToString());
 			
             switch (cmd) {
                 case NetCode.CMD_RECV.USER_MASTER_LOGIN:
@@ -785,7 +785,7 @@ public class GameServer : MonoBehaviour {
                 int winner = pkt.readInt32();
 
                 GameMaster.Instance.onGameOver(t1, t2, winner);
-                UnityEngine.Debug.Log("Game is over, winner is " + winner);
+                Debug.Log("Game is over, winner is " + winner);
                 break;
             case NetCode.CMD_RECV.USER_SVR_INFO:
                 myPlyData.name = pkt.readUTF8String();
@@ -823,7 +823,7 @@ public class GameServer : MonoBehaviour {
                     int size = pkt.readInt32();
                     int type = pkt.readInt32();
                     
-					UnityEngine.Debug.Log("CMD_RECV.USER_ROOM_LIST : " + type);
+					Debug.Log("CMD_RECV.USER_ROOM_LIST : " + type);
 					
                     if (type == 0) {
                         rooms.Clear();
@@ -1011,7 +1011,7 @@ public class GameServer : MonoBehaviour {
 				}
 			
 			case NetCode.CMD_RECV.GAME_DEL_AURA: {
-					UnityEngine.Debug.Log("CMD_RECV.GAME_DEL_AURA");
+					Debug.Log("CMD_RECV.GAME_DEL_AURA");
 					if(GameMaster.Instance==null) return;
 					int fromId = pkt.readInt32();
 					int toId = pkt.readInt32();
@@ -1045,7 +1045,7 @@ public class GameServer : MonoBehaviour {
 			case NetCode.CMD_RECV.GAME_DROP: {
 					if(GameMaster.Instance==null) return;
 					
-					UnityEngine.Debug.Log("GAME_DROP");
+					Debug.Log("GAME_DROP");
 					GameMaster.Instance.gameDrop();
 					
 					break;
@@ -1058,7 +1058,7 @@ public class GameServer : MonoBehaviour {
 					
 					GameMaster.Instance.needTeamBalance(delay);
 					
-					UnityEngine.Debug.Log("GAME_NEED_BALANCE " + delay);
+					Debug.Log("GAME_NEED_BALANCE " + delay);
 					
 					break;
 				}
