@@ -579,9 +579,9 @@ public class GameServer : MonoBehaviour {
                 break;
             case NetCode.CMD_RECV.USER_EXIT_ROOM:
                 if(GameMaster.Instance==null) return;
-                int dt = pkt.readInt32();
-                if (myPlyData.id != dt) {
-                    GameMaster.Instance.destroyPlayer(dt);
+                int exitPlyId = pkt.readInt32();
+                if (myPlyData.id != exitPlyId) {
+                    GameMaster.Instance.destroyPlayer(exitPlyId);
                 }
                 break;
             case NetCode.CMD_RECV.USER_ENTER_SCENE:
