@@ -482,7 +482,7 @@ public class MenuUI : MonoBehaviour
                 }
                 else if (message.Equals("MSG_LOGIN_REGISTER"))
                 {
-                    LoginController.i._Password = System.Guid.NewGuid().ToString("N").Substring(0, 8);
+                    LoginController.i._Password = Guid.NewGuid().ToString("N").Substring(0, 8);
                     gameServer.cfg.userPass = LoginController.i._Password;
                     gameServer.registerAccount(string.Empty, LoginController.i._Password, string.Empty);
                 }
@@ -858,7 +858,7 @@ public class MenuUI : MonoBehaviour
         }
         else
         {
-            LoginController.i._Password = System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            LoginController.i._Password = Guid.NewGuid().ToString("N").Substring(0, 8);
             gameServer.cfg.userPass = LoginController.i._Password;
             gameServer.registerAccount(string.Empty, LoginController.i._Password, string.Empty);
         }
