@@ -1118,10 +1118,10 @@ public class MenuUI : MonoBehaviour
 
         // error words!
         string[] bannedWords = new string[] { "nettest", "tankman", };
-        string t = mProfileFrame.regName.ToLower();
+        string lowerName = mProfileFrame.regName.ToLower();
         foreach (string word in bannedWords)
         {
-            if (t.Contains(word))
+            if (lowerName.Contains(word))
             {
                 return _profileErrorMsg("[" + mProfileFrame.regName + "] " + gameServer.lan.str("WRONG_PASSWORD"));
             }
@@ -1169,10 +1169,10 @@ public class MenuUI : MonoBehaviour
 
         // error words!
         string[] bannedWords = new string[] { "nettest", "tankman", };
-        string t = name.ToLower();
+        string lowerName = name.ToLower();
         foreach (string word in bannedWords)
         {
-            if (t.Contains(word))
+            if (lowerName.Contains(word))
             {
                 hideAll();
                 mProfileFrame.msg = "[" + name + "] " + gameServer.lan.str("WRONG_PASSWORD");
