@@ -7,10 +7,6 @@ public class RespawnInfo : MonoBehaviour
 	public int H;
 	public int F;
 
-	public RespawnInfo()
-	{
-	}
-
 	public void CalF()
 	{
 		F = G + H;
