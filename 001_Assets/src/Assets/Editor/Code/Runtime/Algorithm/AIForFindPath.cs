@@ -20,7 +20,7 @@ public class AIForFindPath : MonoBehaviour
 
 	private void OnGUI()
 	{
-		if (GUILayout.Button("FindPath", new GUILayoutOption[0]))
+		if (GUILayout.Button("FindPath"))
 		{
 			base.StopAllCoroutines();
 			base.StartCoroutine(this.FindPath());
@@ -114,16 +114,7 @@ public class AIForFindPath : MonoBehaviour
 				Transform start = this.CloseList[j];
 				if (!Physics.Linecast(start.position, item.position, 1 << LayerMask.NameToLayer("MAP") | 1 << LayerMask.NameToLayer("WALL") | 1 << LayerMask.NameToLayer("IgnoreObstacle")))
 				{
-					Debug.Log(string.Concat(new object[]
-					{
-						this.CloseList[j].name,
-						"______",
-						j,
-						"______",
-						i,
-						"______COUNT:__",
-						i - j - 1
-					}));
+					Debug.Log(this.CloseList[j].name + "______" + j + "______" + i + "______COUNT:__" + (i - j - 1));
 					for (int k = j + 1; k < i; k++)
 					{
 						Debug.LogError("REMOVE___________" + this.CloseList[k].name);
@@ -177,7 +168,7 @@ public class AIForFindPath : MonoBehaviour
 			parentInfo = info.parent.GetComponent<RespawnInfo>();
 		}
 		info.H = this.CalH(tr, endTr);
-		info.G = ((!(parentInfo != null)) ? 0 : parentInfo.G) + this.CalG(start, tr);
+		info.G = (parentInfo == null ? 0 : parentInfo.G) + this.CalG(start, tr);
 		info.CalF();
 		this.OpenList.Add(tr);
 	}

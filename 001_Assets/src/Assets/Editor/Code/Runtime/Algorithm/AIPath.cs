@@ -136,7 +136,7 @@ public class AIPath : MonoBehaviour
 			parentInfo = info.parent.GetComponent<RespawnInfo>();
 		}
 		info.H = this.CalH(tr, endTr);
-		info.G = ((!(parentInfo != null)) ? 0 : parentInfo.G) + this.CalG(start, tr);
+		info.G = (parentInfo == null ? 0 : parentInfo.G) + this.CalG(start, tr);
 		info.CalF();
 		OpenList.Add(tr);
 	}

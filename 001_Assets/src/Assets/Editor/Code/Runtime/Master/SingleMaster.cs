@@ -214,20 +214,8 @@ public class SingleMaster : MonoBehaviour
 		int level = SingleMaster.i.selectFPLevel.level;
 		killInfo.bNewLevel = (level > SingleMaster.GetSeceneLevel(SingleMaster.i.selectFPSMap.name));
 		Debug.LogError("SCENE:__" + SingleMaster.i.selectFPSMap.name);
-		Debug.LogError(string.Concat(new object[]
-		{
-			"CURSCENELEVEL:__",
-			level,
-			"____NAXKEVEKL:__",
-			SingleMaster.i.selectFPSMap.maxLevel
-		}));
-		Debug.LogError(string.Concat(new object[]
-		{
-			string.Empty,
-			SingleMaster.i.playerInfo._CanOpenMaxMapLevel,
-			"_____curMapLevel",
-			SingleMaster.i.selectFPSMap.mapLevel
-		}));
+		Debug.LogError("CURSCENELEVEL:__" + level + "____NAXKEVEKL:__" + SingleMaster.i.selectFPSMap.maxLevel);
+		Debug.LogError(SingleMaster.i.playerInfo._CanOpenMaxMapLevel + "_____curMapLevel" + SingleMaster.i.selectFPSMap.mapLevel);
 		if (bFinish)
 		{
 			if (level >= SingleMaster.i.selectFPSMap.maxLevel && SingleMaster.i.playerInfo._CanOpenMaxMapLevel <= SingleMaster.i.selectFPSMap.mapLevel)

@@ -100,7 +100,7 @@ public class BonusBox : MonoBehaviour
 		{
 			if (this.callback == null)
 			{
-				this.callback = (BonusBox.AuraActiveCallBack)Delegate.Combine(this.callback, new BonusBox.AuraActiveCallBack(GameMaster.Instance.onBonusBoxUsed));
+				this.callback += GameMaster.Instance.onBonusBoxUsed;
 			}
 			this.callback(col.transform, base.transform, this.mAura);
 			base.transform.audio.Play();
