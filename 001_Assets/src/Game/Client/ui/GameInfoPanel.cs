@@ -47,10 +47,6 @@ public class GameInfoPanel : UIElement
 
 	public float timeLeft;
 
-	public GameInfoPanel()
-	{
-	}
-
 	public override void setLayout(float x, float y, float w, float h, GUIAlign a)
 	{
 		base.setLayout(x, y, w, h, a);
@@ -62,7 +58,7 @@ public class GameInfoPanel : UIElement
 		this.startRect = base.rector(0f, this.rect.height * -0.3f, 240f, 72f, GUIAlign.Center, this);
 		this.btnRect = base.rector(0f, this.startRect.height * 0.5f, this.startRect.width * 0.8f, this.startRect.height, this.startRect, GUIAlign.Top, GUIAlign.Bottom);
 		this.btn2Rect = base.rector(0f, this.startRect.height * 0.5f, this.btnRect.width, this.btnRect.height, this.btnRect, GUIAlign.Top, GUIAlign.Bottom);
-		this.sysMsgRect = base.rector(0f, -40f, (float)Screen.width, 30f, GUIAlign.Center);
+		this.sysMsgRect = base.rector(0f, -40f, Screen.width, 30f, GUIAlign.Center);
 		this.sysMsg = string.Empty;
 	}
 
@@ -98,12 +94,12 @@ public class GameInfoPanel : UIElement
 		}
 		case 1:
 		{
-			TextAnchor alignment2 = skin.label.alignment;
-			Color textColor2 = skin.label.normal.textColor;
+			TextAnchor alignment = skin.label.alignment;
+			Color textColor = skin.label.normal.textColor;
 			skin.label.alignment = TextAnchor.UpperCenter;
 			skin.label.normal.textColor = new Color(0f, 0f, 0f, 0.4f);
 			GUI.Label(this.rect4, this.lan.str("Team Death Match"), skin.label);
-			DateTime dateTime = new DateTime(TimeSpan.FromSeconds((double)this.timeLeft).Ticks);
+			DateTime dateTime = new DateTime(TimeSpan.FromSeconds(this.timeLeft).Ticks);
 			skin.customStyles[0].normal.textColor = Color.blue;
 			GUI.Label(this.rect3, dateTime.ToString("mm:ss"), skin.customStyles[0]);
 			skin.label.alignment = TextAnchor.MiddleRight;
@@ -112,23 +108,23 @@ public class GameInfoPanel : UIElement
 			skin.label.alignment = TextAnchor.MiddleLeft;
 			skin.label.normal.textColor = Color.red;
 			GUI.Label(this.rect2, this.kills2.ToString(), skin.label);
-			skin.label.alignment = alignment2;
-			skin.label.normal.textColor = textColor2;
+			skin.label.alignment = alignment;
+			skin.label.normal.textColor = textColor;
 			this.drawGameStart(skin);
 			break;
 		}
 		case 2:
 		{
-			TextAnchor alignment3 = skin.label.alignment;
-			Color textColor3 = skin.label.normal.textColor;
+			TextAnchor alignment = skin.label.alignment;
+			Color textColor = skin.label.normal.textColor;
 			skin.label.alignment = TextAnchor.UpperCenter;
 			skin.label.normal.textColor = new Color(0f, 0f, 0f, 0.4f);
 			GUI.Label(this.rect4, this.lan.str("Free For All"), skin.label);
-			skin.label.alignment = alignment3;
-			skin.label.normal.textColor = textColor3;
-			DateTime dateTime2 = new DateTime(TimeSpan.FromSeconds((double)this.timeLeft).Ticks);
+			skin.label.alignment = alignment;
+			skin.label.normal.textColor = textColor;
+			DateTime dateTime = new DateTime(TimeSpan.FromSeconds(this.timeLeft).Ticks);
 			skin.customStyles[0].normal.textColor = Color.blue;
-			GUI.Label(this.rect3, dateTime2.ToString("mm:ss"), skin.customStyles[0]);
+			GUI.Label(this.rect3, dateTime.ToString("mm:ss"), skin.customStyles[0]);
 			this.drawGameStart(skin);
 			break;
 		}
