@@ -59,7 +59,7 @@ public class CtrlPanel : UIElement
 		this.nameRect = base.rector(0f, -10f, 400f, 30f, GUIAlign.Center, this);
 		this.timeRect = base.rector(0f, 5f, 400f, 30f, this.nameRect, GUIAlign.Top, GUIAlign.Bottom);
 		this.reliveBtnRect = Rector.rect(-10f, 128f, 64f, 64f, GUIAlign.Right);
-		this.reliveStrRect = Rector.rect(-10f, 0f, (float)Screen.width * 0.3f, this.reliveBtnRect.height, this.reliveBtnRect, GUIAlign.Right, GUIAlign.Left);
+		this.reliveStrRect = Rector.rect(-10f, 0f, Screen.width * 0.3f, this.reliveBtnRect.height, this.reliveBtnRect, GUIAlign.Right, GUIAlign.Left);
 		this.moneyRect = base.rector(-10f, -100f * DataMgr.uiSclY, 200f, 72f, GUIAlign.RightBottom);
 	}
 
