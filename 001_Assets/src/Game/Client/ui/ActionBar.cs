@@ -91,20 +91,20 @@ public class ActionBar : UIElement
 
 	public void disable(Texture tex)
 	{
-		foreach (ActionBar.ActionBtn current in this.actBtns)
+		foreach (ActionBar.ActionBtn actionBtn in this.actBtns)
 		{
-			current.btn.disabled = true;
-			current.btn.disabledTex = tex;
-			current.num = 0;
+			actionBtn.btn.disabled = true;
+			actionBtn.btn.disabledTex = tex;
+			actionBtn.num = 0;
 		}
 	}
 
 	public void disable()
 	{
-		foreach (ActionBar.ActionBtn current in this.actBtns)
+		foreach (ActionBar.ActionBtn actionBtn in this.actBtns)
 		{
-			current.btn.disabled = true;
-			current.num = 0;
+			actionBtn.btn.disabled = true;
+			actionBtn.num = 0;
 		}
 	}
 
@@ -148,12 +148,12 @@ public class ActionBar : UIElement
 		{
 			return false;
 		}
-		bool flag = false;
-		foreach (ActionBar.ActionBtn current in this.actBtns)
+		bool clicked = false;
+		foreach (ActionBar.ActionBtn actionBtn in this.actBtns)
 		{
-			flag |= current.btn.contains(p);
+			clicked |= actionBtn.btn.contains(p);
 		}
-		return flag;
+		return clicked;
 	}
 
 	public void onGUI(GUISkin skin)
@@ -166,18 +166,18 @@ public class ActionBar : UIElement
 		skin.label.alignment = TextAnchor.MiddleRight;
 		GUI.Label(this.moneyRect, this.plyData.money.ToString() + " $", skin.label);
 		skin.label.alignment = alignment;
-		foreach (ActionBar.ActionBtn current in this.actBtns)
+		foreach (ActionBar.ActionBtn actionBtn in this.actBtns)
 		{
-			GUI.DrawTexture(current.cdRect, current.btn.disabledTex);
-			current.btn.onGUI(skin.customStyles[0]);
-			if (!current.btn.disabled)
+			GUI.DrawTexture(actionBtn.cdRect, actionBtn.btn.disabledTex);
+			actionBtn.btn.onGUI(skin.customStyles[0]);
+			if (!actionBtn.btn.disabled)
 			{
 				skin.customStyles[5].normal.background = this.labelTex;
-				GUI.Label(current.numRect, current.num.ToString(), skin.customStyles[5]);
-				if (current.cding)
+				GUI.Label(actionBtn.numRect, actionBtn.num.ToString(), skin.customStyles[5]);
+				if (actionBtn.cding)
 				{
-					GUI.DrawTexture(current.cdRect, current.btn.disabledTex);
-					GUI.Label(current.cdRect, current.cdTimer.ToString("f0"), skin.label);
+					GUI.DrawTexture(actionBtn.cdRect, actionBtn.btn.disabledTex);
+					GUI.Label(actionBtn.cdRect, actionBtn.cdTimer.ToString("f0"), skin.label);
 				}
 			}
 		}
