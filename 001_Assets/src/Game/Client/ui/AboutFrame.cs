@@ -15,7 +15,7 @@ public class AboutFrame : UIElement
 
 	protected Rect btnBackRect;
 
-	public event AboutFrame.OnBtnClicked onBtnClicked;
+	public event OnBtnClicked onBtnClicked;
 
 	protected Rect verRect;
 

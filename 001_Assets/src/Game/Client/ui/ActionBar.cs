@@ -21,7 +21,7 @@ public class ActionBar : UIElement
 
 	public delegate void OnActionBtn(int index);
 
-	public ActionBar.OnActionBtn onActionBtn;
+	public OnActionBtn onActionBtn;
 
 	protected Rect moneyRect;
 
@@ -29,7 +29,7 @@ public class ActionBar : UIElement
 
 	public Texture2D labelTex;
 
-	protected ActionBar.ActionBtn[] actBtns = new ActionBar.ActionBtn[3];
+	protected ActionBtn[] actBtns = new ActionBtn[3];
 
 	protected Vector2 btnSize = new Vector2(72f, 72f);
 
@@ -37,7 +37,7 @@ public class ActionBar : UIElement
 	{
 		for (int i = 0; i < this.actBtns.Length; i++)
 		{
-			this.actBtns[i] = new ActionBar.ActionBtn();
+			this.actBtns[i] = new ActionBtn();
 			this.actBtns[i].btn = new SimpleButton();
 			this.actBtns[i].btn.disabled = true;
 		}
@@ -71,7 +71,7 @@ public class ActionBar : UIElement
 	{
 		for (int i = 0; i < this.actBtns.Length; i++)
 		{
-			ActionBar.ActionBtn actionBtn = this.actBtns[i];
+			ActionBtn actionBtn = this.actBtns[i];
 			if (!actionBtn.btn.disabled)
 			{
 				if (actionBtn.cding)
@@ -91,7 +91,7 @@ public class ActionBar : UIElement
 
 	public void disable(Texture tex)
 	{
-		foreach (ActionBar.ActionBtn actionBtn in this.actBtns)
+		foreach (ActionBtn actionBtn in this.actBtns)
 		{
 			actionBtn.btn.disabled = true;
 			actionBtn.btn.disabledTex = tex;
@@ -101,7 +101,7 @@ public class ActionBar : UIElement
 
 	public void disable()
 	{
-		foreach (ActionBar.ActionBtn actionBtn in this.actBtns)
+		foreach (ActionBtn actionBtn in this.actBtns)
 		{
 			actionBtn.btn.disabled = true;
 			actionBtn.num = 0;
@@ -149,7 +149,7 @@ public class ActionBar : UIElement
 			return false;
 		}
 		bool clicked = false;
-		foreach (ActionBar.ActionBtn actionBtn in this.actBtns)
+		foreach (ActionBtn actionBtn in this.actBtns)
 		{
 			clicked |= actionBtn.btn.contains(p);
 		}
@@ -166,7 +166,7 @@ public class ActionBar : UIElement
 		skin.label.alignment = TextAnchor.MiddleRight;
 		GUI.Label(this.moneyRect, this.plyData.money.ToString() + " $", skin.label);
 		skin.label.alignment = alignment;
-		foreach (ActionBar.ActionBtn actionBtn in this.actBtns)
+		foreach (ActionBtn actionBtn in this.actBtns)
 		{
 			GUI.DrawTexture(actionBtn.cdRect, actionBtn.btn.disabledTex);
 			actionBtn.btn.onGUI(skin.customStyles[0]);

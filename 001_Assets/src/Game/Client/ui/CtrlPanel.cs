@@ -10,7 +10,7 @@ public class CtrlPanel : UIElement
 
 	public int dCount;
 
-	public event CtrlPanel.OnBtnClicked onBtnClicked;
+	public event OnBtnClicked onBtnClicked;
 
 	public PlayerNetData plyData;
 

@@ -35,7 +35,7 @@ public class GameInfoPanel : UIElement
 
 	protected Color sysColor = Color.red;
 
-	public event GameInfoPanel.OnBtnClicked onBtnClicked;
+	public event OnBtnClicked onBtnClicked;
 
 	public int mode = 100;
 

@@ -5,7 +5,7 @@ public class SimpleButton : UIElement
 {
 	public delegate void OnClickedScreenEvent();
 
-	public event SimpleButton.OnClickedScreenEvent onClickedCallback;
+	public event OnClickedScreenEvent onClickedCallback;
 
 	public Texture normalTex;
 
