@@ -336,13 +336,13 @@ public class SubMenu : UIElement {
 
 		GUI.Label(urMoneyRect, lan.str("Your Found:") + "$ " + money, skin.label);
 
-		TextAnchor tmp = skin.label.alignment;
+		TextAnchor oldAlign = skin.label.alignment;
 		
 		skin.label.alignment = TextAnchor.UpperLeft;
 		skin.label.wordWrap = true;
 		GUI.Label(iti4Rect, spd.localDesc, skin.label);
 		skin.label.wordWrap = false;
-		skin.label.alignment = tmp;
+		skin.label.alignment = oldAlign;
 		
 		if (si.money <= money) {
 			skin.button.normal.textColor = new Color(0.0f, 1.0f, 0.0f, 0.3f);
@@ -393,13 +393,13 @@ public class SubMenu : UIElement {
 			onBtnClicked("MyItems_Abandon");
 		}
 		
-		TextAnchor tmp = skin.label.alignment;
+		TextAnchor oldAlign = skin.label.alignment;
 		
 		skin.label.alignment = TextAnchor.UpperLeft;
 		skin.label.wordWrap = true;
 		GUI.Label(myii3Rect, spd.localDesc, skin.label);
 		skin.label.wordWrap = false;
-		skin.label.alignment = tmp;
+		skin.label.alignment = oldAlign;
 		
 		// icon
 		GUI.DrawTexture(itemIconRect, spd.icon1);
