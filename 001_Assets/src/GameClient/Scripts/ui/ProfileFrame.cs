@@ -176,57 +176,57 @@ public class ProfileFrame : UIElement
 	{
 		GUI.Box(mRegBox, lan.str("Register"), skin.box);
 		
-		string val = string.Empty;
+		string input = string.Empty;
 		Rect r = Rector.rect(0, 0, mRegRect1.width * 0.25f, mRegRect1.height, mRegRect1, GUIAlign.Left);
 
 		// account
 		GUI.Label(r, lan.str("Nickname:"), skin.label);
 		r = Rector.rect(0, 0, mRegRect1.width * 0.75f, mRegRect1.height, r, GUIAlign.Left, GUIAlign.Right);
-		val = GUI.TextField(r, regName, skin.textField);
-		if (val != regName)
+		input = GUI.TextField(r, regName, skin.textField);
+		if (input != regName)
 		{
-			val = trimString(val);
+			input = trimString(input);
 			nameWrong = false;
 		}
-        val = System.Text.RegularExpressions.Regex.Replace(val, @"\s", string.Empty);
-		if(val.Length <= 10){
-			regName = val;
+        input = System.Text.RegularExpressions.Regex.Replace(input, @"\s", string.Empty);
+		if(input.Length <= 10){
+			regName = input;
 		}
 		
 		//password
 		r = Rector.rect(0, 0, mRegRect2.width * 0.25f, mRegRect2.height, mRegRect2, GUIAlign.Left);
 		GUI.Label(r, lan.str("Password:"), skin.label);
 		r = Rector.rect(0, 0, mRegRect2.width * 0.75f, mRegRect2.height, r, GUIAlign.Left, GUIAlign.Right);
-		val = GUI.PasswordField(r, regPass, "*"[0], skin.textField);
-		if (val != regPass)
+		input = GUI.PasswordField(r, regPass, "*"[0], skin.textField);
+		if (input != regPass)
 			passWrong = false;
-        val = System.Text.RegularExpressions.Regex.Replace(val, @"\s", string.Empty);
-		val = System.Text.RegularExpressions.Regex.Replace(val, mRegularStr, string.Empty);
-		if(val.Length <= 16){
-			regPass = val;
+        input = System.Text.RegularExpressions.Regex.Replace(input, @"\s", string.Empty);
+		input = System.Text.RegularExpressions.Regex.Replace(input, mRegularStr, string.Empty);
+		if(input.Length <= 16){
+			regPass = input;
 		}
 
 		// confirm pass
 		r = Rector.rect(0, 0, mRegRect3.width * 0.25f, mRegRect3.height, mRegRect3, GUIAlign.Left);
 		GUI.Label(r, lan.str("Confirm")+":", skin.label);
 		r = Rector.rect(0, 0, mRegRect3.width * 0.75f, mRegRect3.height, r, GUIAlign.Left, GUIAlign.Right);
-		val = GUI.PasswordField(r, regPass2, "*"[0], skin.textField);
-		if (val != regPass2)
+		input = GUI.PasswordField(r, regPass2, "*"[0], skin.textField);
+		if (input != regPass2)
 			passWrong = false;
-        val = System.Text.RegularExpressions.Regex.Replace(val, @"\s", string.Empty);
-		val = System.Text.RegularExpressions.Regex.Replace(val, mRegularStr, string.Empty);
-		if(val.Length <= 16){
-			regPass2 = val;
+        input = System.Text.RegularExpressions.Regex.Replace(input, @"\s", string.Empty);
+		input = System.Text.RegularExpressions.Regex.Replace(input, mRegularStr, string.Empty);
+		if(input.Length <= 16){
+			regPass2 = input;
 		}
 
 		// mail
 		r = Rector.rect(0, 0, mRegRect4.width * 0.25f, mRegRect4.height, mRegRect4, GUIAlign.Left);
 		GUI.Label(r, lan.str("Email:"), skin.label);
 		r = Rector.rect(0, 0, mRegRect4.width * 0.75f, mRegRect4.height, r, GUIAlign.Left, GUIAlign.Right);
-		val = GUI.TextField(r, regMail, skin.textField);
-		if (val != regMail)
+		input = GUI.TextField(r, regMail, skin.textField);
+		if (input != regMail)
 			mailWrong = false;
-		regMail = System.Text.RegularExpressions.Regex.Replace(val, @"\s", string.Empty);
+		regMail = System.Text.RegularExpressions.Regex.Replace(input, @"\s", string.Empty);
 		if (GUI.Button(mRegOKRect, lan.str("OK"), skin.button))
 		{
 			nameWrong = !checkName();
@@ -306,15 +306,15 @@ public class ProfileFrame : UIElement
 		GUI.Box(mRegBox, lan.str("EnterYourName"), skin.box);
 
 		Rect r;
-		string val = string.Empty;
+		string input = string.Empty;
 		r = Rector.rect(0, 0, mRegRect1.width * 0.2f, mRegRect1.height, mRegRect1, GUIAlign.Left);
 		GUI.Label(r, lan.str("Nickname:"), skin.label);
 		
 		r = Rector.rect(0, 0, mRegRect1.width * 0.8f, mRegRect1.height, r, GUIAlign.Left, GUIAlign.Right);
-		val = GUI.TextField(r, regName, skin.textField);
-        val = System.Text.RegularExpressions.Regex.Replace(val, @"\s", string.Empty);
-		if(val.Length <= 10){
-			regName = val;
+		input = GUI.TextField(r, regName, skin.textField);
+        input = System.Text.RegularExpressions.Regex.Replace(input, @"\s", string.Empty);
+		if(input.Length <= 10){
+			regName = input;
 		}
 		
 		if (GUI.Button(mRegOKRect, lan.str("OK"), skin.button))
@@ -336,15 +336,15 @@ public class ProfileFrame : UIElement
 		GUI.Box(mRegBox, lan.str("EnterYourEMail"), skin.box);
 		
 		Rect r;
-		string val = string.Empty;
+		string input = string.Empty;
 		r = Rector.rect(0, 0, mRegRect1.width * 0.2f, mRegRect1.height, mRegRect1, GUIAlign.Left);
 		GUI.Label(r, lan.str("Email:"), skin.label);
 		
 		r = Rector.rect(0, 0, mRegRect1.width * 0.8f, mRegRect1.height, r, GUIAlign.Left, GUIAlign.Right);
-		val = GUI.TextField(r, regMail, skin.textField);
-        val = System.Text.RegularExpressions.Regex.Replace(val, @"\s", string.Empty);
-	    val = System.Text.RegularExpressions.Regex.Replace(val, mRegularStr, string.Empty);
-		regMail = val;
+		input = GUI.TextField(r, regMail, skin.textField);
+        input = System.Text.RegularExpressions.Regex.Replace(input, @"\s", string.Empty);
+	    input = System.Text.RegularExpressions.Regex.Replace(input, mRegularStr, string.Empty);
+		regMail = input;
 		
 		if (GUI.Button(mRegOKRect, lan.str("OK"), skin.button))
 		{
