@@ -21,9 +21,9 @@ public class MsgSector
         style.alignment = TextAnchor.UpperLeft;
     }
 
-    public void draw(Rect rect, float a)
+    public void draw(Rect rect, float alpha)
     {
-        col.a = a;
+        col.a = alpha;
         style.normal.textColor = col;
         if (tex != null)
         {
