@@ -434,20 +434,20 @@ public class GameUIListener : Controller
         }
         else if (curUIIndex == GUI_INEDEX.GUI_SETTING)
         {
-            Transform normal_uitr = _PlaneTr.Find("UI_SETTING");
-            _GOList.Add(normal_uitr.transform.Find("_OFFSET/BTN_CLOSE").gameObject);
-            _GOList.Add(normal_uitr.Find("_OFFSET/CHECKBOX_MUSIC").gameObject);
-            _GOList.Add(normal_uitr.Find("_OFFSET/CHECKBOX_SOUND").gameObject);
-            _GOList.Add(normal_uitr.Find("_OFFSET/SLIDER_VOLUM").gameObject);
-            _GOList.Add(normal_uitr.Find("_OFFSET/SLIDER_GRAPHIC").gameObject);
+            Transform setting_uitr = _PlaneTr.Find("UI_SETTING");
+            _GOList.Add(setting_uitr.transform.Find("_OFFSET/BTN_CLOSE").gameObject);
+            _GOList.Add(setting_uitr.Find("_OFFSET/CHECKBOX_MUSIC").gameObject);
+            _GOList.Add(setting_uitr.Find("_OFFSET/CHECKBOX_SOUND").gameObject);
+            _GOList.Add(setting_uitr.Find("_OFFSET/SLIDER_VOLUM").gameObject);
+            _GOList.Add(setting_uitr.Find("_OFFSET/SLIDER_GRAPHIC").gameObject);
 
             curSelectIndex = 0;
             HightLightTr(_GOList[curSelectIndex].transform);
         }
         else if (curUIIndex == GUI_INEDEX.GUI_GAMEEND)
         {
-            Transform normal_uitr = _PlaneTr.Find("UI_NORMAL/GAMEEND/_OFFSET_2");
-            _GOList.Add(normal_uitr.Find("BTN_CLOSE").gameObject);
+            Transform gameend_uitr = _PlaneTr.Find("UI_NORMAL/GAMEEND/_OFFSET_2");
+            _GOList.Add(gameend_uitr.Find("BTN_CLOSE").gameObject);
 
             curSelectIndex = 0;
             HightLightTr(_GOList[curSelectIndex].transform);
@@ -782,7 +782,7 @@ public class GameUIListener : Controller
         KEYCODE_DPAD_CENTER();
     }
 
-    void Navigate(Controller.KEYCODE keyCode)
+    void Navigate(KEYCODE keyCode)
     {
         if (Time.realtimeSinceStartup - lastTime < timeSpan)
         {
