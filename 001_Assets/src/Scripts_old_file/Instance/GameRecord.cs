@@ -45,8 +45,8 @@ public class GameRecord
 	/// </summary>
 	public void AddGameScene(string sceneName , GameScene gs)
 	{
-		GameScene gss = null;
-		if (mGameScenes.TryGetValue (sceneName , out gss)) {
+		GameScene existing = null;
+		if (mGameScenes.TryGetValue (sceneName , out existing)) {
 			Debug.Log(sceneName +"\t\t\tEXISTS!");
 		}
 		else 
