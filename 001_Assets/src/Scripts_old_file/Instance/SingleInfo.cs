@@ -507,8 +507,7 @@ public class SingleInfo : ScriptableObject
 
 	public PlayerTmpl getCurSelectMesh()
 	{
-		PlayerTmpl pt = mPlayerInfo .mMyMeshs[curSelect];
-		return pt ;
+		return mPlayerInfo .mMyMeshs[curSelect];
 	}
 	
 	/// <summary>
@@ -516,8 +515,8 @@ public class SingleInfo : ScriptableObject
 	/// </summary>
 	public void ResetSelectMesh(int tmpl)
 	{
-		int num = mPlayerInfo .mMyMeshs .Count; 
-		for (int i = 0; i < num; i++) {
+		int count = mPlayerInfo .mMyMeshs .Count; 
+		for (int i = 0; i < count; i++) {
 			if(tmpl == mPlayerInfo .mMyMeshs[i].tmpl )
 			{
 				curSelect = i ;
