@@ -123,10 +123,10 @@ public class SGarageUIController : Controller {
             tr.Find("Label_Name").GetComponent<UILabel>().text = pd.localName;
             tr.Find("Background").GetComponent<UISprite>().spriteName = pd.icon;
             tr.Find("Sprite_EQUIPED").GetComponent<UISprite>().enabled = curpt.tmpl == item.tmpl;
-            UISprite ic = tr.Find("Sprint_Name").GetComponent<UISprite>();
-            ic.spriteName = "name" + item.tmpl;
-            ResetLocalScale(ic,localscaley);
-            ic.spriteName = "name" + item.tmpl;
+            UISprite nameSprite = tr.Find("Sprint_Name").GetComponent<UISprite>();
+            nameSprite.spriteName = "name" + item.tmpl;
+            ResetLocalScale(nameSprite,localscaley);
+            nameSprite.spriteName = "name" + item.tmpl;
             UIEventListener.Get(tr.gameObject).onClick = ON_ITEM_CLICKED_HANDLER;
             tr.GetComponent<MeshTmpl>().pt = item;
             tr.GetComponent<MeshTmpl>().index = index++;
