@@ -832,10 +832,10 @@ public class FPSNormalUI : Controller
         }
     }
 
-    MouseLook _m1 = null;//camerRotate
-    MouseLook _M1 { get { if (null == _m1) { _m1 = _MainPlayerTr.GetComponent<MouseLook>(); } return _m1; } }
-    MouseLook _m2 = null;//gunRotate
-    MouseLook _M2 { get { if (null == _m2) { _m2 = _MainPlayerTr.Find("GunCamera").GetComponent<MouseLook>(); } return _m2; } }
+    MouseLook _bodyLook = null;//camerRotate
+    MouseLook _BodyLook { get { if (null == _bodyLook) { _bodyLook = _MainPlayerTr.GetComponent<MouseLook>(); } return _bodyLook; } }
+    MouseLook _gunLook = null;//gunRotate
+    MouseLook _GunLook { get { if (null == _gunLook) { _gunLook = _MainPlayerTr.Find("GunCamera").GetComponent<MouseLook>(); } return _gunLook; } }
     float sensityX = 1.0f, norSensityX = 1.0f, juSensityX = 1.0f;
     public float sensityY = 1.0f, norSensityY = 1.0f, juSensityY = 1.0f;
     int fingerId = -1;

@@ -45,8 +45,8 @@ public class GameUIListener : Controller
 
     public void OnGameOver()
     {
-       _M1.deltaPos = Vector3.zero;
-        _M2.deltaPos=Vector3.zero;
+       _BodyLook.deltaPos = Vector3.zero;
+        _GunLook.deltaPos=Vector3.zero;
         UP_KEYCODE_BUTTON_A();
 
         FPSNormalUI.i.UpdateGameMode(4);
@@ -469,17 +469,17 @@ public class GameUIListener : Controller
     }
 
 
-    MouseLook m_1;
-    MouseLook _M1
+    MouseLook bodyLook;
+    MouseLook _BodyLook
     {
         get
         {
-            if (null == m_1)
+            if (null == bodyLook)
             {
-                m_1 = _MainPlayerTr.GetComponent<MouseLook>();
+                bodyLook = _MainPlayerTr.GetComponent<MouseLook>();
             }
 
-            return m_1;
+            return bodyLook;
         }
     }
 
@@ -527,17 +527,17 @@ public class GameUIListener : Controller
         }
     }
 
-    MouseLook m_2;
-    MouseLook _M2
+    MouseLook gunLook;
+    MouseLook _GunLook
     {
         get
         {
-            if (null == m_2)
+            if (null == gunLook)
             {
-                m_2 = _MainPlayerTr.Find("GunCamera").GetComponent<MouseLook>();
+                gunLook = _MainPlayerTr.Find("GunCamera").GetComponent<MouseLook>();
             }
 
-            return m_2;
+            return gunLook;
         }
     }
 
@@ -546,20 +546,20 @@ public class GameUIListener : Controller
     {
         if (bUpTouch)
         {
-            _M2.deltaPos = _SensityY * 1 * Vector3.up;
+            _GunLook.deltaPos = _SensityY * 1 * Vector3.up;
         }
         else if (bDownTouch)
         {
-            _M2.deltaPos = _SensityY * (-1) * Vector3.up;
+            _GunLook.deltaPos = _SensityY * (-1) * Vector3.up;
         }
 
         if (bLeftTouch)
         {
-            _M1.deltaPos = _SensityX * (-1) * Vector3.right;
+            _BodyLook.deltaPos = _SensityX * (-1) * Vector3.right;
         }
         else if (bRightTouch)
         {
-            _M1.deltaPos = _SensityX * 1 * Vector3.right;
+            _BodyLook.deltaPos = _SensityX * 1 * Vector3.right;
         }
 
         if (bFire)
@@ -580,7 +580,7 @@ public class GameUIListener : Controller
     {
         if (curSelectGUI == GUI_INEDEX.GUI_NORMAL)
         {
-            _M2.deltaPos = Vector3.zero;
+            _GunLook.deltaPos = Vector3.zero;
             bUpTouch = false;
         }
     }
@@ -589,7 +589,7 @@ public class GameUIListener : Controller
     {
         if (curSelectGUI == GUI_INEDEX.GUI_NORMAL)
         {
-            _M2.deltaPos = Vector3.zero;
+            _GunLook.deltaPos = Vector3.zero;
             bDownTouch = false;
         }
     }
@@ -598,7 +598,7 @@ public class GameUIListener : Controller
     {
         if (curSelectGUI == GUI_INEDEX.GUI_NORMAL)
         {
-            _M1.deltaPos = Vector3.zero;
+            _BodyLook.deltaPos = Vector3.zero;
             bLeftTouch = false;
         }
     }
@@ -607,7 +607,7 @@ public class GameUIListener : Controller
     {
         if (curSelectGUI == GUI_INEDEX.GUI_NORMAL)
         {
-            _M1.deltaPos = Vector3.zero;
+            _BodyLook.deltaPos = Vector3.zero;
             bRightTouch = false;
         }
     }
@@ -616,7 +616,7 @@ public class GameUIListener : Controller
     {
         if (curSelectGUI == GUI_INEDEX.GUI_NORMAL)
         {
-            _M2.deltaPos = _SensityY * 1 * Vector3.up;
+            _GunLook.deltaPos = _SensityY * 1 * Vector3.up;
             bUpTouch = true;
         }
         else
@@ -629,7 +629,7 @@ public class GameUIListener : Controller
     {
         if (curSelectGUI == GUI_INEDEX.GUI_NORMAL)
         {
-            _M2.deltaPos = _SensityY * (-1) * Vector3.up;
+            _GunLook.deltaPos = _SensityY * (-1) * Vector3.up;
             bDownTouch = true;
         }
         else
@@ -642,28 +642,28 @@ public class GameUIListener : Controller
     {
         if (curSelectGUI == GUI_INEDEX.GUI_NORMAL)
         {
-            _M1.deltaPos = _SensityX * (-1) * Vector3.right;
+            _BodyLook.deltaPos = _SensityX * (-1) * Vector3.right;
             bLeftTouch = true;
         }
         else
         {
             Navigate(KEYCODE.KEYCODE_LEFT);
         }
-        Debug.Log(_M1.deltaPos.ToString());
+        Debug.Log(_BodyLook.deltaPos.ToString());
     }
 
     void KEYCODE_DPAD_RIGHT()
     {
         if (curSelectGUI == GUI_INEDEX.GUI_NORMAL)
         {
-            _M1.deltaPos = _SensityX * 1 * Vector3.right;
+            _BodyLook.deltaPos = _SensityX * 1 * Vector3.right;
             bRightTouch = true;
         }
         else
         {
             Navigate(KEYCODE.KEYCODE_RIGHT);
         }
-        Debug.Log(_M1.deltaPos.ToString());
+        Debug.Log(_BodyLook.deltaPos.ToString());
     }
 
     void KEYCODE_BUTTON_START()
