@@ -111,15 +111,15 @@ public class GameData : BaseMono
             return;
         }
 
-        Vector3 vec = _MainCamera.transform.InverseTransformPoint(transform.position);
-        if (vec.z > 1 && _UICamera)
+        Vector3 viewPos = _MainCamera.transform.InverseTransformPoint(transform.position);
+        if (viewPos.z > 1 && _UICamera)
         {
             blood.gameObject.SetActive(true);
             blood.transform.position = BaseMono.WorldToUI(BloodPos.position);
-            float f = Scale * 10 / vec.z;
-            if (f < 1f)
+            float barScale = Scale * 10 / viewPos.z;
+            if (barScale < 1f)
             {
-                blood.transform.localScale = Vector3.one * f;
+                blood.transform.localScale = Vector3.one * barScale;
             }
             else
             {
@@ -134,8 +134,8 @@ public class GameData : BaseMono
         if (_Sprite_PosMark && null != _UICamera)
         {
             float vdelta = _UICamera.transform.parent.GetComponent<UIRoot>().activeHeight * Scale / 2;
-            float screenAspect = vdelta / UnityEngine.Screen.height;
-            float width = UnityEngine.Screen.width * screenAspect * 0.8f;
+            float screenAspect = vdelta / Screen.height;
+            float width = Screen.width * screenAspect * 0.8f;
             float height = vdelta * 0.8f;
 
             //forward
@@ -585,19 +585,19 @@ public class GameData : BaseMono
 
     private void createBloodUI()
     {
-        Transform bl = BloodUIMgr.i.getBloodPrefab(playerID);
-        blood = bl.GetComponent<UISlider>();
-        PlayerTeam a = GameMaster.Instance.checkPlayerTeam(transform);
-        if (a == PlayerTeam.Self)
+        Transform bloodTr = BloodUIMgr.i.getBloodPrefab(playerID);
+        blood = bloodTr.GetComponent<UISlider>();
+        PlayerTeam team = GameMaster.Instance.checkPlayerTeam(transform);
+        if (team == PlayerTeam.Self)
         {
             blood.gameObject.SetActive(false);
         }
-        else if (a == PlayerTeam.Friend)
+        else if (team == PlayerTeam.Friend)
         {
             UISprite s = blood.transform.Find("Foreground").GetComponent<UISprite>();
             s.color = Color.green;
         }
-        else if (a == PlayerTeam.Enemy)
+        else if (team == PlayerTeam.Enemy)
         {
             UISprite s = blood.transform.Find("Foreground").GetComponent<UISprite>();
             s.color = Color.red;
@@ -611,35 +611,35 @@ public class GameData : BaseMono
 
         if (null == _Sprite_PosMark)
         {
-            Transform bl = MarkUIMgr.i.getPosMarkPrefab(playerID);
-            _Sprite_PosMark = bl.GetComponent<UISprite>();
+            Transform markTr = MarkUIMgr.i.getPosMarkPrefab(playerID);
+            _Sprite_PosMark = markTr.GetComponent<UISprite>();
 
-            PlayerTeam a = GameMaster.Instance.checkPlayerTeam(transform);
-            if (a == PlayerTeam.Self)
+            PlayerTeam team = GameMaster.Instance.checkPlayerTeam(transform);
+            if (team == PlayerTeam.Self)
             {
                 _Sprite_PosMark.gameObject.SetActive(false);
             }
-            else if (a == PlayerTeam.Friend)
+            else if (team == PlayerTeam.Friend)
             {
                 _Sprite_PosMark.color = Color.green;
             }
-            else if (a == PlayerTeam.Enemy)
+            else if (team == PlayerTeam.Enemy)
             {
                 _Sprite_PosMark.color = Color.red;
             }
         }
         else
         {
-            PlayerTeam a = GameMaster.Instance.checkPlayerTeam(transform);
-            if (a == PlayerTeam.Self)
+            PlayerTeam team = GameMaster.Instance.checkPlayerTeam(transform);
+            if (team == PlayerTeam.Self)
             {
                 _Sprite_PosMark.gameObject.SetActive(false);
             }
-            else if (a == PlayerTeam.Friend)
+            else if (team == PlayerTeam.Friend)
             {
                 _Sprite_PosMark.color = Color.green;
             }
-            else if (a == PlayerTeam.Enemy)
+            else if (team == PlayerTeam.Enemy)
             {
                 _Sprite_PosMark.color = Color.red;
             }
@@ -648,8 +648,8 @@ public class GameData : BaseMono
 
     private void ResetMarkInSmallMap()
     {
-        PlayerTeam a = GameMaster.Instance.checkPlayerTeam(transform);
-        if (a == PlayerTeam.Friend)
+        PlayerTeam team = GameMaster.Instance.checkPlayerTeam(transform);
+        if (team == PlayerTeam.Friend)
         {
             _Mark.renderer.material.mainTexture = Resources.Load("ui/mark", typeof(Texture)) as Texture;
 
@@ -657,7 +657,7 @@ public class GameData : BaseMono
             _Mark.localScale = _MinimapScript._MarkLocalScale;
             _Mark.renderer.enabled = true;
         }
-        else if (a == PlayerTeam.Enemy)
+        else if (team == PlayerTeam.Enemy)
         {
             _Mark.renderer.material.mainTexture = Resources.Load("ui/mark", typeof(Texture)) as Texture;
             _Mark.renderer.material.SetColor("_Color", Color.red);
@@ -677,9 +677,9 @@ public class GameData : BaseMono
     {
         GameServer gs = GameMaster.Instance.gameServer;
 
-        PlayerTeam PlayerTeam = GameMaster.Instance.checkPlayerTeam(transform);
-        bool is_enemy = PlayerTeam != PlayerTeam.Self;
-        bool is_team = PlayerTeam == PlayerTeam.Friend;
+        PlayerTeam playerTeam = GameMaster.Instance.checkPlayerTeam(transform);
+        bool is_enemy = playerTeam != PlayerTeam.Self;
+        bool is_team = playerTeam == PlayerTeam.Friend;
         bool alive = template.health > 0;
         bool team_show = is_team ? gs.cfg.teamName : true;
         charName.text = name;
@@ -797,8 +797,8 @@ public class GameData : BaseMono
         if (enable)
         {
             gameAuras.Add(GameAura.Type.Stealth);
-            PlayerTeam PlayerTeam = GameMaster.Instance.checkPlayerTeam(transform);
-            if (PlayerTeam == PlayerTeam.Enemy)
+            PlayerTeam team = GameMaster.Instance.checkPlayerTeam(transform);
+            if (team == PlayerTeam.Enemy)
             {
                 mFadeOutCallback = null;
                 mFadeOutCallback += this.fadeOutWhenHide;
