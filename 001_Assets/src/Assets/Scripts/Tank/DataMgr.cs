@@ -50,16 +50,16 @@ public class DataMgr
 	{
         ScreenW = Screen.width;
         ScreenH = Screen.height;
-        angleWH = (float)(57.29578f * Mathf.Atan(ScreenW / ScreenH));
+        angleWH = Mathf.Rad2Deg * Mathf.Atan(ScreenW / ScreenH);
 		
 		Debug.LogError("ScreenW: " + ScreenW + "______ScreenH: " + ScreenH + "_____angleWH: " + angleWH);
 		if(ScreenW < 960)
 		{
-			uiSclX = ScreenW / (float)960;	
+			uiSclX = ScreenW / 960;	
 		}
 		if(ScreenH < 640)
 		{
-			uiSclY = ScreenH / (float)640;
+			uiSclY = ScreenH / 640;
 		}
 		
 		if(ScreenW < 800 || ScreenH < 480)
