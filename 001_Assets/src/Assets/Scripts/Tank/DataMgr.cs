@@ -246,92 +246,92 @@ public class FPSLevelsData:XmlDataReader
 
         foreach (XmlNode map in this.mXmlParser.root.childs)
         {
-            FPSMapDes md1 = new FPSMapDes();
+            FPSMapDes md = new FPSMapDes();
 
-            md1.name = map.attrValues[0] as string;
-            md1.map = map.attrValues[1] as string;
-            md1.icon = map.attrValues[2] as string;
-            md1.mapLevel = int.Parse(map.attrValues[3] as string);
-            md1.maxLevel = int.Parse(map.attrValues[4] as string);
+            md.name = map.attrValues[0] as string;
+            md.map = map.attrValues[1] as string;
+            md.icon = map.attrValues[2] as string;
+            md.mapLevel = int.Parse(map.attrValues[3] as string);
+            md.maxLevel = int.Parse(map.attrValues[4] as string);
 
             foreach (XmlNode lvl in map.childs)
             {
-                FPSLevel l1 = new FPSLevel();
+                FPSLevel level = new FPSLevel();
 
-                l1.level = int.Parse(lvl.attrValues[0] as string);
-                l1.numOfWaves = int.Parse(lvl.attrValues[1] as string);
-                l1.spanTime = float.Parse(lvl.attrValues[2] as string, CultureInfo.InvariantCulture);
-                l1.enemys = int.Parse(lvl.attrValues[3] as string);
-                l1.enemys = 0;
-                l1.playerPos = lvl.attrValues[4] as string;
+                level.level = int.Parse(lvl.attrValues[0] as string);
+                level.numOfWaves = int.Parse(lvl.attrValues[1] as string);
+                level.spanTime = float.Parse(lvl.attrValues[2] as string, CultureInfo.InvariantCulture);
+                level.enemys = int.Parse(lvl.attrValues[3] as string);
+                level.enemys = 0;
+                level.playerPos = lvl.attrValues[4] as string;
 
-                WaveList wl = l1.waveList;
+                WaveList wl = level.waveList;
 
                 foreach (XmlNode wave in lvl.childs)
                 {
-                    FPSWave w1 = new FPSWave();
-                    w1.NO = int.Parse(wave.attrValues[0] as string);
-                    w1.spawnTime = float.Parse(wave.attrValues[1] as string, CultureInfo.InvariantCulture);
-                    w1.spanPos = wave.attrValues[2] as string;
+                    FPSWave fpsWave = new FPSWave();
+                    fpsWave.NO = int.Parse(wave.attrValues[0] as string);
+                    fpsWave.spawnTime = float.Parse(wave.attrValues[1] as string, CultureInfo.InvariantCulture);
+                    fpsWave.spanPos = wave.attrValues[2] as string;
                     
                     foreach (XmlNode enemy in wave.childs)
                     {
-                        FPSEnemy e1 = new FPSEnemy();
-                        string str = enemy.attrValues[0] as string;
+                        FPSEnemy e = new FPSEnemy();
+                        string typeName = enemy.attrValues[0] as string;
                         ENEMY_TYPE eType = ENEMY_TYPE.ENEMY_1;
-                        if (str == "NORMAL_1")
+                        if (typeName == "NORMAL_1")
                         {
                             eType = ENEMY_TYPE.ENEMY_1;
                         }
-                        else if (str == "NORMAL_2")
+                        else if (typeName == "NORMAL_2")
                         {
                             eType = ENEMY_TYPE.ENEMY_2;
                         }
-                        else if (str == "NORMAL_3")
+                        else if (typeName == "NORMAL_3")
                         {
                             eType = ENEMY_TYPE.ENEMY_3;
                         }
-                        else if (str == "NORMAL_4")
+                        else if (typeName == "NORMAL_4")
                         {
                             eType = ENEMY_TYPE.ENEMY_4;
                         }
-                        else if (str == "NORMAL_5")
+                        else if (typeName == "NORMAL_5")
                         {
                             eType = ENEMY_TYPE.ENEMY_5;
                         }
-                        else if (str == "NORMAL_6")
+                        else if (typeName == "NORMAL_6")
                         {
                             eType = ENEMY_TYPE.ENEMY_6;
                         }
-                        else if (str == "NORMAL_7")
+                        else if (typeName == "NORMAL_7")
                         {
                             eType = ENEMY_TYPE.ENEMY_7;
                         }
-                        else if (str == "NORMAL_8")
+                        else if (typeName == "NORMAL_8")
                         {
                             eType = ENEMY_TYPE.ENEMY_8;
                         }
-                        else if (str == "NORMAL_9")
+                        else if (typeName == "NORMAL_9")
                         {
                             eType = ENEMY_TYPE.ENEMY_9;
                         }
-                        e1.eType = eType;
-                        e1.numOfEnemy = int.Parse(enemy.attrValues[1] as string);
-                        e1.health = float.Parse(enemy.attrValues[2] as string, CultureInfo.InvariantCulture);
-                        e1.maxHealth = float.Parse(enemy.attrValues[3] as string, CultureInfo.InvariantCulture);
-                        e1.damage = float.Parse(enemy.attrValues[4] as string, CultureInfo.InvariantCulture);
-                        e1.iAiLevel = int.Parse(enemy.attrValues[5] as string);
-                        e1.score = int.Parse(enemy.attrValues[6] as string);
-                        e1.coin = int.Parse(enemy.attrValues[7] as string);
-                        l1.enemys += e1.numOfEnemy;
-                        w1.AddEnemy(e1);
+                        e.eType = eType;
+                        e.numOfEnemy = int.Parse(enemy.attrValues[1] as string);
+                        e.health = float.Parse(enemy.attrValues[2] as string, CultureInfo.InvariantCulture);
+                        e.maxHealth = float.Parse(enemy.attrValues[3] as string, CultureInfo.InvariantCulture);
+                        e.damage = float.Parse(enemy.attrValues[4] as string, CultureInfo.InvariantCulture);
+                        e.iAiLevel = int.Parse(enemy.attrValues[5] as string);
+                        e.score = int.Parse(enemy.attrValues[6] as string);
+                        e.coin = int.Parse(enemy.attrValues[7] as string);
+                        level.enemys += e.numOfEnemy;
+                        fpsWave.AddEnemy(e);
                     }
-                    wl.AddWave(w1);
+                    wl.AddWave(fpsWave);
                 }
-                md1.Add(l1);
+                md.Add(level);
             }
 
-            this.maps.Add(md1.name, md1);
+            this.maps.Add(md.name, md);
         }
     }
 
