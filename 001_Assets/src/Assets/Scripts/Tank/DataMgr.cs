@@ -458,14 +458,14 @@ foreach(XmlNode xn in child.childs)
 		
 foreach(Font font in fonts)
 		{
-			int hrc = 0;
+			int charsFound = 0;
 			for(int i = 0; i < str.Length; ++i)
 			{
 				if(!font.HasCharacter(str[i]))	break;
 				
-				++hrc;
+				++charsFound;
 			}
-			if(hrc == str.Length)
+			if(charsFound == str.Length)
 			{
 				ret = font;
 				break;
