@@ -32,7 +32,6 @@ public class GameUI : BaseMono
 	protected bool singleGame;
 
 	public G_UI curSelectUI;
-	static Dictionary<string, int> ef;
 
 	void Start()
 	{

@@ -24,7 +24,6 @@ public class MainListener : Controller{
 	
 	public SUI SUI_CURINDEX = SUI.MAINUI;
 	private SUI SUI_LASTINDEX = SUI.SUBMENU;
-	private static Dictionary<string,int> eh;
 	
 	//markStr : MAP_TO_SHOP
 	private string markStr = string.Empty;
