@@ -819,7 +819,7 @@ public class MainListener : Controller{
 				step = -1;
 			}
 		}
-		dragPanel.MoveRelative((Vector3)(Vector2.up * cellHeight * step));
+		dragPanel.MoveRelative(Vector2.up * cellHeight * step);
 			
 	}
 	
