@@ -49,16 +49,15 @@ public class ChatSysController : Controller {
         _ROOT.gameObject.SetActive(false);
     }
 
-    public void addMessage(string str1, CHATMSG_TYPE msgType) {
-        Transform asset = _ItemPrefab;
-        Transform item = Instantiate(asset) as Transform;
+    public void addMessage(string msg, CHATMSG_TYPE msgType) {
+        Transform item = Instantiate(_ItemPrefab) as Transform;
         item.parent = GridTran;
         item.localScale = Vector3.one;
         item.localPosition = Vector3.zero;
         item.localRotation = Quaternion.identity;
         item.name = Time.frameCount + "item" + GridTran.childCount.ToString();
 
-        item.Find("Label_MSG").GetComponent<UILabel>().text = str1;
+        item.Find("Label_MSG").GetComponent<UILabel>().text = msg;
         if (msgType == CHATMSG_TYPE.MSG_WHITE) {
             item.Find("Label_MSG").GetComponent<UILabel>().color = Color.white;
         } else if (msgType == CHATMSG_TYPE.NSG_YELLOW) {
