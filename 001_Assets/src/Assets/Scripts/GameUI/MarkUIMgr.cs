@@ -28,9 +28,9 @@ public class MarkUIMgr : MonoBehaviour {
 			
 		}
 		Transform item=Instantiate(_ItemPrefab,Vector3.zero,Quaternion.identity) as Transform;
-		Vector3 v3=item.localScale;
+		Vector3 scale=item.localScale;
 		item.parent=transform;
-		item.localScale=v3;
+		item.localScale=scale;
 		item.name="MARK_"+id;
 		mMark.Add(id,item);
 		return item;
