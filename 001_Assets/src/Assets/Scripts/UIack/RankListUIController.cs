@@ -137,11 +137,11 @@ public class RankListUIController : Controller
 
     public void removeScoreItem(int id)
     {
-        foreach (PlayerInfo pi1 in mPlayerInfos)
+        foreach (PlayerInfo pi in mPlayerInfos)
         {
-            if (pi1.id == id)
+            if (pi.id == id)
             {
-                mPlayerInfos.Remove(pi1);
+                mPlayerInfos.Remove(pi);
                 break;
             }
         }
