@@ -327,45 +327,45 @@ public class GameUI : BaseMono
 		}
 	}
 
-	public void onPlayerKillDeath(int id1, int id2, string n1, string n2, int t1, int t2, string c1, string c2)
+	public void onPlayerKillDeath(int killerId, int deadId, string killerName, string deadName, int killerTeam, int deadTeam, string killerCtry, string deadCtry)
 	{
 		if (GameMaster.Instance.winMode != 2)
 		{
-			if (t1 == t2)
+			if (killerTeam == deadTeam)
 			{
-				mRichMsgFrame.addMessage("[", n1, gameServer.lan.str("] kill a teammate."), Color.white);
-				ChatSysController.i.addMessage("[" + n1 + DataMgr.lan.str("] kill a teammate."), CHATMSG_TYPE.MSG_WHITE);
+				mRichMsgFrame.addMessage("[", killerName, gameServer.lan.str("] kill a teammate."), Color.white);
+				ChatSysController.i.addMessage("[" + killerName + DataMgr.lan.str("] kill a teammate."), CHATMSG_TYPE.MSG_WHITE);
 				return;
 			}
-			if (t1 == 1)
+			if (killerTeam == 1)
 				NormalUIController.i.kills1++;
-			else if (t1 == 2)
+			else if (killerTeam == 2)
 				NormalUIController.i.kills2++;
 			NormalUIController.i.UpdateGameInfo();
 		}
 
 		if (singleGame)
 		{
-			if (id1 == gameServer.myPlyData.id && (t1 > 0))
+			if (killerId == gameServer.myPlyData.id && (killerTeam > 0))
 				NormalUIController.i.kills1++;
 			else
 				NormalUIController.i.kills2++;
 			NormalUIController.i.UpdateGameInfo();
 		}
 
-		RankListUIController.i.UpdatePlayerInfo(id1, n1, 1, 0, t1, c1);
-		RankListUIController.i.UpdatePlayerInfo(id2, n2, 0, 1, t2, c2);
-		if (id1 == gameServer.myPlyData.id)
+		RankListUIController.i.UpdatePlayerInfo(killerId, killerName, 1, 0, killerTeam, killerCtry);
+		RankListUIController.i.UpdatePlayerInfo(deadId, deadName, 0, 1, deadTeam, deadCtry);
+		if (killerId == gameServer.myPlyData.id)
 		{
-			if (singleGame && t1 > 0)
-				UpdateMyKillInfo(id2);
-			mRichMsgFrame.addMessage(gameServer.lan.str("You destroyed ["), n2, "]", Color.green);
-			ChatSysController.i.addMessage(DataMgr.lan.str("You destroyed [") + n2 + "]", CHATMSG_TYPE.MSG_GREEN);
+			if (singleGame && killerTeam > 0)
+				UpdateMyKillInfo(deadId);
+			mRichMsgFrame.addMessage(gameServer.lan.str("You destroyed ["), deadName, "]", Color.green);
+			ChatSysController.i.addMessage(DataMgr.lan.str("You destroyed [") + deadName + "]", CHATMSG_TYPE.MSG_GREEN);
 		}
 		else
 		{
-			mRichMsgFrame.addMessage("[", n1, gameServer.lan.str("] destroyed ["), n2, "]", Color.white);
-			ChatSysController.i.addMessage("[" + n1 + DataMgr.lan.str("] destroyed [") + n2 + "]", CHATMSG_TYPE.MSG_WHITE);
+			mRichMsgFrame.addMessage("[", killerName, gameServer.lan.str("] destroyed ["), deadName, "]", Color.white);
+			ChatSysController.i.addMessage("[" + killerName + DataMgr.lan.str("] destroyed [") + deadName + "]", CHATMSG_TYPE.MSG_WHITE);
 		}
 	}
 
