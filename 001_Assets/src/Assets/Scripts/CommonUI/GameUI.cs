@@ -126,8 +126,8 @@ public class GameUI : BaseMono
 				gameServer.equipItem(1000, -1);
 			if (skin == -1)
 				gameServer.equipItem(2000, -1);
-			bool avc = (mesh != gameServer.myPlyData.tmpl.meshID || skin != gameServer.myPlyData.tmpl.skinID);
-			if (mesh != -1 && skin != -1 && avc)
+			bool avatarChanged = (mesh != gameServer.myPlyData.tmpl.meshID || skin != gameServer.myPlyData.tmpl.skinID);
+			if (mesh != -1 && skin != -1 && avatarChanged)
 			{
 				gameServer.changeAvatar(mesh, skin);
 
