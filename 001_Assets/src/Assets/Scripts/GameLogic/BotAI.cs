@@ -545,7 +545,7 @@ public class BotAI : BaseMono
             return;
 
         Packet packet = new Packet(68);
-        packet.writeInt32(4106);
+        packet.writeInt32((int)NetCode.CMD_SEND.USER_MOVE_START);
         packet.writeInt32(playerID);
         packet.writeFloat(curMoveSpd);
         packet.writeVector3(fp.x, fp.y, fp.z);
