@@ -56,7 +56,7 @@ public class PlayAnimation : MonoBehaviour
     private Transform moveTarget;
     private Transform fireTarget;
 	AnimationClip lastClip;
-    private bool afx;
+    private bool bPlayingClip;
 
     public bool bCanFire;
     private float lastFireTime;
@@ -201,22 +201,22 @@ public class PlayAnimation : MonoBehaviour
             case AI_TYPE.AI_RUN:
                 moveAI._MoveMode = 0;
                 bCanFire = false;
-                if (!afx) StartCoroutine(PlayAni(runClip));
+                if (!bPlayingClip) StartCoroutine(PlayAni(runClip));
                 break;
 			case AI_TYPE.AI_WALK_BACK:
                 moveAI._MoveMode = 2;
                 bCanFire = false;
-                if (!afx) StartCoroutine(PlayAni(walkBackClip));
+                if (!bPlayingClip) StartCoroutine(PlayAni(walkBackClip));
 				break;
             case AI_TYPE.AI_WALK_FORWARD:
                 moveAI._MoveMode = 1;
                 bCanFire = false;
-                if (!afx) StartCoroutine(PlayAni(walkForwardClip));
+                if (!bPlayingClip) StartCoroutine(PlayAni(walkForwardClip));
                 break;
             case AI_TYPE.AI_WALK_FIRE:
                 moveAI._MoveMode = 3;
                 bCanFire = true;
-                if (!afx)
+                if (!bPlayingClip)
                 {
                     aniCmp[lyFireClip.name].enabled = false;
                     aniCmp[fireSquat.name].enabled = false;
@@ -226,7 +226,7 @@ public class PlayAnimation : MonoBehaviour
             case AI_TYPE.AI_LAY_FIRE:
                 moveAI._MoveMode = 4;
                 bCanFire = true;
-                if (!afx)
+                if (!bPlayingClip)
                 {
                     aniCmp[walkFireClip.name].enabled = false;
                     aniCmp[lyFireClip.name].enabled = true;
@@ -235,7 +235,7 @@ public class PlayAnimation : MonoBehaviour
             case AI_TYPE.AI_FIRE_SQUAT:
                 moveAI._MoveMode = 4;
                 bCanFire = true;
-                if (!afx)
+                if (!bPlayingClip)
                 {
                     aniCmp[walkFireClip.name].enabled = false;
                     aniCmp[fireSquat.name].enabled = true;
@@ -249,9 +249,9 @@ public class PlayAnimation : MonoBehaviour
     IEnumerator PlayAni(AnimationClip clip)
 	{
 		aniCmp.CrossFade(clip.name, 0.2f);
-        afx = true;
+        bPlayingClip = true;
 		yield return new WaitForSeconds(clip.length);
-        afx = false;
+        bPlayingClip = false;
 		lastClip = clip;
     }
 
