@@ -163,7 +163,6 @@ public class SimpleBullet : MonoBehaviour {
 
     int GetPartNO(string name)
     {
-        string noStr = name.Substring(name.Length - 1, 1);
         return int.Parse(name.Substring(name.Length - 1, 1));
     }
 
