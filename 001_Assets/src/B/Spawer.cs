@@ -127,16 +127,16 @@ public class Spawer : MonoBehaviour
 
         if (null == ts)
         {
-            GameObject _b = GameObject.Find("__E_BULLETS__");
-            if (null == _b)
+            GameObject poolRoot = GameObject.Find("__E_BULLETS__");
+            if (null == poolRoot)
             {
-                _b = new GameObject("__E_BULLETS__");
-                _b.name = "__E_BULLETS__";
+                poolRoot = new GameObject("__E_BULLETS__");
+                poolRoot.name = "__E_BULLETS__";
             }
             int index = (int)bulletType;
-            Transform bt = instance.bulletList[index].prefab;
-            ts = Instantiate(bt, pos, rot) as Transform;
-            ts.parent = _b.transform;
+            Transform prefab = instance.bulletList[index].prefab;
+            ts = Instantiate(prefab, pos, rot) as Transform;
+            ts.parent = poolRoot.transform;
             ts.name = "BULLET_" +_Bullets.Count;
             SimpleBullet simpleBullet = ts.GetComponent<SimpleBullet>();
             simpleBullet.bulletType = bulletType;
@@ -172,9 +172,7 @@ public class Spawer : MonoBehaviour
 
         EnemyPrefab ep = instance. EnemyList[index];
 
-        Transform ts = Instantiate(ep.prefab, pos, rot) as Transform;
-
-        return ts;
+        return Instantiate(ep.prefab, pos, rot) as Transform;
     }
 
     
@@ -195,16 +193,16 @@ public class Spawer : MonoBehaviour
 
         if (null == ts)
         {
-            GameObject _b = GameObject.Find("__S_BLOODS__");
-            if (null == _b)
+            GameObject poolRoot = GameObject.Find("__S_BLOODS__");
+            if (null == poolRoot)
             {
-                _b = new GameObject("__S_BLOODS__");
-                _b.name = "__S_BLOODS__";
+                poolRoot = new GameObject("__S_BLOODS__");
+                poolRoot.name = "__S_BLOODS__";
             }
             int index = (int)effectType;
-            Transform bt = instance.effectList[index].prefab;
-            ts = Instantiate(bt, pos, rot) as Transform;
-            ts.parent = _b.transform;
+            Transform prefab = instance.effectList[index].prefab;
+            ts = Instantiate(prefab, pos, rot) as Transform;
+            ts.parent = poolRoot.transform;
             ts.name = "BLOOD_" + _Bullets.Count;
             _Effects.Add(ts);
         }
@@ -215,7 +213,6 @@ public class Spawer : MonoBehaviour
     public static Transform SpawnSpark(Vector3 pos, Quaternion rot)
     {
         GameObject spark = null;
-        int i = _SparkList.Count;
         foreach (GameObject trans in _SparkList)
         {
             if(!trans.particleEmitter.emit)  
@@ -229,13 +226,13 @@ public class Spawer : MonoBehaviour
         {
             spark = Instantiate(instance.sparkPrefab, pos, rot) as GameObject;
             spark.name = "Spark__" + _SparkList.Count;
-            GameObject _b = GameObject.Find("__SPARKS__");
-            if (null == _b)
+            GameObject poolRoot = GameObject.Find("__SPARKS__");
+            if (null == poolRoot)
             {
-                _b = new GameObject("__SPARKS__");
-                _b.name = "__SPARKS__";
+                poolRoot = new GameObject("__SPARKS__");
+                poolRoot.name = "__SPARKS__";
             }
-            spark.transform.parent = _b.transform;
+            spark.transform.parent = poolRoot.transform;
             _SparkList.Add(spark);
         }
 
