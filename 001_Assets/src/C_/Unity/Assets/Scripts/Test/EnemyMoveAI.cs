@@ -14,7 +14,7 @@ public class EnemyMoveAI : MonoBehaviour {
 	private PathNodeList selectedPath;
 	private PathNode curPathNode;
 	private bool dead = false;
-	private Motor motor2;
+	private Motor motor;
 	public float moveSpd = 1;
 	public int moveMode;
 	private bool bMoveStop = false;
@@ -36,16 +36,16 @@ public class EnemyMoveAI : MonoBehaviour {
 		SelectMoveTarget(selectedPath.pathNodeList);
 	}
 	void SelectMoveTarget (List<PathNode> path) {
-		float hugeDistance = float.PositiveInfinity;
+		float nearestDistance = float.PositiveInfinity;
 		Transform tarTr = null;
 		foreach(PathNode node in path) {
 			Transform nodeTr = node.transform;
 			Vector3 dir = nodeTr.position - transform.position;
 			dir.y = 0;
 			float distance = dir.magnitude;
-			if(distance < hugeDistance){
+			if(distance < nearestDistance){
 				tarTr = nodeTr;
-				hugeDistance = distance;
+				nearestDistance = distance;
 			}
 		}
 		moveTarget = tarTr;
@@ -53,7 +53,7 @@ public class EnemyMoveAI : MonoBehaviour {
 	}
 	// Use this for initialization
 	void Start () {
-		motor2 = GetComponent<Motor>();
+		motor = GetComponent<Motor>();
 	}
 	public int _MoveMode {
 		get{return moveMode;}
@@ -91,14 +91,14 @@ public class EnemyMoveAI : MonoBehaviour {
 			distance *= distance;
 			direction *= distance * rate;
 			direction.y -= gravity * Time.deltaTime;
-			motor2.moveDirection = direction;
+			motor.moveDirection = direction;
 			direction = moveTarget.position - transform.position;
 			direction.y = 0;
 			transform.rotation = Quaternion.Lerp(transform.rotation,Quaternion.LookRotation(direction),Time.deltaTime * 10);
 		}
 		else{
 			direction.y -= gravity * Time.deltaTime;
-			motor2.moveDirection = Vector3.zero;
+			motor.moveDirection = Vector3.zero;
 			direction = fireTarget.position - transform.position;
 			direction.y = 0;
 			transform.rotation = Quaternion.Lerp(transform.rotation,Quaternion.LookRotation(direction),Time.deltaTime * 10);
@@ -106,11 +106,11 @@ public class EnemyMoveAI : MonoBehaviour {
 	}
 
 	void OnDisable () {
-		motor2.enabled = false;
+		motor.enabled = false;
 		enabled = false;
 	}
 	public void onPlayerRespawn () {
-		motor2.enabled = true;
+		motor.enabled = true;
 		enabled = true;
 		dead = false;
 	}
