@@ -49,9 +49,9 @@ public class FollowBullet : BaseMono {
 		GetComponent<Camera>().enabled = true;
 		followTarget = target;
 		distance = minDistance;
-		float _distance = Vector3.Distance(target.position,shotPoint);
-		deltaSpd = _distance / bulletSpd * 2f;
-		timer = _distance	 / bulletSpd * 1.2f;
+		float flyDistance = Vector3.Distance(target.position,shotPoint);
+		deltaSpd = flyDistance / bulletSpd * 2f;
+		timer = flyDistance	 / bulletSpd * 1.2f;
 		enabled = true;
 		_UICamera.SendMessage("EnableSPriteJS",enabled);
 	}
