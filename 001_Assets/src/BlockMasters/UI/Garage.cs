@@ -246,12 +246,12 @@ public class Garage : UIElement
                 Slot sl = gs.slots[i] as Slot;
                 if (sl.tmpl == data.tmpl && sl.used == true) return;
 
-                PropData _data = DataMgr.prop(sl.tmpl);
-                if (data.tmpl == _data.tmpl) continue;
+                PropData slotData = DataMgr.prop(sl.tmpl);
+                if (data.tmpl == slotData.tmpl) continue;
 
-                if (data.type == _data.type && sl.used == true)
+                if (data.type == slotData.type && sl.used == true)
                 {
-                    unequip = _data.tmpl;
+                    unequip = slotData.tmpl;
                     break;
                 }
             }
