@@ -114,16 +114,16 @@ public class OptionController : Controller
 
         #region graphic settings
         public float lodfactor = 1.0f;
-        private void ON_SLIDER_GRAPHIC_SETTINGUI_MAINMENU_HANDLER(float val)
+        private void ON_SLIDER_GRAPHIC_SETTINGUI_MAINMENU_HANDLER(float sliderValue)
 		{
-            lodfactor = val;
-            LodChecker.factor = val;
+            lodfactor = sliderValue;
+            LodChecker.factor = sliderValue;
 		}
         #endregion
 
-        private void ON_SLIDER_VOLUM_SETTINGUI_MAINMENU_HANDLER(float val)
+        private void ON_SLIDER_VOLUM_SETTINGUI_MAINMENU_HANDLER(float sliderValue)
         {
-            musicvolumn = val;
+            musicvolumn = sliderValue;
             AudioListener.volume = musicvolumn;
         }
 }
