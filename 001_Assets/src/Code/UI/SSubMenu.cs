@@ -92,8 +92,6 @@ using UnityEngine;
 
 	public class SSubMenuListener:Controller
 	{
-		static Dictionary<string, int> ei = null;
-
 		void Start()
 		{
 			Debug.LogError("SSubMenuListener_________________________________________TEST");
